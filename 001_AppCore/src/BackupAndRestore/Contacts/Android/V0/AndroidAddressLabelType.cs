@@ -1,0 +1,12 @@
+namespace App.Core.BackupAndRestore.Contacts.Android.V0
+{
+    /// <summary>
+    /// Custom is 0, so an unset value reads as Custom.
+    /// </summary>
+    public enum AndroidAddressLabelType
+    {
+        Custom,
+        Home,
+        Work,
+    }
+}

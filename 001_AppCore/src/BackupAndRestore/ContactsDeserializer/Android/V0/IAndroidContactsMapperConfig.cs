@@ -1,0 +1,15 @@
+using AutoMapper;
+using Common.Infrastructure;
+
+namespace App.Core.BackupAndRestore.ContactsDeserializer.Android.V0
+{
+    [NoIocRegistrationRequired]
+    public interface IAndroidContactsMapperConfig
+    {
+        /// <summary>
+        /// Adds maps to a shared AutoMapper configuration, so it must run before the mapper is
+        /// built.
+        /// </summary>
+        void Configure(IMapperConfigurationExpression cfg);
+    }
+}

@@ -1,0 +1,29 @@
+using App.Core.BackupAndRestore.InternetMessageFormatWriter;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace App.Core.BackupAndRestore.ICal.Unparser.Contexts
+{
+    /// <summary>
+    /// Leaf node with no children; the description may be null.
+    /// </summary>
+    public class EventDescriptionPropertyContext : EventPropertyContext
+    {
+        public string? Description { get; set; }
+
+        public override IEnumerable<IICalContext> Children => Enumerable.Empty<IICalContext>();
+
+        /// <summary>
+        /// Passing this picks the listener's description overload.
+        /// </summary>
+        public override void EnterContext(IICalUnparserListener listener, IInternetMessageFormatWriter writer)
+        {
+            listener.EnterContext(this, writer);
+        }
+
+        public override void LeaveContext(IICalUnparserListener listener, IInternetMessageFormatWriter writer)
+        {
+            listener.LeaveContext(this, writer);
+        }
+    }
+}

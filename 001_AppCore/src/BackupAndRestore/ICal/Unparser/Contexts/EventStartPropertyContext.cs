@@ -1,0 +1,30 @@
+using App.Core.BackupAndRestore.InternetMessageFormatWriter;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace App.Core.BackupAndRestore.ICal.Unparser.Contexts
+{
+    /// <summary>
+    /// Leaf node holding the event start time; being a DateTime, it always has a value.
+    /// </summary>
+    public class EventStartPropertyContext : EventPropertyContext
+    {
+        public DateTime Start { get; set; }
+
+        public override IEnumerable<IICalContext> Children => Enumerable.Empty<IICalContext>();
+
+        /// <summary>
+        /// Passing this picks the listener's start overload.
+        /// </summary>
+        public override void EnterContext(IICalUnparserListener listener, IInternetMessageFormatWriter writer)
+        {
+            listener.EnterContext(this, writer);
+        }
+
+        public override void LeaveContext(IICalUnparserListener listener, IInternetMessageFormatWriter writer)
+        {
+            listener.LeaveContext(this, writer);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Core.CameraUpload
+{
+    /// <summary>
+    /// Tells whether the user or the system stopped the upload.
+    /// </summary>
+    public enum CameraUploadCancelReason { User, System }
+}

@@ -1,0 +1,7 @@
+namespace App.Core.HubCommunication.LifetimeManagement.ProcessManagement
+{
+    public interface IProcessCommandParameters
+    {
+        string DebugServeCommand { get; }
+    }
+}

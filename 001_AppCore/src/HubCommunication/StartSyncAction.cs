@@ -1,0 +1,34 @@
+using App.Core.HubCommunication.SignalRBoilerplate;
+using App.Core.IPC;
+using Common.Logging;
+using Hub.Common;
+using System.Threading.Tasks;
+
+namespace App.Core.HubCommunication
+{
+    /// <summary>
+    /// Starts syncing; the request is ignored with a warning when the sync connection is closed.
+    /// </summary>
+    public class StartSyncAction : IHubAction
+    {
+        private readonly IAppToSyncCommunicator _appToSyncCommunicator;
+        private readonly ILogger _logger;
+
+        public StartSyncAction(IAppToSyncCommunicator appToSyncCommunicator, ILogger logger)
+        {
+            _appToSyncCommunicator = appToSyncCommunicator;
+            _logger = logger;
+        }
+
+        public async Task Execute(HubActionChannel channel)
+        {
+            if (!_appToSyncCommunicator.IsConnectionEstablished)
+            {
+                _logger.Warn("Action StartSyncAction called with Closed A2SCommunicator. This should not happen.");
+                return;
+            }
+
+            _appToSyncCommunicator.StartSync();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace App.Core.Migrations
+{
+    public interface IMigrationExecutor
+    {
+        void Execute();
+    }
+}

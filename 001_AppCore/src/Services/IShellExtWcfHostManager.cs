@@ -1,0 +1,7 @@
+namespace App.Core.Services;
+
+public interface IShellExtWcfHostManager
+{
+    void StartWcfServerHost();
+    void StopWcfServerHost();
+}

@@ -1,0 +1,6 @@
+namespace App.Core.Services;
+
+public interface ISyncFolderIconService
+{
+    void CreateSyncIconFolder(string syncFolderPath);
+}

@@ -1,0 +1,9 @@
+using Crypt;
+
+namespace App.Core.Services;
+
+public interface ISyncFolderMover
+{
+    void MoveToEnabledTeamFolderSyncStructure(ChangeTeamFolderStateContext stateContext);
+    void MoveToDisabledTeamFolderSyncStructure(ChangeTeamFolderStateContext stateContext);
+}

@@ -1,0 +1,6 @@
+namespace App.Core.Services;
+
+public interface ISyncFolderValidator
+{
+    SyncFolderValidateResult ValidateSyncFolder(string targetFolder, string oldFolderPath, long requiredSizeForRemoteContent);
+}

@@ -1,0 +1,8 @@
+using Common.Models.FileFolder;
+
+namespace App.Core.Services;
+
+public interface ITempFolder
+{
+    void Clear();
+}

@@ -1,0 +1,6 @@
+namespace App.Core.Services;
+
+public interface IUpdateStarter
+{
+    void ExecuteUpdate();
+}

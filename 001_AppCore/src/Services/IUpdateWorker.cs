@@ -1,0 +1,7 @@
+namespace App.Core.Services;
+
+public interface IUpdateWorker
+{
+    void Start();
+    void Stop();
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace App.Core.Services;
+
+public interface IUpdateWorkerConfig
+{
+    TimeSpan IntervalTimeSpan();
+    void InitLastUpdateDateTime();
+    TimeSpan DelayTimeSpan();
+}

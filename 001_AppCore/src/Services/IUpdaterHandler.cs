@@ -1,0 +1,8 @@
+using Common.Infrastructure;
+
+namespace App.Core.Services;
+
+public interface IUpdaterHandler
+{
+    void InitializeUpdater();
+}

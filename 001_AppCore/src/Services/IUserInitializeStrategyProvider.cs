@@ -1,0 +1,11 @@
+using Common.DB;
+using Common.DB.Commands;
+using Common.DB.Models;
+using Common.UserManagement;
+
+namespace App.Core.Services;
+
+public interface IUserInitializeStrategyProvider
+{
+    IUserInitializeStrategy GetStrategy(User userFromApi);
+}

@@ -1,0 +1,10 @@
+using Common.Infrastructure;
+
+namespace App.Core.SyncProcessManagement;
+
+[NoIocRegistrationRequired]
+public interface ISyncProcess
+{
+    void Start();
+    void Stop();
+}

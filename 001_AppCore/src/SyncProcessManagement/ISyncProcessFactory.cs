@@ -1,0 +1,6 @@
+namespace App.Core.SyncProcessManagement;
+
+public interface ISyncProcessFactory
+{
+    ISyncProcess CreateSyncProcess(SyncProcessStartInfo syncProcessStartInfo);
+}

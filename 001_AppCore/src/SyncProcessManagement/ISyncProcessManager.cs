@@ -1,0 +1,7 @@
+namespace App.Core.SyncProcessManagement;
+
+public interface ISyncProcessManager
+{
+    void StartSyncProcess();
+    void StopSyncProcess();
+}

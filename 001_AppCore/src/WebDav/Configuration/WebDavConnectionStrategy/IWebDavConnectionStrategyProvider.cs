@@ -1,0 +1,6 @@
+namespace App.Core.WebDav.Configuration.WebDavConnectionStrategy;
+
+public interface IWebDavConnectionStrategyProvider
+{
+    IWebDavConnectionStrategy GetWebDavConnectionStrategy(bool isAutoStartup);
+}

@@ -1,0 +1,7 @@
+namespace App.Core.WebDav;
+
+public interface IWebDavFeatureToggle
+{
+    void EnableFeature();
+    void Deactivate();
+}

@@ -1,0 +1,6 @@
+namespace App.Core.WebDav.StateMachine;
+
+public interface IStateResolver
+{
+    IState Create(WebDavStates state);
+}

@@ -1,0 +1,10 @@
+namespace Crypt
+{
+    public interface IContainerNameGenerator
+    {
+        /// <summary>
+        /// Returns a fresh random name on each call.
+        /// </summary>
+        string GetRandomDirectoryName();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Crypt
+{
+    public interface IUserKeyGenerator
+    {
+        /// <summary>
+        /// Creates a new user key pair.
+        /// </summary>
+        UserKey Generate();
+    }
+}

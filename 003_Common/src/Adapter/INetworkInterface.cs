@@ -1,0 +1,10 @@
+namespace Common.Adapter
+{
+    /// <summary>
+    /// Reports whether any network connection is available.
+    /// </summary>
+    public interface INetworkInterface
+    {
+        bool GetIsNetworkAvailable();
+    }
+}

@@ -1,0 +1,18 @@
+namespace Common.Converters
+{
+    /// <summary>
+    /// Formats byte counts as readable text.
+    /// </summary>
+    public interface IByteConverter
+    {
+        /// <summary>
+        /// Size of one gigabyte in bytes.
+        /// </summary>
+        long OneGB { get; }
+        /// <summary>
+        /// Keeps the given number of decimal places.
+        /// </summary>
+        string GetFormattedStringFromBytes(long bytes, int preservedDecimalPlaces);
+        string GetShortFormattedStringFromBytes(long bytes);
+    }
+}

@@ -1,0 +1,22 @@
+namespace Common.Enumerations
+{
+    /// <summary>
+    /// Values are explicit and have gaps (3, 6 and 10 are unused).
+    /// </summary>
+    public enum SyncFolderValidateState
+    {
+        Failure = 0,
+        Ok = 1,
+        FolderNotWritable = 2,
+        NotEnoughSpace = 4,
+        CannotUseCacheFolderSubfolder = 5,
+        NoNtfs = 7,
+        PathNameNotShortEnough = 8,
+        SyncFolderAlreadyInUse = 9,
+        NoFixedDrive = 11,
+        CannotDetectUsb = 12,
+        PathTooLong = 13,
+        TargetFolderWithinMultifolder = 14,
+        SyncfolderBlockedByExistingFile = 15,
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Services
+{
+    public interface IKnownFoldersPathProvider
+    {
+        /// <summary>
+        /// Returns the path of the current user's Downloads folder.
+        /// </summary>
+        string UserDownloadsFolder();
+    }
+}

@@ -1,0 +1,14 @@
+using Common.WebDav.Enumerations;
+
+namespace Common.WebDav
+{
+    /// <summary>
+    /// Result of creating a net drive; Exception is set only when ReturnCode is not NoError.
+    /// </summary>
+    public class NetDriveCreationResult
+    {
+        public WNetError ReturnCode { get; set; }
+
+        public WNetException Exception { get; set; }
+    }
+}

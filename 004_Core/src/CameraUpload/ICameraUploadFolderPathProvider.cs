@@ -1,0 +1,11 @@
+namespace Core.CameraUpload
+{
+    /// <summary>
+    /// Supplies the local folders used by camera upload.
+    /// </summary>
+    public interface ICameraUploadFolderPathProvider
+    {
+        string GetLocalCameraUploadFolderPath();
+        string GetTempFolderPath();
+    }
+}

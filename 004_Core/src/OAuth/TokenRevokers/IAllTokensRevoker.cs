@@ -1,0 +1,10 @@
+namespace Core.OAuth.TokenRevokers
+{
+    public interface IAllTokensRevoker
+    {
+        /// <summary>
+        /// Revokes every stored token, not only the access token.
+        /// </summary>
+        void RevokeAllTokens();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.OAuth.TokenRevokers
+{
+    public interface IBackupAccessTokenRevoker
+    {
+        /// <summary>
+        /// Revokes the backup access token only.
+        /// </summary>
+        void RevokeToken();
+    }
+}

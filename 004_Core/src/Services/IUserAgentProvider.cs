@@ -1,0 +1,10 @@
+namespace Core.Services
+{
+    public interface IUserAgentProvider
+    {
+        /// <summary>
+        /// User agent string sent with requests.
+        /// </summary>
+        string GetUserAgent();
+    }
+}

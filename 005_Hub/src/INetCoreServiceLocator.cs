@@ -1,0 +1,9 @@
+using Microsoft.AspNetCore.Hosting;
+
+namespace Hub
+{
+    public interface INetCoreServiceLocator
+    {
+        TService LocateService<TService>(IWebHost host);
+    }
+}

@@ -1,0 +1,10 @@
+using Common.Infrastructure;
+
+namespace Hub
+{
+    [NoIocRegistrationRequired]
+    public interface IUiBrokerReflectionHelper
+    {
+        IUiBrokerMethodInfo MethodInfoForUiBroker(string methodName);
+    }
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Hub.Interfaces
+{
+    public interface IUiMessageBroker : IAppToUiMethods, IUiToAppMethods
+    {
+        Task RejectConnection();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Updater.Common.Adapter
+{
+    /// <summary>
+    /// Reads one app setting by name.
+    /// </summary>
+    public interface IConfigurationManager
+    {
+        string AppSettings(string name);
+    }
+}

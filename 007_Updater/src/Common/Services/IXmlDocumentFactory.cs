@@ -1,0 +1,7 @@
+namespace Updater.Common.Services
+{
+    public interface IXmlDocumentFactory
+    {
+        IXmlDocument New();
+    }
+}

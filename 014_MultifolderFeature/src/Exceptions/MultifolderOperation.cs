@@ -1,0 +1,10 @@
+namespace MultifolderFeature.Exceptions;
+
+/// <summary>
+/// The operation named in a MultifolderOperationFailed message.
+/// </summary>
+public enum MultifolderOperation
+{
+    Add,
+    Remove
+}

@@ -1,0 +1,60 @@
+using Autofac;
+using Common.IoC;
+using MultifolderFeature.Common.DB;
+using MultifolderFeature.Common.Model;
+
+namespace MultifolderFeature.Common.DataAccess
+{
+    /// <summary>
+    /// Commands are built with their parameters already set, and Execute runs them.
+    /// </summary>
+    public interface IMultifolderCommand 
+    { 
+        void Execute();
+    }
+
+    public interface IMultifolderQuery<out T>
+    {
+        T Execute();
+    }
+
+    /// <summary>
+    /// Write access is registered only for the app; the sync process gets the read-only factory.
+    /// </summary>
+    public interface IMultifolderDataAccessFactory : IMultifolderReadonlyDataAccessFactory
+    {
+        IInitializeDatabaseCommand InitializeDatabase();
+        IDisposeConnectionCommand DisposeConnection();
+        IAddCommand Add(string luid, string path, string apiName);
+        IRemoveByPathCommand RemoveByPathCommand(string path);
+    }
+
+    public interface IMultifolderReadonlyDataAccessFactory
+    {
+        IIsMultifolderQuery IsMultifolderQuery(string path);
+        IPathFromLuidQuery PathFromLuidQuery(string luid);
+        IGetMultifolderRootLuidsQuery GetMultifolderRootLuidsQuery();
+        IGetMultifolderRootPathsQuery MultifolderRootPaths();
+        IContainsMultifolderQuery ContainsMultifolderQuery(string luid);
+        IGetMultifolderNamesQuery GetMultifolderNamesQuery();
+        /// <summary>
+        /// apiPath is a full remote path; the repository strips the user's home before matching.
+        /// </summary>
+        IContainsApiPathQuery ContainsApiPathQuery(string apiPath);
+        ISyncRunRootDataQuery SyncRunRootData();
+        IGetAllMultifoldersQuery AllMultifolders();
+        IGetMultifolderCountQuery GetMultifolderCount();
+    }
+
+    /// <summary>
+    /// Properties are write-only so callers set the parameters and leave reading them to the
+    /// command.
+    /// </summary>
+    public interface IAddCommand : IByPath, IByLuid, IMultifolderCommand
+    {
+        string ApiName { set; }
+    }
+
+    public interface IByPath { string Path { set; } }
+    public interface IByLuid { string Luid { set; } }
+}

@@ -1,0 +1,7 @@
+namespace Updater.Common.Adapter
+{
+  public interface IVersionFactory
+  {
+    IVersion New(string version);
+  }
+}

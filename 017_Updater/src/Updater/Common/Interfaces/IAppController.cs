@@ -1,0 +1,10 @@
+namespace Updater.Common.Interfaces
+{
+  /// <summary>
+  /// Entry point of a hosted application.
+  /// </summary>
+  public interface IAppController
+  {
+    void Run();
+  }
+}

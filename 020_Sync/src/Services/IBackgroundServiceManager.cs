@@ -1,0 +1,8 @@
+namespace Sync.Services
+{
+    public interface IBackgroundServiceManager
+    {
+        void StartServices();
+        void StopServices();
+    }
+}

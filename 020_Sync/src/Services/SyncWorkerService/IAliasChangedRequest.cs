@@ -1,0 +1,11 @@
+using Sync.AccountSwitch;
+
+namespace Sync.Services.SyncWorkerService;
+
+/// <summary>
+/// Handles a change of the account alias and tells whether it succeeded.
+/// </summary>
+public interface IAliasChangedRequest
+{
+    Task<bool> Execute();
+}

@@ -1,0 +1,20 @@
+using Common.DB.Models;
+using static Sync.SyncEngine.ApiMemberCollector;
+namespace Sync.SyncEngine;
+
+/// <summary>
+/// Caches API members by pid while a sync runs.
+/// </summary>
+public interface IApiMemberCollector
+{
+    /// <summary>
+    /// Clears the cache, so no member from an earlier run is kept.
+    /// </summary>
+    void Reset();
+    void AddOrReplace(ApiMember apiMember);
+    ApiMember Get(string pid);
+    /// <summary>
+    /// Re-keys a member after a move, because a move changes its pid.
+    /// </summary>
+    void UpdateApiMemberWithChangedPid(string oldPid, ApiMember apiMemberAfterMove);
+}

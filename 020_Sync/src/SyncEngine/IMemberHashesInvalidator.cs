@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using Common.DB.Models;
+using Common.DB.Models.BaseModels;
+
+namespace Sync.SyncEngine;
+
+/// <summary>
+/// Invalidates member hashes for each kind of change.
+/// </summary>
+public interface IMemberHashesInvalidator
+{
+
+    /// <summary>
+    /// Invalidate the caches when a member is renamed with a member with valid cache.
+    /// </summary>
+    /// <param name="changedMember"></param>
+    void Renamed(BaseMember changedMember);
+
+    /// <summary>
+    /// Invalidate the caches when a sibling is renamed or moved within a member with valid cache.
+    /// </summary>
+    /// <param name="parentOfChangedMember"></param>
+    void ChildRenamedOf(BaseMember parentOfChangedMember);
+
+    /// <summary>
+    /// Invalidate the caches when a member is moved.
+    /// </summary>
+    /// <param name="movedMember"></param>
+    void Moved(BaseMember movedMember);
+
+    /// <summary>
+    /// Invalidate when time changed for file.
+    /// (folders can't have a mtime diff)
+    /// </summary>
+    /// <param name="changedMember"></param>
+    void MtimeChanged(BaseMember changedMember);
+
+    /// <summary>
+    /// Invalidate the cache of a member, when its file content has changed.
+    /// It doesn't matter whether the new file length is the same as before.
+    /// </summary>
+    /// <param name="parentOfChangedMember">The parent of a file member whose content has changed.</param>
+    void ChildContentChangedOf(BaseMember parentOfChangedMember);
+
+    /// <summary>
+    /// Invalidate the cache of a folder member which has been modified.
+    /// </summary>
+    /// <param name="changedMember"></param>
+    void Modified(BaseMember changedMember);
+
+    /// <summary>
+    /// Invalidate the caches of a folder where an element has arrived.
+    /// </summary>
+    /// <param name="parentOfNewElement">The parent folder of the arrived element.</param>
+    void ChildCreatedIn(BaseMember parentOfNewElement);
+
+    /// <summary>
+    /// Invalidate the caches of a folder after an element has been deleted.
+    /// </summary>
+    /// <param name="parentOfDeletedElement">The parent folder of the deleted element.</param>
+    void ChildDeletedFrom(BaseMember parentOfDeletedElement);
+
+    /// <summary>
+    /// Invalidate the cache of a folder before adding new children to it.
+    /// The same invalidation cases as for ChildCreatedIn also apply for this function.
+    /// </summary>
+    /// <param name="changedElement">The parent folder of the child</param>
+    void InvalidateBeforeAddingChildren(BaseMember changedElement);
+
+    /// <summary>
+    /// Clears every hash of the member.
+    /// </summary>
+    void InvalidateAllHashes(BaseMember member);
+
+    /// <summary>
+    /// Resets only the outdated CHASH_SAHWC1822 hash.
+    /// </summary>
+    void ResetChashForSahwc1822(BaseMember changedMember);
+
+
+    /// <summary>
+    /// Replacement for FilterCloudMembersWithOutdatedHashesForModify. Filters the members with outdated hashes 
+    /// out of the changed members list, to prevent multiple processing of the same cloud member.
+    ///
+    /// After this, <see cref="InvalidateTreeAfterModify{TMember}"/> must be called.
+    /// </summary>
+    /// <returns></returns>
+    List<CloudMember> GetCloudMembersWithOutdatedHashesInTreeAfterModify(List<CloudMember> modifiedMembers);
+
+    /// <summary>
+    /// Invalidate the caches of a members tree after remote INDEX_UPDATE was fetched. Equals the local ClassicSync logic. 
+    /// </summary>
+    void InvalidateTreeAfterModify<TMember> (List<TMember> membersWithOutdatedHashes)
+        where TMember: BaseMember;
+
+    /// <summary>
+    /// Called before a download, so stale local hashes are not used.
+    /// </summary>
+    void InvalidateBeforeDownload(LocalMember localMember);
+
+    /// <summary>
+    ///  This method cleans all hashes of all cloud members that are in the LocalMember Table but have never been synchronized 
+    /// because of missing Subscriptions
+    /// </summary>
+    void InvalidateChashesForMembersWithPendingSubs();
+}

@@ -1,0 +1,16 @@
+using Common.DB.Models;
+using Common.Log;
+
+namespace Sync.SyncEngine
+{
+    /// <summary>
+    /// Compares the root content hashes.
+    /// </summary>
+    public interface IRootChashesEvaluator
+    {
+        /// <summary>
+        /// True when the root hashes differ, which means the remote side changed.
+        /// </summary>
+        bool HasDifferentRootChashes();
+    }
+}

@@ -1,0 +1,17 @@
+using System.Threading;
+using System.Threading.Tasks;
+using CoreWebSocket;
+
+namespace Sync.SyncEngine
+{
+    /// <summary>
+    /// Checks whether the API can be reached.
+    /// </summary>
+    public interface IWebSocketConnectionSupervisor
+    {
+        /// <summary>
+        /// Can be cancelled through the token.
+        /// </summary>
+        Task<bool> IsApiAvailable(CancellationToken cancellationTokenSource);
+    }
+}

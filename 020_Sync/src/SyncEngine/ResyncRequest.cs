@@ -1,0 +1,6 @@
+namespace Sync.SyncEngine;
+
+public class ResyncRequest : IResyncRequest
+{
+    public bool IsRequested { get; set; }
+}

@@ -1,0 +1,20 @@
+using Common.Infrastructure;
+using Core.Common;
+using Core.Sync;
+
+namespace Sync.Synchronization.SyncEngine
+{
+    /// <summary>
+    /// State shared by one sync run.
+    /// </summary>
+    [NoIocRegistrationRequired]
+    public interface ISyncSession
+    {
+        /// <summary>
+        /// Settable during the run and read when choosing strategies.
+        /// </summary>
+        bool PidRebuild { get; set; }
+
+        SyncTransferInfo SyncTransferInfo { get; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Sync.WebSocket
+{
+    /// <summary>
+    /// Lifecycle states of the server connection.
+    /// </summary>
+    public enum SocketState
+    {
+        Closed,
+        Connecting,
+        Connected,
+        Errored,
+        Closing
+    }
+}
