@@ -3,7 +3,7 @@ using System.Runtime.Serialization.Json;
 using System.Security.Cryptography;
 using Autofac;
 using static Crypt.Constants;
-using static Crypt.Structs;
+using Crypt.Structs;
 
 namespace Crypt;
 

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using static Crypt.Constants;
-using static Crypt.Structs;
+using Crypt.Structs;
 
 namespace Crypt;
 

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using static Crypt.Structs;
+using Crypt.Structs;
 
 namespace Crypt;
 

@@ -1,5 +1,5 @@
 using static Crypt.Constants;
-using static Crypt.Structs;
+using Crypt.Structs;
 
 namespace Crypt;
 

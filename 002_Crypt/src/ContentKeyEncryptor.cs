@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.Text;
 using static Crypt.Constants;
-using static Crypt.Structs;
+using Crypt.Structs;
 
 namespace Crypt;
 

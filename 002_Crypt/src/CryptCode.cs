@@ -6,7 +6,7 @@ namespace Crypt
     public enum CryptCode
     {
         //OK
-        HDCRYPT_S_OK = 0,
+        HDCRYPT_OK = 0,
 
         //Errors
         HDCRYPT_E_MALLOC_FAILURE = -1001,

@@ -1,4 +1,4 @@
-using static Crypt.Structs;
+using Crypt.Structs;
 
 namespace Crypt;
 

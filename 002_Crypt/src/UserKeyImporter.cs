@@ -39,7 +39,7 @@ namespace Crypt
                 throw new InvalidPasswordException(result);
             }
 
-            if (result != CryptCode.HDCRYPT_S_OK)
+            if (result != CryptCode.HDCRYPT_OK)
             {
                 // Every other non-zero code is raised unchanged so callers can inspect the exact
                 // CryptCode.
