@@ -1,5 +1,3 @@
-using Common.Files.Enums;
-
 namespace Common
 {
     /// <summary>

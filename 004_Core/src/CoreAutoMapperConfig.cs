@@ -66,7 +66,7 @@ namespace Core
 
             cfg.CreateMap<Models.FileSystemEntry, CloudMember>()
                 .ForMember(x => x.Id, opt => opt.Ignore())
-                .ForMember(x => x.PendingTransferState, y => y.MapFrom(z => Common.Enumerations.PendingTransferState.Pending));
+                .ForMember(x => x.PendingTransferState, y => y.MapFrom(z => Common.Enumerations.PendingTransferState.Upload));
 
             cfg.CreateMap<API.GetDirInfoResponse, CloudMember>()
                 .ForMember(x => x.Id, opt => opt.Ignore())

@@ -12,7 +12,7 @@ namespace Common.Converters
         /// <summary>
         /// Keeps the given number of decimal places.
         /// </summary>
-        string GetFormattedStringFromBytes(long bytes, int preservedDecimalPlaces);
+        string GetFormattedStringFromBytes(long bytes, int preservedDecimalPlaces = 1);
         string GetShortFormattedStringFromBytes(long bytes);
     }
 }

@@ -1,5 +1,3 @@
-using Common.WebDav.Enumerations;
-
 namespace Common.WebDav
 {
     /// <summary>

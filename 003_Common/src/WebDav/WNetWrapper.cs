@@ -1,6 +1,5 @@
 using Common.Extensions;
 using Common.Services;
-using Common.WebDav.Enumerations;
 using Common.WebDav.WNetAliasSanitizer;
 using System;
 using System.Collections;

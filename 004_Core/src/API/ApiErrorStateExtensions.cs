@@ -6,33 +6,33 @@ namespace Core.API
     {
         /// <summary>
         /// Maps API error states onto sync operation errors. NotFound means the source is gone, and
-        /// every unlisted state falls back to ServerError.
+        /// every unlisted state falls back to ServiceNotAvailable.
         /// </summary>
         public static OperationExecutionError ToOperationExecutionError(this ApiErrorState apiErrorState)
         {
             switch (apiErrorState)
             {
                 case ApiErrorState.BadRequest:
-                    return OperationExecutionError.ApiBadRequestError;
+                    return OperationExecutionError.BadRequest;
 
                 case ApiErrorState.AccessDenied:
-                    return OperationExecutionError.ApiAccessDeniedError;
+                    return OperationExecutionError.AccessDenied;
 
                 case ApiErrorState.NotAuthorized:
-                    return OperationExecutionError.ApiNotAuthorizedError;
+                    return OperationExecutionError.NotAuthorized;
 
                 case ApiErrorState.NotFound:
-                    return OperationExecutionError.SourceNotFoundError;
+                    return OperationExecutionError.NotFound;
 
                 case ApiErrorState.Conflict:
-                    return OperationExecutionError.ApiConflictError;
+                    return OperationExecutionError.Conflict;
 
                 case ApiErrorState.InsufficientStorage:
                     // A server-side storage limit is reported the same way as a full local disk.
-                    return OperationExecutionError.NoSpaceLeftOnDeviceError;
+                    return OperationExecutionError.InsufficientDiscSpace;
 
                 default:
-                    return OperationExecutionError.ServerError;
+                    return OperationExecutionError.ServiceNotAvailable;
             }
         }
     }

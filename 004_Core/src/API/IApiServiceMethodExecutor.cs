@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Common;
 using Common.Exceptions;
 using Common.IoC;
-using Common.Messenger;
 using SuperSocket.ClientEngine;
 
 namespace Core.API

@@ -177,7 +177,7 @@ public sealed class LocalSnapshotRepository : PidRepository<LocalMember>, ILocal
                     $"LEFT JOIN Subscription ON LocalMember.Id = Subscription.LocalMemberId " +
                     // Make query conditional: Is unsynced member add or delete in a 'Checked' folder or is unsynced member add or delete in a partially checked folder that was selected to be added to the sbox
                     $"WHERE ((LocalMember.Luid IS NULL) AND (parent.SubscriptionType = {(int)SubscriptionType.Checked})) " +
-                    $"OR (((LocalMember.Luid IS NULL) AND (parent.SubscriptionType = {(int)SubscriptionType.PartiallyChecked})) " +
+                    $"OR (((LocalMember.Luid IS NULL) AND (parent.SubscriptionType = {(int)SubscriptionType.Mixed})) " +
                     $"AND ((Subscription.NewSubType IS NOT NULL) AND (Subscription.NewSubType != {(int)SubscriptionType.Unchecked})))";
 
                 // Crypt key files, overflow files and anything named .appdata are left out after
@@ -271,7 +271,7 @@ public sealed class LocalSnapshotRepository : PidRepository<LocalMember>, ILocal
             // exactly HDCRYPT_RAND_TL_DIR_NAME_SIZE - 1 characters long. Both conditions are
             // needed to count it.
             var sql = "SELECT COUNT(Id) FROM LocalMember WHERE IsCrypt = 1 AND IsFolder AND EncryptedName LIKE " + _containerNamePattern + " " +
-                      "AND LENGTH(EncryptedName) = " + (Crypt.Constants.HDCRYPT_RAND_TL_DIR_NAME_SIZE - 1);
+                      "AND LENGTH(EncryptedName) = " + (global::Crypt.Constants.HDCRYPT_RAND_TL_DIR_NAME_SIZE - 1);
             return c.ExecuteScalar<int>(sql);
         }
     }
@@ -283,7 +283,7 @@ public sealed class LocalSnapshotRepository : PidRepository<LocalMember>, ILocal
             // The same conditions as GetContainerCount, with the added requirement that the folder
             // already has a Luid.
             var sql = "SELECT COUNT(Id) FROM LocalMember WHERE IsCrypt = 1 AND IsFolder AND Luid NOT NULL AND EncryptedName LIKE " + _containerNamePattern +
-                      "AND LENGTH(EncryptedName) = " + (Crypt.Constants.HDCRYPT_RAND_TL_DIR_NAME_SIZE - 1);
+                      "AND LENGTH(EncryptedName) = " + (global::Crypt.Constants.HDCRYPT_RAND_TL_DIR_NAME_SIZE - 1);
             return c.ExecuteScalar<int>(sql);
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using Common.Constants;
 using Common.DB.Models;
 using Common.Enumerations;
 using Common.Extensions;

@@ -94,7 +94,7 @@ namespace Core.Services
             {
                 var message = $"Downloaded another amount of bytes, then requested: Downloaded => {downloaded} bytes, expected => {chunkSize} bytes";
                 _logger.Warn(message);
-                throw new DownloadFileFailedException(message, OperationExecutionError.IncompletelyTransferredFileFromRemote);
+                throw new DownloadFileFailedException(message, OperationExecutionError.DownloadFileException);
             }
         }
 
@@ -185,13 +185,13 @@ namespace Core.Services
             {
                 string message = "Failed to write into file " + existingFilePath;
                 _logger.Info(message, ex);
-                throw new DownloadFileFailedException(message,ex,OperationExecutionError.IncompletelyTransferredFileFromRemote);
+                throw new DownloadFileFailedException(message,ex,OperationExecutionError.DownloadFileException);
             }
             catch (Exception ex)
             {
                 string message = "Failed to write into file " + existingFilePath;
                 _logger.Info(message, ex);
-                throw new DownloadFileFailedException(message,ex,OperationExecutionError.IncompletelyTransferredFileFromRemote);
+                throw new DownloadFileFailedException(message,ex,OperationExecutionError.DownloadFileException);
             }
         }
 
@@ -298,14 +298,14 @@ namespace Core.Services
                 {
                     string message = $"DownloadChunk: Failed to download data block at {_curPosition}, pid or path {_fileIdentifier}";
                     this._logger.Warn(message, ex);
-                    throw new DownloadFileFailedException(message, ex, OperationExecutionError.IncompletelyTransferredFileFromRemote);
+                    throw new DownloadFileFailedException(message, ex, OperationExecutionError.DownloadFileException);
                 }
             }
 
             // Reached only after every attempt ended in a retryable web error.
             var finalExceptionMessage = $"DownloadChunk: Exceeded try count for dowloading block at {this._curPosition}, pid or path {this._fileIdentifier}";
             this._logger.Info(finalExceptionMessage);
-            throw new DownloadFileFailedException(finalExceptionMessage, OperationExecutionError.IncompletelyTransferredFileFromRemote);
+            throw new DownloadFileFailedException(finalExceptionMessage, OperationExecutionError.DownloadFileException);
         }
 
         private static Exception ExtractSocketException(IOException ioException)

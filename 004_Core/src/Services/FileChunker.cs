@@ -79,7 +79,7 @@ namespace Core.Services
             catch (Exception e)
             {
                 _logger.Info("Failed to read from uploading file {0}", existingFilePath, e);
-                throw new UploadFileFailedException(e, OperationExecutionError.FileReadFailed);
+                throw new UploadFileFailedException(e, OperationExecutionError.Unreadable);
             }
 
             // A short read means the file shrank since fileSize was taken, so the upload is
@@ -87,7 +87,7 @@ namespace Core.Services
             if (actualReadSize != chunk.Length)
             {
                 _logger.Info($"Read {actualReadSize} but expected {chunk.Length}. Stop uploading. Throw UploadFileFailedException");
-                throw new UploadFileFailedException(new IOException(), OperationExecutionError.FileReadFailed);
+                throw new UploadFileFailedException(new IOException(), OperationExecutionError.Unreadable);
             }
         }
     }

@@ -4,10 +4,8 @@ using Common.DB.Models;
 using Common.DB.Models.BaseModels;
 using Core.Crypt;
 using Core.Extensions;
-using Core.Sync.JobExecutors;
 using Core.Utils;
 using Core.Utils.EventManagement;
-using Core.WhiteListMode;
 
 namespace Core.Sync
 {

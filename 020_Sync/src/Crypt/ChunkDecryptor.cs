@@ -5,7 +5,6 @@ using Common.Constants;
 using Common.Helper;
 using Common.Services;
 using Crypt;
-using Sync.Synchronization.HttpOperations;
 
 namespace Sync.Crypt
 {

@@ -1,5 +1,4 @@
 using Sync.Persistence;
-using Sync.Rules;
 using Sync.Services;
 
 namespace Sync.Crypt

@@ -3,7 +3,6 @@ using Core.Crypt;
 using Core.Utils;
 using Crypt;
 using Sync.SyncEngine;
-using Sync.SyncEngine.Services.Downloads;
 using System;
 using Common.DB.Models;
 using Common.DB.Models.BaseModels;

@@ -40,30 +40,14 @@ using Core.Sync;
 using Core.SystemIntegration;
 using Core.Utils;
 using MultifolderFeature.Common.ProcessInformation;
-using Sync.Events;
 using Sync.IPC;
-using Sync.Lifecycle;
-using Sync.Multifolder;
-using Sync.Operations;
-using Sync.Operations.Decorators;
 using Sync.Persistence;
 using Sync.Persistence.SDSManagement;
 using Sync.Services;
-using Sync.Services.ClusterChanges.Detection;
-using Sync.Services.Decorators;
-using Sync.Services.HashGeneration;
-using Sync.Services.Http;
-using Sync.Services.GalvelioLiveAccount;
-using Sync.Services.Snapshot;
 using Sync.SyncEngine;
-using Sync.SyncEngine.Data.Changes;
-using Sync.SyncEngine.Operations;
 using Sync.SyncLifetime;
 using Sync.Synchronization;
-using Sync.Synchronization.Local.Operations;
-using Sync.Synchronization.Operations;
 using Sync.Synchronization.SyncEngine;
-using Websocket.Client.MessageWrapper.Messages;
 
 namespace Sync.Infrastructure
 {

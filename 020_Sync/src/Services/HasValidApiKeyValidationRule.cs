@@ -3,7 +3,6 @@ using Common.Enumerations;
 using Core.Crypt;
 using Core.Services;
 using Sync.Crypt;
-using File = Crypt.File;
 
 namespace Sync.Services
 {
@@ -57,7 +56,7 @@ namespace Sync.Services
             // Any exception while decrypting is treated as an invalid key.
             try
             {
-                _contentKeyEncryptor.Decrypt((File) _apiMember.KeyFile, parentKey, _apiMember.LocalName);
+                _contentKeyEncryptor.Decrypt(_apiMember.KeyFile, parentKey, _apiMember.LocalName);
                 return true;
             }
             catch

@@ -3,7 +3,6 @@ using Common.Enumerations;
 using Core.Crypt;
 using Core.Services;
 using Crypt;
-using File = Crypt.File;
 using IContainerKeyEncryptor = Crypt.IContainerKeyEncryptor;
 
 namespace Sync.Services

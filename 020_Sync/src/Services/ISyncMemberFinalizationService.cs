@@ -1,7 +1,6 @@
 using Common.DB.Models;
 using Core.Contracts;
 using Sync.Synchronization;
-using Sync.Persistence.Extensions;
 using Sync.Persistence;
 
 namespace Sync.Services;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Common;
 using Common.Adapter;
 using Core.Services;
-using Sync.Models;
 using Sync.Persistence;
 
 namespace Sync.Services

@@ -4,7 +4,6 @@ using Common.DB.Models;
 using Core.Services;
 using Microsoft.Extensions.Logging;
 using Sync.Persistence;
-using Sync.SyncSteps;
 using Sync.SyncTemplates;
 using System.Threading;
 

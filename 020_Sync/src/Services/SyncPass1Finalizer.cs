@@ -5,7 +5,6 @@ using Sync.Persistence;
 using Sync.Services.SyncWorkerService;
 using Sync.Synchronization;
 using Sync.SyncEngine;
-using Sync.SyncSteps;
 using System.Linq;
 using InsufficientStorageException = Core.API.InsufficientStorageException;
 using WebException = System.Net.WebException;

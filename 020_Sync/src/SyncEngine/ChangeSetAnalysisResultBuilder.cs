@@ -1,6 +1,5 @@
 using System.Threading;
 using Core.Logging;
-using Functions.SQLiteDB;
 using Sync.Synchronization.SyncEngine;
 
 namespace Sync.SyncEngine

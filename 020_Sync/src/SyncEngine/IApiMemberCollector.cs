@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using static Sync.SyncEngine.ApiMemberCollector;
 namespace Sync.SyncEngine;
 
 /// <summary>

@@ -1,12 +1,8 @@
 using Common.DB.Models;
 using Common.Log;
-using Sync.Actions;
-using Sync.ExceptionHandling.Rules;
-using Sync.Helpers.FilesystemWrapper;
 using Sync.Persistence;
 using System.Linq;
 using System.Threading.Tasks;
-using Sync.Persistence.Extensions;
 
 namespace Sync.SyncEngine
 {

@@ -1,7 +1,5 @@
 using Common.DB.Models;
 using Common.Enumerations;
-using Sync.Actions.Enumerations;
-using Sync.SyncEngine.ConflictHandling;
 using Sync.Synchronization.SyncEngine;
 using System.Threading.Tasks;
 

@@ -42,7 +42,7 @@ public class MasterConflictSolver : BaseConflictSolver, IMasterConflictSolver
 
 	private void RenameLocalMember(LocalMember localMember, string conflictName, string path)
 	{
-		ISyncStrategy syncStrategy = _syncStrategyFactory.GetMasterUpdateLocalMemberStrategy(localMember, path);
+		IMasterUpdateLocalMemberStrategy syncStrategy = _syncStrategyFactory.GetMasterUpdateLocalMemberStrategy(localMember, path);
 
 		syncStrategy.Rename(localMember, conflictName);
 	}

@@ -4,7 +4,6 @@ using System.Threading;
 using AutoMapper;
 using Common.DB.Models;
 using Sync.Services;
-using Sync.Synchronization.None;
 using static Core.Synchronization.ISyncRunningLocker;
 using Sync.Persistence;
 

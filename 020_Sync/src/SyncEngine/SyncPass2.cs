@@ -7,7 +7,6 @@ using Common.Logging;
 using Core;
 using Core.Logging;
 using Core.Utils;
-using Functions.SQLiteDB;
 using Sync.Persistence;
 using Sync.Services;
 using Sync.Services.SyncWorkerService;

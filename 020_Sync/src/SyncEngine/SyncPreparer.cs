@@ -5,8 +5,6 @@ using Common.Logging;
 using Core.Logging;
 using Core.Services;
 using Core.Sync;
-using Sync.Controller;
-using Sync.InvalidLocalSyncRootHandling;
 using Sync.Persistence;
 using Sync.Services;
 

@@ -10,10 +10,6 @@ using Sync.Synchronization.SyncEngine;
 
 namespace Sync.SyncEngine;
 
-public delegate void OnSyncRunCompleted();
-
-public delegate void OnSyncRunFailed(Exception e);
-
 public class SyncRun : ISyncRun
 {
     private readonly ICancellationTokenSourceFactory _cancellationTokenSourceFactory;

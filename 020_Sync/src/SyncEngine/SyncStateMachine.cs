@@ -7,8 +7,6 @@ using Sync.Synchronization.SyncEngine;
 
 namespace Sync.SyncEngine;
 
-public delegate void OnSyncStateChanged(SyncStateInformation oldState, SyncStateInformation nextState);
-
 public class SyncStateMachine : ISyncStateMachine
 {
     /// <summary>

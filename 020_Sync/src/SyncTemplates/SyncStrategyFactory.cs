@@ -73,7 +73,7 @@ namespace Sync.SyncTemplates
         {
             switch (_fileAndFolderTypeIdentifier.GetMemberType(localMember))
             {
-                case Core.Sync.MemberType.Container:
+                case Core.Sync.MemberType.CryptContainer:
                     return IoCContainer.Resolve<RenameMoveCryptContainerRemotelyStrategy>();
 
                 case Core.Sync.MemberType.CryptFolder:
@@ -113,7 +113,7 @@ namespace Sync.SyncTemplates
                 case Core.Sync.MemberType.CryptFolder:
                     return IoCContainer.Container.Resolve<RenameMoveCryptFolderLocalMemberStrategy>();
 
-                case Core.Sync.MemberType.Container:
+                case Core.Sync.MemberType.CryptContainer:
                     return IoCContainer.Container.Resolve<RenameMoveCryptContainerLocalMemberStrategy>();
 
                 default:
@@ -241,7 +241,7 @@ namespace Sync.SyncTemplates
                 case Core.Sync.MemberType.CryptFolder:
                     return IoCContainer.Container.Resolve<UpdateCryptFolderLocalMemberStrategy>();
 
-                case Core.Sync.MemberType.Container:
+                case Core.Sync.MemberType.CryptContainer:
                     // ContainerPath is set on the freshly resolved instance before it is returned,
                     // so the caller must use this returned object and not resolve a new one.
                     var containerStrategy = IoCContainer.Container.Resolve<UpdateCryptContainerLocalMemberStrategy>();
@@ -271,7 +271,7 @@ namespace Sync.SyncTemplates
                 case Core.Sync.MemberType.CryptFolder:
                     return IoCContainer.Container.Resolve<MasterUpdateCryptFolderLocalMemberStrategy>();
 
-                case Core.Sync.MemberType.Container:
+                case Core.Sync.MemberType.CryptContainer:
                     // The container path has to be set before the strategy runs, just as in the
                     // non-master update.
                     var containerStrategy = IoCContainer.Container.Resolve<MasterUpdateCryptContainerLocalMemberStrategy>();

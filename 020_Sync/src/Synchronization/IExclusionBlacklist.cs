@@ -1,7 +1,4 @@
-using DB.Models;
-using InternalServerMessagesHandler;
 using NLog;
-using briviTec.Sdk;
 using Sync.Synchronization.Crypt;
 using Common;
 using Common.Infrastructure;

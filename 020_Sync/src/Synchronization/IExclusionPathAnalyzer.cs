@@ -1,7 +1,5 @@
 using Common;
 using Common.Infrastructure;
-using briviTec.Sdk;
-using UICommon.Services;
 
 namespace Sync.Synchronization
 {

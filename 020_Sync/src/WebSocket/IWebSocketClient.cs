@@ -1,6 +1,5 @@
 using AutoMapper;
 using Newtonsoft.Json;
-using briviTec.Sdk;
 using Sync.Synchronization;
 using System;
 using System.Collections.Generic;
@@ -8,7 +7,6 @@ using System.Runtime.CompilerServices;
 using WebSocket4Net;
 using CoreCommon = Core.Common;
 using Core.Common;
-using UICommon.Services;
 
 namespace Sync.WebSocket
 {

@@ -3,7 +3,6 @@ namespace WpdNet.Lib.Services
     using System;
     using System.Linq;
     using WpdNet.Lib.Model;
-    using WpdNet.Lib.Services.Interfaces;
 
     /// <summary>
     /// Matches a portable device to the USB disk drive behind it, so its serial number and drive

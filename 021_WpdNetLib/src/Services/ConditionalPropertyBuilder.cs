@@ -5,7 +5,6 @@ namespace WpdNet.Lib.Services
     using WpdNet.Lib.Misc;
     using WpdNet.Lib.Model;
     using WpdNet.Lib.Model.Properties;
-    using WpdNet.Lib.Services.Interfaces;
 
     public class ConditionalPropertyBuilder : IConditionalPropertyBuilder
     {

@@ -3,7 +3,6 @@ namespace WpdNet.Lib.Services
     using System;
     using System.Globalization;
     using System.Linq;
-    using WpdNet.Lib.Services.Interfaces;
 
     public class DateTimeParser : IDateTimeParser
     {

@@ -6,7 +6,6 @@ namespace WpdNet.Lib.Services
     using WpdNet.Lib.Exception;
     using WpdNet.Lib.Misc;
     using WpdNet.Lib.Model;
-    using WpdNet.Lib.Services.Interfaces;
 
     public class DeviceConnector : IDeviceConnector
     {

@@ -3,7 +3,6 @@ namespace WpdNet.Lib.Services
     using PortableDeviceApiLib;
     using WpdNet.Lib.Misc;
     using WpdNet.Lib.Model;
-    using WpdNet.Lib.Services.Interfaces;
 
     /// <summary>
     /// Thin wrappers over the WPD COM calls; each returns the out value and lets COM exceptions

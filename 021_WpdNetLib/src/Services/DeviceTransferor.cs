@@ -8,7 +8,6 @@ namespace WpdNet.Lib.Services
     using ComTypes = System.Runtime.InteropServices.ComTypes;
     using WpdNet.Lib.Exception;
     using WpdNet.Lib.Model;
-    using WpdNet.Lib.Services.Interfaces;
 
     /// <summary>
     /// Copies one device object to a file in chunks of BufferSize bytes.
@@ -93,8 +92,13 @@ namespace WpdNet.Lib.Services
         private static void ReleaseAll(IStream wpdStream, ComTypes.IStream sourceStream, System.IO.Stream targetStream)
         {
             targetStream.Close();
-            Marshal.ReleaseComObject(sourceStream);
-            Marshal.ReleaseComObject(wpdStream);
+            // Only a COM object holds a reference to release; ReleaseComObject throws for any
+            // other object, and always where there is no COM (Linux).
+            if (Marshal.IsComObject(sourceStream))
+            {
+                Marshal.ReleaseComObject(sourceStream);
+                Marshal.ReleaseComObject(wpdStream);
+            }
         }
     }
 }

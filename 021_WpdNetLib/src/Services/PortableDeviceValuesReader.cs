@@ -3,7 +3,6 @@ namespace WpdNet.Lib.Services
     using System;
     using PortableDeviceApiLib;
     using WpdNet.Lib.Model.Properties.Base;
-    using WpdNet.Lib.Services.Interfaces;
 
     /// <summary>
     /// Reads typed values from a WPD value set; a missing key or wrong type makes the COM call

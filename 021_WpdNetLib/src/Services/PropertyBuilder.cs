@@ -7,7 +7,6 @@ namespace WpdNet.Lib.Services
     using WpdNet.Lib.Model.Properties;
     using WpdNet.Lib.Model.Properties.Base;
     using WpdNet.Lib.Model.Properties.Device;
-    using WpdNet.Lib.Services.Interfaces;
 
     public class PropertyBuilder : IPropertyBuilder
     {

@@ -14,7 +14,7 @@ namespace WpdNet.Lib.Services
         public object SerialNumber { get; set; }
     }
 
-    public class Win32DiskDriveSearcher : WpdNet.Lib.Services.Interfaces.IWin32DiskDriveSearcher
+    public class Win32DiskDriveSearcher : IWin32DiskDriveSearcher
     {
         /// <summary>
         /// Lazy: the WMI query runs when enumeration starts, and each disk is read as the caller

@@ -7,7 +7,6 @@ namespace WpdNet.Lib.Services
     using WpdNet.Lib.Exception;
     using WpdNet.Lib.Model;
     using WpdNet.Lib.Model.Properties;
-    using WpdNet.Lib.Services.Interfaces;
 
     public class WpdContentLoader : IWpdContentLoader
     {

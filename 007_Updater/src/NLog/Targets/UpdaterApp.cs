@@ -229,9 +229,9 @@ namespace Updater.App.Services
     using System;
     using System.Text.RegularExpressions;
     using Models;
-    using Updater.App.Enumerations;
-    using Updater.Common.Logging;
-    using Updater.Common.Services;
+    using global::Updater.App.Enumerations;
+    using global::Updater.Common.Logging;
+    using global::Updater.Common.Services;
 
     public class AppConfigHandler : IAppConfigHandler
     {
@@ -320,7 +320,7 @@ namespace Updater.App.Services
 namespace Updater.App.Services
 {
     using Models;
-    using Updater.Common.Services;
+    using global::Updater.Common.Services;
 
     /// <summary>
     /// Returns fixed values and accepts every config, including null, so no validation applies when
@@ -356,8 +356,8 @@ namespace Updater.App.Services
 namespace Updater.App.Services
 {
     using System;
-    using Updater.Common.Interfaces;
-    using Updater.Common.Logging;
+    using global::Updater.Common.Interfaces;
+    using global::Updater.Common.Logging;
 
     public class AppController : IAppController
     {
@@ -407,8 +407,8 @@ namespace Updater.App.Services
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Updater.App.Enumerations;
-    using Updater.Common.Adapter;
+    using global::Updater.App.Enumerations;
+    using global::Updater.Common.Adapter;
 
     public class ArgumentHandler : IArgumentHandler
     {
@@ -465,9 +465,9 @@ namespace Updater.App.Services
     using System;
     using System.Net;
     using System.Reflection;
-    using Updater.App.Adapter;
-    using Updater.Common.Adapter;
-    using Updater.Common.Interfaces;
+    using global::Updater.App.Adapter;
+    using global::Updater.Common.Adapter;
+    using global::Updater.Common.Interfaces;
 
     public class BootStrapper : IBootStrapper
     {
@@ -521,7 +521,7 @@ namespace Updater.App.Services
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Updater.App.Adapter.CurrentThread;
+    using global::Updater.App.Adapter.CurrentThread;
 
     /// <summary>
     /// Immutable key/text pair; both values are fixed at construction.

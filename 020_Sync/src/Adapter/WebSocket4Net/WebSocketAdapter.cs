@@ -9,9 +9,9 @@ namespace Sync.Adapter.WebSocket4Net;
 /// </summary>
 public class WebSocketAdapter : IWebSocket
 {
-    private readonly WebSocket _webSocket;
+    private readonly global::WebSocket4Net.WebSocket _webSocket;
 
-    public WebSocketAdapter(WebSocket webSocket)
+    public WebSocketAdapter(global::WebSocket4Net.WebSocket webSocket)
     {
         _webSocket = webSocket;
     }

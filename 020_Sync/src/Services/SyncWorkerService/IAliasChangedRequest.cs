@@ -1,4 +1,3 @@
-using Sync.AccountSwitch;
 
 namespace Sync.Services.SyncWorkerService;
 

@@ -4,7 +4,6 @@ using Core.Enums;
 using Core.Sql;
 using Sync.Synchronization;
 using Sync.Persistence;
-using Sync.Persistence.Extensions;
 
 namespace Sync.Services.SyncWorkerService;
 

@@ -6,7 +6,6 @@ using Core.API;
 using Core.Crypt;
 using Crypt;
 using Sync.Crypt;
-using Sync.Interfaces;
 using Sync.Persistence;
 using Sync.SyncEngine;
 using AutoMapper;

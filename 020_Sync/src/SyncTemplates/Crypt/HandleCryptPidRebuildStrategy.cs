@@ -2,7 +2,6 @@ using Common.DB.Models;
 using Core.API;
 using Core.Crypt;
 using Sync.Crypt;
-using Sync.Interfaces;
 using Sync.Persistence;
 using Sync.Persistence.DataTransferObjects;
 using Sync.Synchronization;

@@ -8,7 +8,6 @@ using Core.Common;
 using Core.Common.CustomExceptions;
 using Core.Common.Extensions;
 using Crypt;
-using briviTec.Sdk;
 using Sync.Persistence;
 using Sync.Persistence.DataTransferObjects;
 using Sync.Synchronization;

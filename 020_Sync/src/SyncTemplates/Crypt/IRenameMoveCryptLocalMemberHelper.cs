@@ -8,7 +8,6 @@ using Core.Api;
 using Core.Common.Extensions;
 using Crypt;
 using NLog;
-using briviTec.Sdk;
 using Sync.Synchronization.Crypt;
 using Core.Common;
 using Sync.Synchronization;

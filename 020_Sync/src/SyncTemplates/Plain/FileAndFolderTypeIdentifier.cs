@@ -36,7 +36,7 @@ namespace Sync.SyncTemplates.Plain
         {
             if (!_userKeyManager.HasUserKey)
             {
-                return FolderType.Plain;
+                return FolderType.PlainFolder;
             }
 
             var isCrypt = localMember.IsCrypt;
@@ -45,20 +45,20 @@ namespace Sync.SyncTemplates.Plain
             var isMovedContainer = _localContainerIni.ContainsValidIni(localPath);
 
             // A crypt parent takes precedence over the member's own flag and any container ini, so
-            // anything inside a crypt folder is reported as ChildOfCrypt.
+            // anything inside a crypt folder is reported as CryptFolder.
             if (isParentCrypt)
             {
-                return FolderType.ChildOfCrypt;
+                return FolderType.CryptFolder;
             }
 
             // A folder carrying a valid container ini counts as crypt only when it was recorded as
             // moved and is not judged to be a copy.
             if (isCrypt || (isMovedContainer && IsMovedContainer(localPath) && !IsCopiedContainer(localPath)))
             {
-                return FolderType.Crypt;
+                return FolderType.CryptContainer;
             }
 
-            return FolderType.Plain;
+            return FolderType.PlainFolder;
         }
 
         /// <summary>
@@ -100,29 +100,29 @@ namespace Sync.SyncTemplates.Plain
         }
 
         /// <summary>
-        /// A file is AES when it is flagged crypt itself or when its direct parent is crypt; the
+        /// A file is CryptFile when it is flagged crypt itself or when its direct parent is crypt; the
         /// parent lookup is assumed to return a member.
         /// </summary>
         public FileType GetFileType(LocalMember localMember)
         {
             if (localMember.IsCrypt)
             {
-                return FileType.Aes;
+                return FileType.CryptFile;
             }
 
             if (localMember.ParentId.HasValue)
             {
                 if (_syncDataStore.FindLocalById(localMember.ParentId.Value).IsCrypt)
                 {
-                    return FileType.Aes;
+                    return FileType.CryptFile;
                 }
             }
 
-            return FileType.Plain;
+            return FileType.PlainFile;
         }
 
         /// <summary>
-        /// Only a crypt folder needs its parent: it becomes AesFolderUnderAesFolder when the parent
+        /// Only a crypt folder needs its parent: it becomes CryptFolder when the parent
         /// is crypt too, and a crypt folder must therefore have a ParentId.
         /// </summary>
         public MemberType GetMemberType(IReadonlyLocalMember localMember)
@@ -134,7 +134,7 @@ namespace Sync.SyncTemplates.Plain
 
             if (localMember.IsFile)
             {
-                return localMember.IsCrypt ? MemberType.AesFile : MemberType.PlainFile;
+                return localMember.IsCrypt ? MemberType.CryptFile : MemberType.PlainFile;
             }
 
             if (!localMember.IsCrypt)
@@ -142,7 +142,7 @@ namespace Sync.SyncTemplates.Plain
                 return MemberType.PlainFolder;
             }
 
-            return !_syncDataStore.FindLocalById(localMember.ParentId.Value).IsCrypt ? MemberType.AesFolder : MemberType.AesFolderUnderAesFolder;
+            return !_syncDataStore.FindLocalById(localMember.ParentId.Value).IsCrypt ? MemberType.CryptContainer : MemberType.CryptFolder;
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using Common;
 using Common.DB.Models;
-using briviTec.Sdk;
 using System.Threading.Tasks;
 
 namespace Sync.SyncTemplates.Plain

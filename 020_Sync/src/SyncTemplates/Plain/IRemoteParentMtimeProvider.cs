@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using briviTec.Sdk;
 using System.Threading.Tasks;
 
 namespace Sync.SyncTemplates.Plain

@@ -4,7 +4,6 @@ using Common.Logging;
 using Sync.Persistence;
 using Sync.Persistence.DataTransferObjects;
 using Sync.Synchronization;
-using Sync.Synchronization.IndividualComparison;
 
 namespace Sync.SyncTemplates.Plain;
 

@@ -8,7 +8,6 @@ using Common.Logging;
 using Core.API;
 using Core.API.Concurrency;
 using Core.Services;
-using Sync.Concurrency;
 using Sync.Services;
 
 namespace Sync.SyncTemplates.Plain;

@@ -56,6 +56,17 @@ namespace Updater.Common.Services
     {
       get
       {
+        // The setting PRIRINOR_UPDATE_URL (environment) points every channel at a channel served
+        // on this machine, e.g. file:///srv/channel/ or http://localhost:8080/.
+        string localChannelUrl = Environment.GetEnvironmentVariable("PRIRINOR_UPDATE_URL");
+        if (!string.IsNullOrEmpty(localChannelUrl))
+        {
+          return new Dictionary<ChannelType, string>
+          {
+            { ChannelType.production, localChannelUrl }, { ChannelType.test, localChannelUrl }, { ChannelType.dev, localChannelUrl }
+          };
+        }
+
         return new Dictionary<ChannelType, string>
         {
           { ChannelType.production, "https://partnerfiles.example/pririnor/windows/update/live/" },

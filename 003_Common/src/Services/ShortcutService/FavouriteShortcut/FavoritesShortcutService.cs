@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Common.Services.ShortcutService.ShortcutInformation;
+
+namespace Common.Services.ShortcutService.FavouriteShortcut
+{
+    /// <summary>
+    /// Before Windows 10: the folders appear as shell links in the user's Links (Favourites)
+    /// folder, written through the WScript.Shell COM object (Windows only).
+    /// </summary>
+    public class FavoritesShortcutService : IShortcutService
+    {
+        private readonly IShortcutDeletionInformationService _shortcutDeletionInformationService;
+
+        public FavoritesShortcutService(IShortcutDeletionInformationService shortcutDeletionInformationService)
+        {
+            _shortcutDeletionInformationService = shortcutDeletionInformationService;
+        }
+
+        private static string LinksFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Links");
+
+        public void Create(List<ShortcutCreationInformation> shortcutCreationInformation)
+        {
+            var shellType = Type.GetTypeFromProgID("WScript.Shell") ?? throw new PlatformNotSupportedException("WScript.Shell is not available.");
+            dynamic shell = Activator.CreateInstance(shellType);
+            foreach (var info in shortcutCreationInformation)
+            {
+                dynamic link = shell.CreateShortcut(LinkPath(info.LinkName));
+                link.TargetPath = info.TargetFolderPath;
+                link.IconLocation = info.IconPath + ",0";
+                link.Save();
+            }
+        }
+
+        public void Update(List<ShortcutCreationInformation> shortcutCreationInformations) => Create(shortcutCreationInformations);
+
+        public void UpdateIfExists(List<ShortcutCreationInformation> shortcutCreationInformations)
+        {
+            var existing = shortcutCreationInformations.Where(info => File.Exists(LinkPath(info.LinkName))).ToList();
+            if (existing.Any())
+            {
+                Create(existing);
+            }
+        }
+
+        public void Delete()
+        {
+            foreach (var info in _shortcutDeletionInformationService.GetShortcutDeletionInformation())
+            {
+                File.Delete(LinkPath(info.LinkName));
+            }
+        }
+
+        private static string LinkPath(string linkName) => Path.Combine(LinksFolder, linkName);
+    }
+}

@@ -1,0 +1,26 @@
+using System.Runtime.Serialization;
+
+namespace Core.API;
+
+/// <summary>
+/// Reply of /meta: the fields GetMetadata asks for. Name and Path come URL-encoded; times are Unix
+/// seconds.
+/// </summary>
+[DataContract]
+public class GetMetadataResponse
+{
+    [DataMember(Name = "id")] public string Id { get; set; }
+    [DataMember(Name = "name")] public string Name { get; set; }
+    [DataMember(Name = "parent_id")] public string ParentPid { get; set; }
+    [DataMember(Name = "ctime")] public long CreationTime { get; set; }
+    [DataMember(Name = "mtime")] public long ModificationTime { get; set; }
+    [DataMember(Name = "size")] public long Size { get; set; }
+    [DataMember(Name = "type")] public string Type { get; set; }
+    [DataMember(Name = "path")] public string Path { get; set; }
+    [DataMember(Name = "readable")] public bool Readable { get; set; }
+    [DataMember(Name = "writable")] public bool Writable { get; set; }
+    [DataMember(Name = "mhash")] public string Mhash { get; set; }
+    [DataMember(Name = "chash")] public string Chash { get; set; }
+    [DataMember(Name = "nhash")] public string Nhash { get; set; }
+    [DataMember(Name = "mohash")] public string Mohash { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace Updater.App.Adapter
+{
+    public interface IThread
+    {
+        void Sleep(int millisecondsTimeout);
+    }
+}
