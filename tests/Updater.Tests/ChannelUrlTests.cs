@@ -7,9 +7,12 @@ using Updater.Common.Services.ChannelConfigHandler;
 using Updater.Common.Services.ChannelUriSelector;
 using Xunit;
 
+// One test at a time: two tests set the process-wide PRIRINOR_UPDATE_URL, and a parallel run once
+// ended in a native crash (SIGSEGV) of Mono 6.8.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Updater.Tests
 {
-    [Collection("PRIRINOR_UPDATE_URL")] // tests that set the local channel setting run one at a time
     public class ChannelUrlTests
     {
         private static ChannelUrlSelector Selector(string channelFileText)

@@ -15,7 +15,6 @@ using Xunit;
 
 namespace Updater.Tests
 {
-    [Collection("PRIRINOR_UPDATE_URL")] // tests that set the local channel setting run one at a time
     public class MaintenanceServiceTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());

@@ -1,4 +1,4 @@
-using App.Core.BackupAndRestore.Common.Adapter;
+using Common.Adapter;
 
 namespace App.Core.BackupAndRestore;
 

@@ -1,3 +1,4 @@
+using Core.BackupAndRestore;
 using App.Core.BackupAndRestore.Downloading;
 using Common.Extensions;
 using Common.Logging;

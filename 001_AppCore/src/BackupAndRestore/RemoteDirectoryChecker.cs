@@ -1,3 +1,4 @@
+using Core.BackupAndRestore;
 using Core.API;
 using System.Net;
 using System.Threading.Tasks;

@@ -7,7 +7,7 @@ using Common.UserManagement;
 using Core.IPC;
 using System;
 using System.Threading.Tasks;
-using static App.Core.Services.TeamFolderSyncSetupErrorRepository;
+using App.Core.Services.TeamFolderSyncSetupErrorRepository;
 
 namespace App.Core.Services;
 

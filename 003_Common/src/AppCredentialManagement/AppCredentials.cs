@@ -67,7 +67,11 @@ namespace Common.AppCredentialManagement
                 }
 
                 var protectedSecret = _secretProtector.Protect(_secretGenerator.NewAppSecret());
-                _repository.Save(_appCredentialFactory.Create(name, name, _secretEncoder.Encode(protectedSecret)));
+                // A secret that was not stored would leave the data encrypted with it unreadable.
+                if (!_repository.Save(_appCredentialFactory.Create(name, name, _secretEncoder.Encode(protectedSecret))))
+                {
+                    throw new System.InvalidOperationException($"The credential {name} could not be stored.");
+                }
                 return protectedSecret;
             }
         }

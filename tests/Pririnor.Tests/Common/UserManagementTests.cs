@@ -1,4 +1,5 @@
 using System.Text;
+using Common.AppCredentialManagement;
 using Common.DB.Encryption;
 using Common.DB.Models;
 using Common.Enumerations;
@@ -72,5 +73,43 @@ public class UserManagementTests
         cache.SetCurrentUser(new InMemoryUser { Account = "other" });
         Assert.True(cache.TryGetCurrentUser(out var current));
         Assert.Equal("other", current.Account);
+    }
+    [Fact]
+    public void The_user_db_secrets_are_made_once_and_kept_protected_in_the_credential_store()
+    {
+        var store = new Dictionary<string, IAppCredential>();
+        var repository = Fake.Of<IAppCredentialRepository>(new Dictionary<string, object>
+        {
+            ["FindByName"] = (Func<string, IReadOnlyList<IAppCredential>>)(name => store.TryGetValue(name, out var c) ? new[] { c } : Array.Empty<IAppCredential>()),
+            ["Save"] = (Func<IAppCredential, bool>)(c => (store[c.Name] = c) != null)
+        });
+        var protector = Fake.Of<IAppSecretProtector>(new Dictionary<string, object>
+        {
+            ["Protect"] = (Func<byte[], byte[]>)(b => b.Select(x => (byte)(x ^ 0x5A)).ToArray()),
+            ["Unprotect"] = (Func<byte[], byte[]>)(b => b.Select(x => (byte)(x ^ 0x5A)).ToArray())
+        });
+        var config = Fake.Of<IAppCredentialManagementConfig>(new Dictionary<string, object>
+        {
+            ["UserDbPasswordCredentialName"] = "App.UserDbPassword", ["UserDbSaltCredentialName"] = "App.UserDbSalt", ["ProxyCredentialsName"] = "App.Proxy"
+        });
+        var credentials = new AppCredentials(repository, new AppCredentialFactory(), config, new AppSecretGenerator(), new Base64AppSecretEncoder(), protector);
+
+        var password = credentials.UserDbPassword;
+        Assert.Equal(password, credentials.UserDbPassword);
+        Assert.NotEqual(password, credentials.UserDbSalt);
+        Assert.Equal(32, protector.Unprotect(password).Length);
+        Assert.Equal(Convert.ToBase64String(password), store["App.UserDbPassword"].EncodedSecret);
+
+        Assert.Equal((string.Empty, string.Empty), (credentials.GetProxyUsername(), credentials.GetProxyPassword()));
+        credentials.SetProxyCredentials("proxy-user", "pässword");
+        Assert.Equal(("proxy-user", "pässword"), (credentials.GetProxyUsername(), credentials.GetProxyPassword()));
+        Assert.DoesNotContain("pässword", store["App.Proxy"].EncodedSecret);
+
+        var failing = Fake.Of<IAppCredentialRepository>(new Dictionary<string, object>
+        {
+            ["FindByName"] = (Func<string, IReadOnlyList<IAppCredential>>)(_ => Array.Empty<IAppCredential>())
+        });
+        Assert.Throws<InvalidOperationException>(() =>
+            new AppCredentials(failing, new AppCredentialFactory(), config, new AppSecretGenerator(), new Base64AppSecretEncoder(), protector).UserDbSalt);
     }
 }

@@ -1,3 +1,4 @@
+using Common.DB.Models.BaseModels;
 using Common.DB.Entities;
 using Common.Enumerations;
 using Common.Extensions;

@@ -1,3 +1,4 @@
+using Common.DB.Models;
 namespace App.Core.Migrations.PrefixLuidWithDriveLetterMigrationStep
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Common.DB.Models;
 using System.Security.Cryptography;
 using Common.DB.Encryption;
 using Common.Services.AppCredentialCorruptionHandler;

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Runtime.InteropServices;
 using System.Security;
 using Meziantou.Framework.Win32;
 
@@ -76,11 +75,6 @@ namespace Common.AppCredentialManagement.Adapter
             {
                 LastError = e.NativeErrorCode;
                 return false;
-            }
-            catch (DllNotFoundException)
-            {
-                LastError = Marshal.GetLastPInvokeError();
-                throw new PlatformNotSupportedException("The Windows Credential Manager is not available on this system.");
             }
         }
 

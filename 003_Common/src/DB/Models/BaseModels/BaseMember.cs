@@ -4,9 +4,9 @@ using SQLite;
 namespace Common.DB.Models.BaseModels
 {
     /// <summary>
-    /// Fields shared by the local, cloud and API members. A member is identified by its type, row
-    /// Id and server Pid; members sort by name, then Id. Whether it has a parent depends on how
-    /// the derived member links to it.
+    /// Fields shared by the local, cloud and API members. A member is identified by its type and
+    /// row Id; one not stored yet (Id 0) by its server Pid, or without one only by itself. Members
+    /// sort by name, then Id. Whether it has a parent depends on how the derived member links to it.
     /// </summary>
     public abstract class BaseMember : BasePidModel, IReadonlyBaseMember, ICloneable, IComparable<BaseMember>, IEquatable<BaseMember>
     {
@@ -48,7 +48,17 @@ namespace Common.DB.Models.BaseModels
 
         public bool Equals(BaseMember other)
         {
-            return other != null && other.GetType() == GetType() && other.Id == Id && string.Equals(other.Pid, Pid);
+            if (ReferenceEquals(this, other))
+            {
+                return true;
+            }
+
+            if (other == null || other.GetType() != GetType())
+            {
+                return false;
+            }
+
+            return Id != 0 || other.Id != 0 ? Id == other.Id : Pid != null && Pid == other.Pid;
         }
 
         public override bool Equals(object other)
@@ -58,7 +68,9 @@ namespace Common.DB.Models.BaseModels
 
         public override int GetHashCode()
         {
-            return HashCode.Combine(GetType(), Id, Pid);
+            return Id != 0 ? HashCode.Combine(GetType(), Id)
+                : Pid != null ? HashCode.Combine(GetType(), Pid)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         }
 
         public override string ToString()

@@ -1,6 +1,6 @@
 using App.Core.BackupAndRestore.Calendars.Android.V0;
 using App.Core.BackupAndRestore.Calendars.Common;
-using App.Core.Common.Adapter;
+using Common.Adapter;
 
 namespace App.Core.BackupAndRestore.CalendarDeserializer.Android.V0
 {

@@ -1,0 +1,6 @@
+namespace Windows.Common.Adapter.Clipboard;
+
+public interface IClipboard
+{
+    void SetText(string text);
+}

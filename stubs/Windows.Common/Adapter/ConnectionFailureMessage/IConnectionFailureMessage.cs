@@ -1,0 +1,9 @@
+namespace Windows.Common.Adapter.ConnectionFailureMessage;
+
+/// <summary>
+/// Tells the user that the connection to the sync engine broke.
+/// </summary>
+public interface IConnectionFailureMessage
+{
+    void ShowMessage(string caption, string text);
+}

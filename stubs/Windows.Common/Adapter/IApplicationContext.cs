@@ -1,0 +1,11 @@
+namespace Windows.Common.Adapter;
+
+/// <summary>
+/// The context a message loop runs in; ExitThread ends that loop.
+/// </summary>
+public interface IApplicationContext
+{
+    event EventHandler ThreadExit;
+
+    void ExitThread();
+}

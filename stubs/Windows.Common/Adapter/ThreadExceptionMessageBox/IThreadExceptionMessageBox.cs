@@ -1,0 +1,10 @@
+namespace Windows.Common.Adapter.ThreadExceptionMessageBox;
+
+/// <summary>
+/// The dialog for an exception that escaped the message loop. It answers Ignore to go on with the
+/// app or Abort to quit it.
+/// </summary>
+public interface IThreadExceptionMessageBox
+{
+    DialogResult Show(Exception exception);
+}
