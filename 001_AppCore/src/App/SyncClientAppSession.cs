@@ -1,0 +1,63 @@
+using App.Core.CameraUpload;
+using App.Core.CrossAppIPC;
+using App.Core.HubCommunication.LifetimeManagement;
+using App.Core.Migrations;
+using Common.Logging;
+using Common.Services;
+using Common.Services.SettingsService;
+using Core.HTTP;
+
+namespace App.Core.App;
+
+/// <summary>
+/// Brings the app up in order: endpoints and HTTP settings first, then migrations before the
+/// settings they may change are loaded, then the host other instances call, and last the hub and
+/// UI. The session itself initializes once the UI connects (ConnectCommunicationWindow).
+/// </summary>
+public class SyncClientAppSession : ISyncClientAppSession
+{
+    private readonly IApiConfigurationProvider _apiConfigurationProvider;
+    private readonly ICameraUploadStateHolder _cameraUploadStateHolder;
+    private readonly ICrossAppCommunicationServer _crossAppCommunicationServer;
+    private readonly IHttpConfigurator _httpConfigurator;
+    private readonly ILogger _logger;
+    private readonly IMigrationExecutor _migrationExecutor;
+    private readonly ISettingsService _settingsService;
+    private readonly IUxConnectionsCoordinator _uxConnectionsCoordinator;
+
+    public SyncClientAppSession(IApiConfigurationProvider apiConfigurationProvider, IHttpConfigurator httpConfigurator,
+        IMigrationExecutor migrationExecutor, ISettingsService settingsService, ICameraUploadStateHolder cameraUploadStateHolder,
+        ICrossAppCommunicationServer crossAppCommunicationServer, IUxConnectionsCoordinator uxConnectionsCoordinator, ILogger logger)
+    {
+        _apiConfigurationProvider = apiConfigurationProvider;
+        _httpConfigurator = httpConfigurator;
+        _migrationExecutor = migrationExecutor;
+        _settingsService = settingsService;
+        _cameraUploadStateHolder = cameraUploadStateHolder;
+        _crossAppCommunicationServer = crossAppCommunicationServer;
+        _uxConnectionsCoordinator = uxConnectionsCoordinator;
+        _logger = logger;
+    }
+
+    public void Start(string[] args)
+    {
+        _logger.Info($"Start app session, arguments: {string.Join(" ", args)}");
+        _apiConfigurationProvider.Initialize();
+        _httpConfigurator.Configure();
+        _migrationExecutor.Execute();
+        _settingsService.Load();
+        // An autoplay start ("/autoplay <drive>") is taken up once the session has initialized.
+        _cameraUploadStateHolder.ApplicationArgs = args;
+        _crossAppCommunicationServer.CreateCrossAppHost();
+        // Not awaited: it runs on while the message loop runs, and ends the app itself on failure.
+        _ = _uxConnectionsCoordinator.StartUpAsync();
+    }
+
+    public void Stop()
+    {
+        _logger.Info("Stop app session");
+        _uxConnectionsCoordinator.DeRegisterUiExitedEvent();
+        _crossAppCommunicationServer.CloseCrossAppHost();
+        _crossAppCommunicationServer.Dispose();
+    }
+}

@@ -1,0 +1,15 @@
+using Common.Adapter;
+using System;
+using System.ComponentModel;
+
+namespace App.Core.BackupAndRestore
+{
+    public interface IAutomaticBackupScheduler
+    {
+        void Restart();
+        void Initialize();
+        void Uninitialize();
+        void Start();
+        void Stop();
+    }
+}

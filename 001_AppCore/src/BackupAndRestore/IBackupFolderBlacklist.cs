@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace App.Core.BackupAndRestore;
+
+public interface IBackupFolderBlacklist
+{
+    bool Contains(string expression);
+}

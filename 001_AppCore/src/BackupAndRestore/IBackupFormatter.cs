@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Common.Converters;
+
+namespace App.Core.BackupAndRestore
+{
+    public interface IBackupFormatter
+    {
+        string GetFormattedFinishDateWithoutSeconds(Backup backup);
+        string GetFormattedOsFamily(Backup backup);
+    }
+}

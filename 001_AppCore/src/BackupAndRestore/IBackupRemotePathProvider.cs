@@ -1,0 +1,21 @@
+using System;
+using System.Threading.Tasks;
+using Core.API;
+using Core.BackupAndRestore;
+
+namespace App.Core.BackupAndRestore;
+
+public interface IBackupRemotePathProvider
+{
+    string GetDeviceBackupDirectoryPath();
+    string GetGlobalBackupDirectoryPath();
+    string GetFilesDirectoryPath();
+    string GetMediaDirectoryPathForBackupId(string backupId, MediaType mediaType);
+    string GetBackupJsonPath();
+    string GetBackupJsonPathByBackupId(string backupId);
+    string GetFilesJsonPath();
+    string GetFilesJsonPathByBackupId(string backupId);
+    string GetContactsJsonPathByBackupId(string backupId);
+    string GetCalendarsJsonPathByBackupId(string backupId);
+    string GetMediaJsonPathByBackupId(string backupId, MediaType mediaType);
+}

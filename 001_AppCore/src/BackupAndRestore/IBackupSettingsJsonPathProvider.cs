@@ -1,0 +1,10 @@
+using Common.Services.PathProvider;
+
+namespace App.Core.BackupAndRestore
+{
+    public interface IBackupSettingsJsonPathProvider
+    {
+        string FileName { get; }
+        string FilePath { get; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using App.Core.BackupAndRestore.Calendars.Common;
+using App.Core.BackupAndRestore.ICal.Model;
+using AutoMapper;
+
+namespace App.Core.BackupAndRestore;
+
+public interface ICommonCalendarsToICalCalendarsMapper
+{
+    IICalCalendar Map(CommonCalendar commonCalendar);
+    IEnumerable<IICalCalendar> Map(CommonCalendars commonCalendars);
+}

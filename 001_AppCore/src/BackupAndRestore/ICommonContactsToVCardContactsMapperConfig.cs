@@ -1,0 +1,9 @@
+using App.Core.BackupAndRestore.VCard.Model;
+using AutoMapper;
+
+namespace App.Core.BackupAndRestore;
+
+public interface ICommonContactsToVCardContactsMapperConfig
+{
+    void Configure(IMapperConfigurationExpression cfg);
+}

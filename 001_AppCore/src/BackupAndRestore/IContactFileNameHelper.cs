@@ -1,0 +1,8 @@
+using App.Core.BackupAndRestore.Contacts.Common;
+
+namespace App.Core.BackupAndRestore;
+
+public interface IContactFileNameHelper
+{
+    string GetContactFileName(CommonContact commonContact);
+}

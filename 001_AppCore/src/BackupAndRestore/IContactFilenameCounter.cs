@@ -1,0 +1,8 @@
+using Common.Adapter;
+
+namespace App.Core.BackupAndRestore;
+
+public interface IContactFilenameCounter
+{
+    string AddCountToFilename(string filePath);
+}
