@@ -20,7 +20,6 @@ using System.Threading.Tasks;
 using Common.Services.SettingsService;
 using App.Core.BackupAndRestore;
 using App.Core.CameraUpload;
-using App.Core.CrashReport;
 using App.Core.Crypt.MissingUserKeyNotificator;
 using App.Core.HubCommunication;
 using App.Core.IPC;

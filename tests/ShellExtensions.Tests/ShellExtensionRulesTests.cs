@@ -33,7 +33,7 @@ namespace ShellExtensions.Tests
 
         private static string[] Texts(ContextMenuStrip menu) => Entries(menu).Select(e => e is ToolStripSeparator ? "-" : e.Text).ToArray();
 
-        private static void ClickAll(ContextMenuStrip menu) => Entries(menu).Skip(1).Where(e => !(e is ToolStripSeparator)).ToList().ForEach(e => e.PerformClick());
+        private static void ClickAll(ContextMenuStrip menu) => Entries(menu).Skip(1).Where(e => !(e is ToolStripSeparator)).ToList().ForEach(e => { var t = DateTime.Now; e.PerformClick(); File.AppendAllText("/tmp/t.log", $"{e.Text} {(DateTime.Now - t).TotalSeconds}\n"); });
 
         [Fact]
         public void FolderSelectionGetsTheFlaggedEntriesAndTheirClicksReachTheApp()

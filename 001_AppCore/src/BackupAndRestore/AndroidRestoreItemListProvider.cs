@@ -5,7 +5,6 @@ using System.Threading;
 using System;
 using System.Linq;
 using Common.Adapter;
-using App.Core.BackupAndRestore.Restore;
 
 namespace App.Core.BackupAndRestore
 {

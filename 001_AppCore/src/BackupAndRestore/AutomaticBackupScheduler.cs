@@ -1,4 +1,5 @@
 using Common.Adapter;
+using ITimer = Common.Adapter.ITimer;
 using System;
 using System.ComponentModel;
 

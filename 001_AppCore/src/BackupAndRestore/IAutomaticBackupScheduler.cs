@@ -6,6 +6,8 @@ namespace App.Core.BackupAndRestore
 {
     public interface IAutomaticBackupScheduler
     {
+        event EventHandler ScheduledBackupRequested;
+
         void Restart();
         void Initialize();
         void Uninitialize();

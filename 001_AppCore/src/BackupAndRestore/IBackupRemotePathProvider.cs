@@ -9,6 +9,7 @@ public interface IBackupRemotePathProvider
 {
     string GetDeviceBackupDirectoryPath();
     string GetGlobalBackupDirectoryPath();
+    Task LoadGlobalBackupDirectoryPath();
     string GetFilesDirectoryPath();
     string GetMediaDirectoryPathForBackupId(string backupId, MediaType mediaType);
     string GetBackupJsonPath();

@@ -1,7 +1,7 @@
 using System;
 using AutoMapper;
-using Calendars.Common;
-using ICal.Model;
+using App.Core.BackupAndRestore.Calendars.Common;
+using App.Core.BackupAndRestore.ICal.Model;
 
 namespace App.Core.BackupAndRestore;
 

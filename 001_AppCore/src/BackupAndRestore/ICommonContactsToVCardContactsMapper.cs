@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using AutoMapper;
-using Contacts.Common;
-using VCard.Model;
+using App.Core.BackupAndRestore.Contacts.Common;
+using App.Core.BackupAndRestore.VCard.Model;
 
 namespace App.Core.BackupAndRestore;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Threading;
 using Common.Adapter;
-using App.Core.BackupAndRestore.Restore;
 using System.Linq;
 
 namespace App.Core.BackupAndRestore

@@ -1,5 +1,4 @@
 using App.Core.BackupAndRestore.Downloading;
-using App.Core.BackupAndRestore.JsonModel;
 using Common.Adapter;
 using Common.IoC;
 using Hub.Common.MessageData;
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System;
-using App.Core.BackupAndRestore.Restore;
 using System.Reflection.Emit;
 using Common.Exceptions;
 

@@ -1,5 +1,4 @@
 using App.Core.CameraUpload.Models;
-using App.Core.Extensions;
 using Common.Logging;
 using Common.Adapter;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using App.Core.CameraUpload.Models;
 using App.Core.CameraUpload.Settings;
 using Common.Logging;
-using Hub.Common.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using WpdNet.Lib.Misc;

@@ -1,4 +1,3 @@
-using Core.Logger;
 using Core.IPC;
 using System.ServiceModel;
 

@@ -318,6 +318,7 @@ namespace App.Core.Infrastructure {
             // are shared singletons. Each worker therefore reports into the same progress and
             // settings objects.
             builder.RegisterType<BackupWorker>().As<IBackupWorker>();
+            builder.RegisterType<BackupFeatureToggle>().As<IBackupFeatureToggle>();
             builder.RegisterType<RestoreWorker>().As<IRestoreWorker>();
 
             builder.RegisterType<MissedBackupChecker>().As<IMissedBackupChecker>().SingleInstance();
@@ -593,6 +594,7 @@ namespace App.Core.Infrastructure {
             builder.RegisterType<WebDavAutomaticReloginRetryInfoProvider>().As<IWebDavAutomaticReloginRetryInfoProvider>();
             builder.RegisterType<WebDavConnectionStrategyProvider>().As<IWebDavConnectionStrategyProvider>();
             builder.RegisterType<WebDavRetryHandler>().As<IWebDavRetryHandler>();
+            builder.RegisterType<global::App.Core.WebDav.WebDavFeatureToggle>().As<global::App.Core.WebDav.IWebDavFeatureToggle>();
 
             AddWebDavStateMachineRegistrations(builder);
         }

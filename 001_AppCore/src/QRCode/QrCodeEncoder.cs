@@ -34,9 +34,10 @@ public class QrCodeEncoder : IQrCodeEncoder
         }
     }
     
-    private static BarcodeWriter CreateQrCodeWriter(int width, int height) => new()
+    private static BarcodeWriter<Bitmap> CreateQrCodeWriter(int width, int height) => new()
     {
         Format = BarcodeFormat.QR_CODE,
+        Renderer = new QrCodeBitmapRenderer(),
         Options = new QrCodeEncodingOptions { Width = width, Height = height }
     };
 }

@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using App.Core.BackupAndRestore;
 using App.Core.Helper;
-using App.Core.Utils.HardDrive;
 using App.Core.Utils.HardDriveManager;
-using App.Core.Utils.SafeOldFolderMover;
 using Common;
 using Common.Adapter;
 using Common.Config;
@@ -30,10 +28,6 @@ using Core.MultifolderInterfaces;
 using Core.Services;
 using Core.Sync;
 using Core.Utilities.SelectiveSync;
-using CryptoLib;
-using CryptoLib.Utils;
-using DirectLib;
-using Enums;
 
 namespace App.Core.Services
 {

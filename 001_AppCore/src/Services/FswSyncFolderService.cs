@@ -16,10 +16,6 @@ using Core.Crypt;
 using Core.DB;
 using Core.Factories;
 using Core.Services;
-using CryptoLib;
-using CryptoLib.MultiFolder;
-using DirectLib;
-using WPDLib;
 
 namespace App.Core.Services
 {

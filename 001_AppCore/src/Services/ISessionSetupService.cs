@@ -1,5 +1,4 @@
 using App.Core.CrossAppIPC;
-using App.Core.CrossAppIPC.ICrossAppHostServiceHandlers;
 using Common;
 using Common.Enumerations;
 using Common.Helpers;
@@ -8,7 +7,6 @@ using Common.Logging;
 using Common.Logging.InternalTracing;
 using Common.WebDav;
 using Crypt;
-using Hub.Common.Factory;
 
 namespace App.Core.Services;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using App.Core.ShareManagement;
 using Common;
 using Common.DB;
 using Common.DB.Enumerations;

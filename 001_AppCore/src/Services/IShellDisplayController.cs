@@ -1,7 +1,6 @@
 using Common.Helpers.Extensions;
 using Common.Infrastructure;
 using Crypt;
-using Hub.Common.Factory;
 
 namespace App.Core.Services;
 

@@ -1,5 +1,4 @@
 using Common.Infrastructure;
-using Hub.Common.Factory;
 
 namespace App.Core.Services;
 

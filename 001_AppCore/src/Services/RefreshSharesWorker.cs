@@ -80,8 +80,8 @@ namespace App.Core.Services
                     }
 
                     _updateInProgress = true;
-                    App.Core.Models.Share[] shares = GetSharesFromApi();
-                    App.Core.Models.Share[] shareLinks = GetSharelinksFromApi();
+                    global::App.Core.Models.Share[] shares = GetSharesFromApi();
+                    global::App.Core.Models.Share[] shareLinks = GetSharelinksFromApi();
 
                     // If either fetch fails, the loop ends for good until Start is called again,
                     // and the existing shares are left unchanged.
@@ -149,13 +149,13 @@ namespace App.Core.Services
             }
         }
 
-        private App.Core.Models.Share[] GetSharelinksFromApi()
+        private global::App.Core.Models.Share[] GetSharelinksFromApi()
         {
             try
             {
                 // We need synchronous behavior here, hence we use Result
                 var shareLinks =  _apiService.ExecuteWithAccessTokenAsync(new GetAllSharelink()).Result;
-                return _mapper.Map<GetSharelinkResponse[], App.Core.Models.Share[]>(shareLinks);
+                return _mapper.Map<GetSharelinkResponse[], global::App.Core.Models.Share[]>(shareLinks);
             }
             catch (Exception)
             {
@@ -165,13 +165,13 @@ namespace App.Core.Services
             return null;
         }
 
-        private App.Core.Models.Share[] GetSharesFromApi()
+        private global::App.Core.Models.Share[] GetSharesFromApi()
         {
             try
             {
                 // We need synchronous behavior here, hence we use Result
                 var shares = _apiService.ExecuteWithAccessTokenAsync(new GetAllShare()).Result;
-                return _mapper.Map<GetShareResponse[], App.Core.Models.Share[]>(shares);
+                return _mapper.Map<GetShareResponse[], global::App.Core.Models.Share[]>(shares);
             }
             catch (Exception)
             {

@@ -1,5 +1,4 @@
 using App.Core.Models;
-using App.Core.Models.ModelBinders;
 
 using Common.DB.Models;
 using Common.Logging;

@@ -1,7 +1,6 @@
 using App.Core.HubCommunication;
 using App.Core.IPC;
 using App.Core.Models;
-using App.Core.WCFService;
 using Common.Adapter;
 using Common.Logging;
 using Common.Services.ShareService;

@@ -15,14 +15,14 @@ namespace App.Core.Services
 {
     public class ShellDisplayController : IShellDisplayController
     {
-        private App.Core.IPC.IAppToSyncCommunicator appToSyncCommunicator;
+        private global::App.Core.IPC.IAppToSyncCommunicator appToSyncCommunicator;
         private ICryptFeatureFlag cryptFeatureFlag;
         private IAppToUiCommunicator appToUiCommunicator;
         private IMultifolderFeatureContext multifolderFeatureContext;
         private IShellExtensionsService shellExtensionsService;
 
         public ShellDisplayController(
-            App.Core.IPC.IAppToSyncCommunicator appToSyncCommunicator,
+            global::App.Core.IPC.IAppToSyncCommunicator appToSyncCommunicator,
             ICryptFeatureFlag cryptFeatureFlag,
             IAppToUiCommunicator appToUiCommunicator,
             IMultifolderFeatureContext multifolderFeatureContext,

@@ -30,7 +30,7 @@ namespace App.Core.Services
                 // Dependencies are resolved from the container on every call, so each call builds
                 // a new controller.
                 return new ShellDisplayController(
-                    IoCContainer.Resolve<App.Core.IPC.IAppToSyncCommunicator>(),
+                    IoCContainer.Resolve<global::App.Core.IPC.IAppToSyncCommunicator>(),
                     IoCContainer.Resolve<ICryptFeatureFlag>(),
                     IoCContainer.Resolve<IAppToUiCommunicator>(),
                     IoCContainer.Resolve<IMultifolderFeatureContext>(),

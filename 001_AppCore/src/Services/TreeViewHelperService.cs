@@ -1,4 +1,3 @@
-using App.Core.Interfaces;
 
 using AutoMapper;
 

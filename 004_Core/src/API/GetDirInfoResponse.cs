@@ -25,7 +25,7 @@ public class GetDirInfoResponse
     /// Number of members the directory holds in all, over every page.
     /// </summary>
     [DataMember(Name = "member_count")] public long MemberCount { get; set; }
-    [DataMember(Name = "members")] public DirMember[] Members { get; set; } = [];
+    [DataMember(Name = "members")] public DirMember[] Members { get; set; }
 }
 
 /// <summary>

@@ -9,11 +9,11 @@ namespace MultifolderFeature.Common.DB
     public interface IMultifolderDbConnectionManager : IDbConnectionManager { }
 
     /// <summary>
-    /// Per-user "multifolder.db" database that requests an encryption key.
+    /// Per-user "multifolder.db" database.
     /// </summary>
     public class MultifolderDbConnectionManager : DbConnectionManager, IMultifolderDbConnectionManager
     {
         public MultifolderDbConnectionManager(IUserCache userCache, IAppService appService, IDatabaseConnectionFactory databaseConnectionFactory, IPath path) 
-        : base (userCache, appService, "multifolder.db", shouldRequestEncryptionKey: true, databaseConnectionFactory, path) { }
+        : base (userCache, appService, "multifolder.db", perUser: true, databaseConnectionFactory, path) { }
     }
 }

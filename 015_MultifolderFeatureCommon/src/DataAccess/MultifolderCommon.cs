@@ -55,6 +55,21 @@ namespace MultifolderFeature.Common.DataAccess
         string ApiName { set; }
     }
 
+    public interface IRemoveByPathCommand : IByPath, IMultifolderCommand { }
+    public interface IInitializeDatabaseCommand : IMultifolderCommand { }
+    public interface IDisposeConnectionCommand : IMultifolderCommand { }
+
+    public interface IIsMultifolderQuery : IByPath, IMultifolderQuery<bool> { }
+    public interface IContainsApiPathQuery : IByPath, IMultifolderQuery<bool> { }
+    public interface IContainsMultifolderQuery : IByLuid, IMultifolderQuery<bool> { }
+    public interface IPathFromLuidQuery : IByLuid, IMultifolderQuery<string> { }
+    public interface IGetMultifolderRootLuidsQuery : IMultifolderQuery<List<string>> { }
+    public interface IGetMultifolderRootPathsQuery : IMultifolderQuery<List<string>> { }
+    public interface IGetMultifolderNamesQuery : IMultifolderQuery<IEnumerable<string>> { }
+    public interface IGetAllMultifoldersQuery : IMultifolderQuery<IEnumerable<IMultifolder>> { }
+    public interface IGetMultifolderCountQuery : IMultifolderQuery<int> { }
+    public interface ISyncRunRootDataQuery : IMultifolderQuery<IList<Core.Sync.SyncRunRootData>> { }
+
     public interface IByPath { string Path { set; } }
     public interface IByLuid { string Luid { set; } }
 }

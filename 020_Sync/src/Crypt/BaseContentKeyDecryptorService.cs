@@ -1,13 +1,10 @@
-using Common.Enums;
 using Core.Crypt;
 using Core.Utils;
 using Crypt;
 using System;
 using Common.DB.Models;
 using Common.DB.Models.BaseModels;
-using static Common.Helpers.StringHelper;
 using static System.Environment;
-using Log = Common.Log;
 
 namespace Sync.Crypt
 {

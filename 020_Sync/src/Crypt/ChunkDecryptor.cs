@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.Constants;
-using Common.Helper;
 using Common.Services;
 using Crypt;
 

@@ -1,4 +1,3 @@
-using Common.Enums;
 using Core.Crypt;
 using Core.Utils;
 using Crypt;
@@ -6,9 +5,7 @@ using Sync.Persistence;
 using System;
 using Common.DB.Models;
 using Common.DB.Models.BaseModels;
-using static Common.Helpers.StringHelper;
 using static System.Environment;
-using Log = Common.Log;
 
 namespace Sync.Crypt
 {

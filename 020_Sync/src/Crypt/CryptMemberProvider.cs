@@ -303,7 +303,7 @@ namespace Sync.Crypt
         {
             localMember.IsCrypt = true;
             localMember.EncryptedName = localMember.Name;
-            localMember.SubscriptionType = SubscriptionType.NormalSubscription;
+            localMember.SubscriptionType = SubscriptionType.Checked;
         }
 
         private void MapApiMemberValues(LocalMember newLocalMember, ApiMember apiMember)

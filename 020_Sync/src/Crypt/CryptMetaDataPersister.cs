@@ -101,7 +101,7 @@ public class CryptMetaDataPersister : ICryptMetaDataPersister
         var localMember = _mapper.Map<LocalMember>(metadata);
         localMember.EncryptedBytes = encryptedBytes;
         localMember.EncryptedName = localMember.Name;
-        localMember.SubscriptionType = Common.Enumerations.SubscriptionType.ContentSync;
+        localMember.SubscriptionType = Common.Enumerations.SubscriptionType.Checked;
         localMember.ParentId = parentId;
         localMember.IsCrypt = true;
 

@@ -1,4 +1,3 @@
-using Common.Enums;
 using Core.Crypt;
 using Core.Utils;
 using Crypt;
@@ -7,9 +6,7 @@ using System;
 using Common.DB.Models;
 using Common.DB.Models.BaseModels;
 using Common.Infrastructure;
-using static Common.Helpers.StringHelper;
 using static System.Environment;
-using Log = Common.Log;
 
 namespace Sync.Crypt
 {

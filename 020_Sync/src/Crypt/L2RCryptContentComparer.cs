@@ -5,7 +5,6 @@ using Crypt;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System;
-using Common.DB.Models.Enums;
 using Core.Services;
 using Sync.Services;
 

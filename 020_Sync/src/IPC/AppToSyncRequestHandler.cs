@@ -324,10 +324,10 @@ public class AppToSyncRequestHandler : IAppToSyncRequestHandler, IAppToSyncCommu
 
     public SubscriptionType FindLocalMemberSubscriptionByPid(string pid)
     {
-        // Both an unknown pid and a member with no subscription type are reported as Normal.
+        // Both an unknown pid and a member with no subscription type are reported as Checked.
         return Supervise(() =>
             _syncDataStoreContainer.ExecuteOnMainStore(sds => sds.FindLocalByPid(pid)?.SubscriptionType) ??
-            SubscriptionType.Normal);
+            SubscriptionType.Checked);
     }
 
     public SyncDataStoreLocalChildrenByIdRequestResponse GetLocalChildrenById(long localMemberId)

@@ -25,7 +25,7 @@ public class AdjustLocalMemberTableForMissingFolder : IAdjustLocalMemberTableFor
         // Clearing Luid marks the folder as no longer present locally. MissingFolderValidation
         // then no longer treats it as unexpectedly missing.
         localMember.Luid = null;
-        localMember.SubscriptionType = SubscriptionType.SubscriptionNone;
+        localMember.SubscriptionType = SubscriptionType.Unchecked;
         _syncDataStore.Update(localMember);
     }
 
@@ -41,7 +41,7 @@ public class AdjustLocalMemberTableForMissingFolder : IAdjustLocalMemberTableFor
             return;
         }
 
-        parent.SubscriptionType = SubscriptionType.SubscriptionPartial;
+        parent.SubscriptionType = SubscriptionType.Mixed;
         _syncDataStore.Update(parent);
         SetParentSubscriptionMixed(parent);
     }

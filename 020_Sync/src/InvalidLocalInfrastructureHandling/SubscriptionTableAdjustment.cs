@@ -47,8 +47,8 @@ namespace Sync.InvalidLocalInfrastructureHandling
                 // applied to the stored record.
                 Subscription parentSub = _subscriptionRepository.GetByLocalMemberId(localMemberParent.Id);
                 // Both current and pending types are set, so neither keeps a synchronising value.
-                parentSub.SubType = SubscriptionType.NoSync;
-                parentSub.NewSubType = SubscriptionType.NoSync;
+                parentSub.SubType = SubscriptionType.Unchecked;
+                parentSub.NewSubType = SubscriptionType.Unchecked;
                 _subscriptionRepository.Update(parentSub);
             }
             else
@@ -56,8 +56,8 @@ namespace Sync.InvalidLocalInfrastructureHandling
                 // A new parent row first copies the member's own subscription type, which is then
                 // overridden.
                 Subscription parentSub = CreateSubscription(localMemberParent);
-                parentSub.SubType = SubscriptionType.NoSync;
-                parentSub.NewSubType = SubscriptionType.NoSync;
+                parentSub.SubType = SubscriptionType.Unchecked;
+                parentSub.NewSubType = SubscriptionType.Unchecked;
                 _subscriptionRepository.Insert(parentSub);
             }
         }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using AutoMapper;
 using Common.DB.Models;
 using Sync.Persistence;
@@ -16,6 +19,12 @@ namespace Sync.MemberTraversal
         {
             _syncDataStore = syncDataStore;
             _mapper = mapper;
+        }
+
+        public IReadOnlyCollection<LocalMember> GetSuccessorsOf(LocalMember current, CancellationToken cancellationToken)
+        {
+            // As on the cloud side, each stored child is mapped into a new LocalMember.
+            return _syncDataStore.GetLocalChildrenById(current.Id).Select(member => _mapper.Map<LocalMember>(member)).ToList();
         }
     }
 }

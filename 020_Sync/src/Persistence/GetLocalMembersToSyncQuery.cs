@@ -78,7 +78,7 @@ public class GetLocalMembersToSyncQuery : ISyncDataQuery<IEnumerable<IReadonlyLo
         if (cloudMember == null)
             return false;
 
-        return cloudMember.PendingTransferState == PendingTransferState.UploadPending;
+        return cloudMember.PendingTransferState == PendingTransferState.Upload;
     }
 
     private class MemberPair

@@ -24,7 +24,7 @@ public class InsertAsNewRootMemberCommand : ISyncDataCommand
     {
         var localMember = _mapper.Map<LocalMember>(ApiMember);
         localMember.Luid = Luid;
-        localMember.SubscriptionType = SubscriptionType.Primary;
+        localMember.SubscriptionType = SubscriptionType.Checked;
         // The id is taken from the repository before insert so graph and database share it.
         localMember.Id = unitOfWork.LocalMemberRepository.GetLastUsedId();
 

@@ -61,9 +61,9 @@ public class R2LCreatePlainFileCommand : ISyncDataCommand
     private CloudMember PrepareCloudMember()
     {
         CloudMember mappedCloudMember = Mapper.Map<CloudMember>(Metadata.ApiMember);
-        // Syncing marks the transfer as in progress; on update this replaces any stored state,
+        // Download marks the transfer as in progress; on update this replaces any stored state,
         // unlike the folder merge, which keeps it.
-        mappedCloudMember.PendingTransferState = PendingTransferState.Syncing;
+        mappedCloudMember.PendingTransferState = PendingTransferState.Download;
         return mappedCloudMember;
     }
 

@@ -8,10 +8,8 @@ using Core.Services;
 using Core.Sync;
 using Common.DB;
 using Common.DB.Models;
-using Common.DB.Repositories;
 using Common.Extensions;
 using Common.IoC;
-using Common.Models;
 using Common.UserManagement;
 using Sync.Persistence.DataTransferObjects;
 using Sync.Persistence.Exceptions;
@@ -21,8 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
-using Common.Interfaces;
-using CloudDatastore = Common.DB.Datastore;
 
 namespace Sync.Persistence
 {
@@ -87,7 +83,7 @@ namespace Sync.Persistence
 
             // Taken outside the lock so the memory measurement does not lengthen the time other
             // callers wait on _reloadLock.
-            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.PostReloadMemberGraph);
+            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.ReloadMemberGraph);
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ public class UpdateMembersAfterCreateFileLocallyCommand : ISyncDataCommand
 
     private static void UpdateMember(CloudMember cloudMember)
     {
-        cloudMember.PendingTransferState = PendingTransferState.NoPending;
+        cloudMember.PendingTransferState = PendingTransferState.None;
     }
 
     private static void PersistMember(IUnitOfWork unitOfWork, CloudMember cloudMember)

@@ -56,7 +56,7 @@ namespace Sync.Services
 
                 return new SyncOperationResult
                 {
-                    OperationExecutionResult = OperationExecutionResult.SUCCESS,
+                    OperationExecutionResult = OperationExecutionResult.Succeeded,
                     IsMemberModified = isMemberModified
                 };
             }
@@ -74,7 +74,7 @@ namespace Sync.Services
             catch (System.TimeoutException)
             {
                 _logger.Warn("Timeout Exception. Service is not available");
-                throw new ApiException {ApiError = ApiErrorState.SERVICE_NOT_AVAILABLE};
+                throw new ApiException {ApiError = ApiErrorState.ServiceNotAvailable};
             }
             catch (CryptOperationFailedException e)
             {
@@ -104,7 +104,7 @@ namespace Sync.Services
                 _logger.Info("R2LModify during R2LCreate conflict handling aborted because the file changed locally: " + e.Message);
                 return new SyncOperationResult
                 {
-                    OperationExecutionResult = OperationExecutionResult.ERROR,
+                    OperationExecutionResult = OperationExecutionResult.Failed,
                     SkipSyncPass1 = true
                 };
             }
@@ -118,7 +118,7 @@ namespace Sync.Services
 
         private static SyncOperationResult GenerateServiceResultError()
         {
-            return new SyncOperationResult {OperationExecutionResult = OperationExecutionResult.ERROR};
+            return new SyncOperationResult {OperationExecutionResult = OperationExecutionResult.Failed};
         }
     }
 }

@@ -82,7 +82,7 @@ namespace Sync.Services
                 {
                     ApiMember = apiMember,
                     IsMemberModified = localMember.IsFolder,
-                    OperationExecutionResult = OperationExecutionResult.SUCCESS
+                    OperationExecutionResult = OperationExecutionResult.Succeeded
                 };
             }
             catch (InsufficientStorageException)
@@ -134,7 +134,7 @@ namespace Sync.Services
             catch (System.TimeoutException)
             {
                 _logger.Error($"Timeout Exception. Service is not available");
-                throw new ApiException {ApiError = ApiErrorState.SERVICE_NOT_AVAILABLE};
+                throw new ApiException {ApiError = ApiErrorState.ServiceNotAvailable};
             }
             catch (OperationCanceledException)
             {
@@ -190,7 +190,7 @@ namespace Sync.Services
 
         private static SyncOperationResult GenerateServiceResultError()
         {
-            return new SyncOperationResult {OperationExecutionResult = OperationExecutionResult.ERROR};
+            return new SyncOperationResult {OperationExecutionResult = OperationExecutionResult.Failed};
         }
     }
 }

@@ -93,7 +93,7 @@ namespace Sync.Services
             ValidationMemberResult result)
         {
             // Subscribed containers pass without decrypting the container key.
-            return container.SubscriptionType == SubscriptionType.Subscribed ||
+            return container.SubscriptionType == SubscriptionType.Checked ||
                    CanDecryptContainerKey(container, containerKey, result);
         }
 

@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using Core.Contracts;
 using Sync.Synchronization;
 using Sync.Persistence;
 

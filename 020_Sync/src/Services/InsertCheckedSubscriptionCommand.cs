@@ -21,8 +21,8 @@ namespace Sync.Services
         {
             Subscription subscription = new Subscription
             {
-                SubType = SubscriptionType.CheckedForLocal,
-                NewSubType = SubscriptionType.CheckedForLocal,
+                SubType = SubscriptionType.Checked,
+                NewSubType = SubscriptionType.Checked,
                 LocalMemberId = member.Id,
                 Pid = member.Pid
             };

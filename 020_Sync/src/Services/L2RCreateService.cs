@@ -137,7 +137,7 @@ namespace Sync.Services
 
             cloudMember.Nhash = apiMember.Nhash;
             cloudMember.Size = apiMember.Size;
-            cloudMember.PendingTransferState = Common.Enumerations.PendingTransferState.NONE;
+            cloudMember.PendingTransferState = Common.Enumerations.PendingTransferState.None;
             _syncDataStore.Update(cloudMember);
         }
 

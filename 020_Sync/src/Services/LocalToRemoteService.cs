@@ -127,13 +127,13 @@ namespace Sync.Services
             // them.
             cloudMember.Mhash = _hashSyncService.GetMhash(cloudMember);
 
-            cloudMember.PendingTransferState = PendingTransferState.Last;
+            cloudMember.PendingTransferState = PendingTransferState.None;
             _syncDataStore.Update(cloudMember);
         }
 
         private void SetUploadPending(Common.DB.Models.CloudMember cloudMember)
         {
-            cloudMember.PendingTransferState = PendingTransferState.InterruptedUpload;
+            cloudMember.PendingTransferState = PendingTransferState.Upload;
             _syncDataStore.Update(cloudMember);
         }
     }

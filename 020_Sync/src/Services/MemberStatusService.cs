@@ -41,7 +41,7 @@ namespace Sync.Services
         private bool IsDeletionOrDownloadPending(CloudMember cloudMember)
         {
             return cloudMember?.DeletionPending == true ||
-                   cloudMember?.PendingTransferState == PendingTransferState.Downloading;
+                   cloudMember?.PendingTransferState == PendingTransferState.Download;
         }
 
         private static bool FolderHasCheckedOrMixedSubscription(LocalMember localMember) =>

@@ -33,7 +33,7 @@ namespace Sync.Services
 
             AddToMembersToSyncHandler(localMembers);
 
-            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.AfterInitializingLuidToMembersDictionary);
+            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.PresyncMembersToSync);
         }
 
         private void AddToMembersToSyncHandler(IEnumerable<IReadonlyLocalMember> localMembers)

@@ -59,7 +59,7 @@ namespace Sync.Services
             {
                 await _syncStrategyFactory.GetSyncMetadataStrategy(item.ApiMember).SyncMetadata(item);
 
-                item.SyncOperationResult.OperationExecutionResult = OperationExecutionResult.MetadataSynchronized;
+                item.SyncOperationResult.OperationExecutionResult = OperationExecutionResult.SyncedMetadata;
             }
 
             // Unchecked members stop here, so they never get a SyncError or error-list entries.
@@ -67,8 +67,8 @@ namespace Sync.Services
 
             // Any checked member that did not reach MetadataSynchronized is marked failed, which
             // later keeps it in the to-sync set.
-            if (item.SyncOperationResult.OperationExecutionResult != OperationExecutionResult.MetadataSynchronized)
-                item.SyncOperationResult.OperationExecutionResult = OperationExecutionResult.SyncError;
+            if (item.SyncOperationResult.OperationExecutionResult != OperationExecutionResult.SyncedMetadata)
+                item.SyncOperationResult.OperationExecutionResult = OperationExecutionResult.Failed;
 
             if (!item.SyncableState.ApiResult.ShouldShowInErrorList) return;
             foreach (var error in item.SyncableState.ApiResult.ValidationErrors)
@@ -82,7 +82,7 @@ namespace Sync.Services
 
         private static bool CannotSync(SyncPassWorkItem item)
         {
-            return item.SyncableState.Result == SyncableStateChange.NonSyncable;
+            return item.SyncableState.Result == SyncableStateChange.ToUnsyncable;
         }
 
         private static bool IsRemoteOnlyWebUpload(SyncPassWorkItem item)

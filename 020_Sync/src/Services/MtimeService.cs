@@ -1,7 +1,6 @@
 using Common.DB.Models;
+using Common.DB.Models.BaseModels;
 using Common.Enumerations;
-using Common.Events;
-using Common.Helper;
 using Common.Logging;
 using Core.API;
 using Core.Services;
@@ -64,7 +63,7 @@ namespace Sync.Services
                 catch (TimeoutException)
                 {
                     _logger.Error("Timeout Exception. Service is not available");
-                    throw new ApiException { ApiError = ApiErrorState.NothingToAccess };
+                    throw new ApiException { ApiError = ApiErrorState.ServiceNotAvailable };
                 }
                 catch (Exception ex)
                 {

@@ -34,7 +34,7 @@ namespace Sync.Services
         {
             try
             {
-                return CheckIncludingPriority(fullPath, OverlayIconPriorites.INSYNC);
+                return CheckIncludingPriority(fullPath, OverlayIconPriorites.InSync);
             }
             catch (Exception e)
             {
@@ -49,7 +49,7 @@ namespace Sync.Services
         {
             try
             {
-                return CheckIncludingPriority(fullPath, OverlayIconPriorites.TOSYNC);
+                return CheckIncludingPriority(fullPath, OverlayIconPriorites.ToSync);
             }
             catch (Exception e)
             {
@@ -63,7 +63,7 @@ namespace Sync.Services
         {
             try
             {
-                return CheckIncludingPriority(fullPath, OverlayIconPriorites.FAILED);
+                return CheckIncludingPriority(fullPath, OverlayIconPriorites.Failed);
             }
             catch (Exception e)
             {
@@ -105,15 +105,15 @@ namespace Sync.Services
 
             if (_overlayIconPathValidation.SyncErrorForFileExists(fullPath))
             {
-                return priority == OverlayIconPriorites.FAILED;
+                return priority == OverlayIconPriorites.Failed;
             }
 
             if (_overlayIconPathValidation.IsToSync(fullPath))
             {
-                return priority == OverlayIconPriorites.TOSYNC;
+                return priority == OverlayIconPriorites.ToSync;
             }
 
-            return priority == OverlayIconPriorites.INSYNC;
+            return priority == OverlayIconPriorites.InSync;
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Common.Adapter;
 using Common.DB.Models;
+using Common.DB.Models.BaseModels;
 using Common.Logging;
 using Sync.MultifolderInterfaces;
 using Common.Enumerations;

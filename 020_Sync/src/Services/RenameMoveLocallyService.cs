@@ -179,7 +179,7 @@ namespace Sync.Services
         private static SyncOperationResult GenerateServiceResultError()
         {
             return new SyncOperationResult {
-                OperationExecutionResult = OperationExecutionResult.SyncError };
+                OperationExecutionResult = OperationExecutionResult.Failed };
         }
 
         private string GetWarningForPathTooLong(string oldPath, ApiMember apiMember)

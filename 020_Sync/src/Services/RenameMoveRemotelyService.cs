@@ -238,6 +238,6 @@ public class RenameMoveRemotelyService : IRenameMoveRemotelyService
 
     private static SyncOperationResult GenerateServiceResultError()
     {
-        return new SyncOperationResult { OperationExecutionResult = OperationExecutionResult.Error };
+        return new SyncOperationResult { OperationExecutionResult = OperationExecutionResult.Failed };
     }
 }

@@ -7,7 +7,6 @@ using Sync.SyncTemplates;
 using Common.Enumerations;
 using Common.Extensions;
 using Common.DB.Models;
-using Core.Enumerations;
 using Core.Extensions;
 using Crypt;
 using Sync.Persistence;
@@ -191,12 +190,12 @@ public class SizeChashFileService : ISizeChashFileService
 
     private static bool ShouldContinueUpload(CloudMember cloudMember)
     {
-        return cloudMember.PendingTransferState == PendingTransferState.L2RModify;
+        return cloudMember.PendingTransferState == PendingTransferState.Upload;
     }
 
     private static bool ShouldContinueDownload(CloudMember cloudMember)
     {
-        return cloudMember.PendingTransferState == PendingTransferState.R2LModify;
+        return cloudMember.PendingTransferState == PendingTransferState.Download;
     }
 
     /// <summary>
@@ -232,7 +231,7 @@ public class SizeChashFileService : ISizeChashFileService
             _logger.Error("Timeout Exception. Service is not available");
             // A timeout is escalated as service unavailable rather than recorded per item, so the
             // caller can stop the whole pass.
-            throw new ApiException { ApiError = ApiErrorState.ServiceUnavailable };
+            throw new ApiException { ApiError = ApiErrorState.ServiceNotAvailable };
         }
         catch (OperationCanceledException)
         {
@@ -287,7 +286,7 @@ public class SizeChashFileService : ISizeChashFileService
 
             return new SyncOperationResult
             {
-                OperationExecutionResult = OperationExecutionResult.Success
+                OperationExecutionResult = OperationExecutionResult.Succeeded
             };
         }
         catch (InsufficientStorageException)
@@ -306,7 +305,7 @@ public class SizeChashFileService : ISizeChashFileService
         catch (TimeoutException)
         {
             _logger.Error("Timeout Exception. Service is not available");
-            throw new ApiException { ApiError = ApiErrorState.ServiceUnavailable };
+            throw new ApiException { ApiError = ApiErrorState.ServiceNotAvailable };
         }
         catch (OperationCanceledException)
         {

@@ -26,7 +26,7 @@ public class SizeChashService : ISizeChashService
         {
             if (item.ApiMember.IsFolder)
             {
-                return new SyncOperationResult { OperationExecutionResult = Common.Enumerations.OperationExecutionResult.Success };
+                return new SyncOperationResult { OperationExecutionResult = Common.Enumerations.OperationExecutionResult.Succeeded };
             }
 
             return await _sizeChashFileService.HandleFile(item, ct);

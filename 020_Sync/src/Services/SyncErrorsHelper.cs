@@ -5,7 +5,6 @@ using Common.Adapter;
 using Common.Enumerations;
 using Common.Extensions;
 using Core.DB;
-using Core.Mapper;
 using Core.Models;
 using Core.Services;
 using Sync.Persistence;

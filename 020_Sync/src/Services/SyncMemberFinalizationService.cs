@@ -57,7 +57,7 @@ namespace Sync.Services
                 _shellItemsService.RefreshExplorers();
             }
 
-            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.SyncMemberFinalization);
+            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.SyncPass2Finalize);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Sync.Services
                     $"FinalizeSyncPass1 for LocalMember failed > {localMember.Name}, Id: {localMember.Id}, LUID: {localMember.Luid}");
             }
 
-            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.SyncPass1Finalization);
+            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.SyncPass1Finalize);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace Sync.Services
         /// </summary>
         private static bool IsOperationExecutionFailed(SyncOperationResult result)
         {
-            return result.OperationExecutionResult == OperationExecutionResult.SyncError;
+            return result.OperationExecutionResult == OperationExecutionResult.Failed;
         }
 
         private void RemoveFromMembersToSyncAndRefreshShellItemsIfMemberSucceeded(LocalMember localMember,

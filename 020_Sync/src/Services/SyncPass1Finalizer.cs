@@ -68,7 +68,7 @@ class SyncPass1Finalizer
             {
                 // A skip ends finalisation early, so the delayed delete and FinalizeSyncPass1 do
                 // not run for this item.
-                return OperationExecutionResult.Success;
+                return OperationExecutionResult.Succeeded;
             }
 
             await HandleMTime(item);
@@ -101,7 +101,7 @@ class SyncPass1Finalizer
     private async Task<bool> SkipStep(SyncPassWorkItem item, CancellationToken cancellationToken)
     {
         var step1Result = await _syncStep1Service.PostChildrenSyncSteps(cancellationToken, item);
-        return step1Result == SyncStep1Result.Skip;
+        return step1Result == SyncStep1Result.SkipStep;
     }
 
     private async Task L2RDeleteAction(SyncPassWorkItem item)

@@ -2,7 +2,6 @@ using Common.DB.Models;
 using Common.DB.Models.BaseModels;
 using Common.Enumerations;
 using Common.Logging;
-using Common.Logging.Extensions;
 using Core.Extensions;
 using Core.Services;
 using Sync.MultifolderInterfaces;
@@ -130,7 +129,7 @@ internal class SyncPass1Preparer
     {
         // Mutates the existing SyncableState object, so SyncableState must already be non-null on
         // entry.
-        item.SyncableState.Result = SyncableStateChange.Syncable;
+        item.SyncableState.Result = SyncableStateChange.ToSyncable;
         item.SyncableState.ApiResult = new ValidationMemberResult();
     }
 
@@ -222,8 +221,8 @@ internal class SyncPass1Preparer
             {
                 _logger.Warn(
                     $"Skip R2LCreate because of move against sync order: {item.ApiMember.Name} {item.ApiMember.Pid}. Create next run");
-                // Marked Skipped rather than Failed; the log says creation happens on a later run.
-                item.SyncOperationResult.OperationExecutionResult = OperationExecutionResult.Skipped;
+                // Marked Cancelled rather than Failed; the log says creation happens on a later run.
+                item.SyncOperationResult.OperationExecutionResult = OperationExecutionResult.Cancelled;
                 return false;
             }
 
@@ -286,7 +285,7 @@ internal class SyncPass1Preparer
 
     private static bool ShouldDeleteLocalMemberAfterRecursion(SyncStep1Result syncStep1Result)
     {
-        return syncStep1Result == SyncStep1Result.DeleteLocalMemberAfterSyncStep2;
+        return syncStep1Result == SyncStep1Result.DeleteMemberLocallyAfterRecursion;
     }
 
     private async Task DownloadMember(SyncPassWorkItem item,

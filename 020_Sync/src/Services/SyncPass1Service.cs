@@ -120,7 +120,7 @@ namespace Sync.Services
                 // cancel leaves the flag unset.
                 item.ApiMember.FetchedChildrenInSyncPass1 = true;
 
-                _memoryLogger.TakeSnapshot(MemoryMeasurePoint.SyncMemory);
+                _memoryLogger.TakeSnapshot(MemoryMeasurePoint.SyncPass1PassChildItems);
 
                 return await _syncPass1Finalizer.FinalizeSyncPass(item, childResults, shouldSyncMember,
                     cancellationToken);
@@ -130,7 +130,7 @@ namespace Sync.Services
                 _logger.Warn(
                     item.ApiMember.Name + " was removed in the meantime. Pid: " + item.ApiMember.Pid);
 
-                return OperationExecutionResult.Error;
+                return OperationExecutionResult.Failed;
             }
         }
 
@@ -166,11 +166,11 @@ namespace Sync.Services
         private static void SetSkipDeleteMemberLocallyIfNecessary(SyncPassWorkItem item,
             OperationExecutionResult childResult)
         {
-            if (childResult == OperationExecutionResult.MemberStillExist)
+            if (childResult == OperationExecutionResult.SkipDeleteMemberLocally)
             {
                 item.DeleteMemberLocallyAfterRecursion = false;
                 item.SyncOperationResult.OperationExecutionResult =
-                    OperationExecutionResult.MemberStillExist;
+                    OperationExecutionResult.SkipDeleteMemberLocally;
             }
         }
     }

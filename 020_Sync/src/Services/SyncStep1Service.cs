@@ -52,14 +52,14 @@ namespace Sync.Services
                 item.SyncOperationResult.IsMemberModified = IsMemberModified(item, parentMemberCloudNhashResult);
                 item.SyncOperationResult.OperationExecutionResult = parentMemberCloudNhashResult.OperationExecutionResult;
 
-                // A failed comparison still returns Equal, but the Error result has already been
+                // A failed comparison still returns Continue, but the Failed result has already been
                 // stored on the item for later steps.
                 if (ComparisonFailed(parentMemberCloudNhashResult))
                 {
                     _logger.Info(
                         $"Compare in {nameof(ShouldCheckForModification)} for '{item.ApiMember.Name}', Pid '{item.ApiMember.Pid}' failed.");
 
-                    return SyncStep1Result.Equal;
+                    return SyncStep1Result.Continue;
                 }
             }
             else if (IsL2RDeletionCase(item))
@@ -90,12 +90,12 @@ namespace Sync.Services
                 }
                 else
                 {
-                    // A plain local deletion with no remote change is reported as NotFound.
-                    return SyncStep1Result.NotFound;
+                    // A plain local deletion with no remote change is reported as DeleteMemberLocallyAfterRecursion.
+                    return SyncStep1Result.DeleteMemberLocallyAfterRecursion;
                 }
             }
 
-            return SyncStep1Result.Equal;
+            return SyncStep1Result.Continue;
         }
 
         /// <summary>
@@ -106,13 +106,13 @@ namespace Sync.Services
         {
             if (item.LocalMember == null || item.CloudMember == null)
             {
-                return SyncStep1Result.Equal;
+                return SyncStep1Result.Continue;
             }
 
             var compareResult = await CompareSizeAndChash(item, ct);
             UpdateItem(item, compareResult);
 
-            return compareResult.SkipSyncPass1 ? SyncStep1Result.Skipped : SyncStep1Result.Equal;
+            return compareResult.SkipSyncPass1 ? SyncStep1Result.SkipStep : SyncStep1Result.Continue;
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace Sync.Services
         /// </summary>
         private static bool IsDeletionWithConflictCase(SyncPassWorkItem item)
         {
-            if (item.CloudMember.PendingTransferState == PendingTransferState.PendingNone)
+            if (item.CloudMember.PendingTransferState == PendingTransferState.None)
             {
                 bool memberChanged =
                     item.CloudMember.Chash != item.ApiMember.Chash ||
@@ -143,7 +143,7 @@ namespace Sync.Services
 
         private static bool ComparisonFailed(SyncOperationResult compare2Result)
         {
-            return compare2Result.OperationExecutionResult == OperationExecutionResult.Error;
+            return compare2Result.OperationExecutionResult == OperationExecutionResult.Failed;
         }
 
         private static bool IsMemberModified(SyncPassWorkItem item, SyncOperationResult compare2Result)
@@ -165,7 +165,7 @@ namespace Sync.Services
             item.SyncOperationResult.IsMemberModified = compareResult.IsMemberModified ||
                                                         item.SyncOperationResult.IsMemberModified;
 
-            if (compareResult.OperationExecutionResult == OperationExecutionResult.Error)
+            if (compareResult.OperationExecutionResult == OperationExecutionResult.Failed)
             {
                 item.SyncOperationResult.OperationExecutionResult =
                     compareResult.OperationExecutionResult;
@@ -187,11 +187,11 @@ namespace Sync.Services
             var parentCloudLocalMember = _syncWorkerService.GetLocalMemberParent(item.LocalMember.ParentId);
 
             // When the parent has no Pid yet, no remote comparison is possible: a member with a
-            // parent reports MemberStillExist and a top-level one reports Successful.
+            // parent reports SkipDeleteMemberLocally and a top-level one reports Succeeded.
             return string.IsNullOrWhiteSpace(parentCloudLocalMember?.Pid)
                 ? new SyncOperationResult { OperationExecutionResult = item.LocalMember.HasParent
-                    ? OperationExecutionResult.MemberStillExist
-                    : OperationExecutionResult.Successful }
+                    ? OperationExecutionResult.SkipDeleteMemberLocally
+                    : OperationExecutionResult.Succeeded }
                 : await _nhashPidService.HandleChangedParentPidAndNhash(item, parentCloudLocalMember);
         }
     }

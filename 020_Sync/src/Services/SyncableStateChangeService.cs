@@ -39,7 +39,7 @@ namespace Sync.Services
 
         private static SyncableStateChange GetCanSyncState(bool canSyncApi)
         {
-            return !canSyncApi ? SyncableStateChange.NotSyncable : SyncableStateChange.Syncable;
+            return !canSyncApi ? SyncableStateChange.ToUnsyncable : SyncableStateChange.ToSyncable;
         }
     }
 }

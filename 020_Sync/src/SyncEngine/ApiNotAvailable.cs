@@ -43,7 +43,7 @@ namespace Sync.SyncEngine
         {
             _serviceStopper.StopBackgroundServiceAndStorageService();
             _timedApiAvailableCheck.StopTestingTimer();
-            return SyncState.Disabling;
+            return SyncState.WaitForDisabled;
         }
 
         public override SyncState OnReconnect()
@@ -60,7 +60,7 @@ namespace Sync.SyncEngine
             _syncRun.Start();
             _backgroundServiceManager.StartServices();
 
-            return SyncState.SynchronizeNow;
+            return SyncState.Running;
         }
 
         private void UpdateSession()

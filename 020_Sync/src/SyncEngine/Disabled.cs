@@ -49,7 +49,7 @@ namespace Sync.SyncEngine
 
             StartSync();
 
-            return SyncState.SynchronizeNow;
+            return SyncState.Running;
         }
 
         private void RestartApp()

@@ -146,7 +146,7 @@ namespace Sync.SyncEngine
             var localMemberFromCache = fastChangesetCache.FindById(fileSystemEntry.Id);
             // Already marked by an ancestor's recursive delete (or an earlier entry), so the
             // parent and hashes must not be touched a second time.
-            if (localMemberFromCache.DbAction == DbAction.WaitForDbDeletion)
+            if (localMemberFromCache.DbAction == DbAction.Delete)
             {
                 return;
             }
@@ -251,7 +251,7 @@ namespace Sync.SyncEngine
                 ParentId = localMember.Id,
                 Luid = luid,
                 Name = conflictResult.Name,
-                SubscriptionType = SubscriptionType.Subscribed,
+                SubscriptionType = SubscriptionType.Checked,
                 Readable = fileSystemEntry.Readable,
                 Writable = fileSystemEntry.Writable,
                 CreationTime = creationTimeFromFileSystem,
@@ -270,11 +270,11 @@ namespace Sync.SyncEngine
             };
             CheckDateTimeOutOfRangeAndCorrectFile(fileSystemEntry, newLocalMember);
 
-            if (conflictResult.DbAction == DbAction.WaitForDbInsertion)
+            if (conflictResult.DbAction == DbAction.Insert)
             {
                 fastChangesetCache.AddEntry(newLocalMember);
             }
-            else if (conflictResult.DbAction == DbAction.WaitForDbUpdate)
+            else if (conflictResult.DbAction == DbAction.Update)
             {
                 // A read-only existing member keeps its own times, rights, guid and size; only the
                 // local data it has in common is taken over. Id and Pid are always copied so the
@@ -361,9 +361,9 @@ namespace Sync.SyncEngine
         {
             var conflictResult = HandleNameConflict(fileSystemEntry, localMember.Name, parent, fastChangesetCache);
 
-            // On Skip the member keeps the name from the earlier rename and is not queued for an
+            // On Error the member keeps the name from the earlier rename and is not queued for an
             // update here.
-            if (conflictResult.DbAction == DbAction.Skip)
+            if (conflictResult.DbAction == DbAction.Error)
             {
                 _logger.Error("Can't update {0}", fileSystemEntry.Path);
             }
@@ -520,7 +520,7 @@ namespace Sync.SyncEngine
             var result = new HandleNameConflictResult
             {
                 Name = name,
-                DbAction = DbAction.WaitForDbInsertion,
+                DbAction = DbAction.Insert,
                 Path = fileSystemEntry.Path
             };
 
@@ -564,7 +564,7 @@ namespace Sync.SyncEngine
             else if (!TryToRenameToSafetyCopy(fileSystemEntry, ref name, parent, parentPath, fastChangesetCache))
             {
                 _logger.Info("Can't rename!");
-                result.DbAction = DbAction.Skip;
+                result.DbAction = DbAction.Error;
                 return result;
             }
 
@@ -573,7 +573,7 @@ namespace Sync.SyncEngine
             result.Name = name;
             // Every path that reaches here gets a new name, so the entry is always inserted as a
             // separate member and IsRenameToSafetyCopy is set.
-            result.DbAction = DbAction.WaitForDbInsertion;
+            result.DbAction = DbAction.Insert;
             result.IsRenameToSafetyCopy = true;
 
             return result;
@@ -612,7 +612,7 @@ namespace Sync.SyncEngine
         {
             _logger.Info("Conflict solved: Existing member needs update!");
             result.Name = name;
-            result.DbAction = DbAction.WaitForDbUpdate;
+            result.DbAction = DbAction.Update;
         }
 
         private static bool IsFolder(LocalMember existingLocalMember)
@@ -706,7 +706,7 @@ namespace Sync.SyncEngine
             // Only None is promoted to WaitForDbUpdate; a pending insertion, deletion or skip is
             // kept, so a member created earlier in the same pass is still inserted rather than
             // updated.
-            entry.DbAction = entry.DbAction == DbAction.None ? DbAction.WaitForDbUpdate : entry.DbAction;
+            entry.DbAction = entry.DbAction == DbAction.None ? DbAction.Update : entry.DbAction;
         }
     }
 }

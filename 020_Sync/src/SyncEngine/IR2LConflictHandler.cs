@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using Common.Log;
 using Sync.Persistence;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,7 +1,3 @@
-using Core.Exceptions;
-using Core.Helpers.Internet;
-using Core.Helpers;
-using Common.Log;
 
 namespace Sync.SyncEngine
 {

@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using Common.Log;
 
 namespace Sync.SyncEngine
 {

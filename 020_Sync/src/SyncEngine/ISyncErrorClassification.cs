@@ -1,8 +1,4 @@
 using System;
-using Core.Exceptions;
-using Core.Helpers;
-using Common.Log;
-using Core.Encryption;
 
 namespace Sync.SyncEngine
 {

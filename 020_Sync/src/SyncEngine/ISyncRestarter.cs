@@ -1,5 +1,3 @@
-using Common.Log;
-using Common.Log.Autofac;
 using Sync.Infrastructure;
 using Sync.Synchronization.SyncEngine;
 using Common.Infrastructure;

@@ -1,4 +1,3 @@
-using Common.Common.Infrastructure;
 using System;
 using Common.Infrastructure;
 using Sync.Synchronization.SyncEngine;

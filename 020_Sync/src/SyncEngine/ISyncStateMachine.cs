@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using Core.Helpers.Internet;
 using Core.Sync;
 using Sync.Synchronization.SyncEngine;
 using System;

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 
 using Common.DB.Models;
-using Common.Helpers.System;
 using Common.Infrastructure;
 
 namespace Sync.SyncEngine;

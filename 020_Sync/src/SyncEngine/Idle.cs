@@ -29,10 +29,10 @@ namespace Sync.SyncEngine
 
         public override SyncState Pause()
         {
-            // Pause and Suspend make the same stop call and differ only in the next state: Pausing
+            // Pause and Suspend make the same stop call and differ only in the next state: WaitForPause
             // still waits for ServicesStopped, while Suspended is returned at once.
             _serviceStopper.StopBackgroundAndFileWatcherService();
-            return SyncState.Pausing;
+            return SyncState.WaitForPause;
         }
 
         public override SyncState Start()
@@ -49,7 +49,7 @@ namespace Sync.SyncEngine
         public override SyncState Disable()
         {
             _serviceStopper.StopBackgroundServiceAndStorageService();
-            return SyncState.Disabling;
+            return SyncState.WaitForDisabled;
         }
 
         public override SyncState OnWebsocketConnectionErrorOccurred()
@@ -57,7 +57,7 @@ namespace Sync.SyncEngine
             _serviceStopper.StopWebSocketServer();
             // Only the socket is closed here; background services and the file watcher keep
             // running while the storage backend connection is awaited.
-            return SyncState.WaitingForStorageBackendConnectionAfterWebsocketError;
+            return SyncState.WaitForReconnecting;
         }
 
         public override SyncState OnDoorBellMessageReceived()
@@ -85,7 +85,7 @@ namespace Sync.SyncEngine
             _syncErrorController.ResetErrors();
             _syncRun.Start();
 
-            return SyncState.SynchronizeNow;
+            return SyncState.Running;
         }
 
         private void UpdateSession()

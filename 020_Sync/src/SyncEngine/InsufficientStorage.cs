@@ -42,7 +42,7 @@ namespace Sync.SyncEngine
         public override SyncState Disable()
         {
             _serviceStopper.StopBackgroundServiceAndStorageService();
-            return SyncState.Disabling;
+            return SyncState.WaitForDisabled;
         }
 
         public override SyncState OnUserPermissionsChanged()
@@ -61,7 +61,7 @@ namespace Sync.SyncEngine
             _syncErrorController.ResetErrors();
             _syncRun.Start();
 
-            return SyncState.SynchronizeNow;
+            return SyncState.Running;
         }
 
         private void UpdateSession()

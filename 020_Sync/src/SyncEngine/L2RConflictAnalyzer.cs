@@ -50,7 +50,7 @@ public class L2RConflictAnalyzer : IL2RConflictAnalyzer
 
 	private bool HasUncheckedMemberSiblingWithSameName(IReadonlyLocalMember localMember)
 	{
-		// A sibling with SubscriptionType.Unknown is treated as unchecked; one match is enough.
-		return _syncDataStore.GetLocalChildrenById(localMember.ParentId.Value).Count(siblin => siblin.Name == localMember.Name && siblin.SubscriptionType == SubscriptionType.Unknown) >= 1;
+		// One unchecked sibling of the same name is enough.
+		return _syncDataStore.GetLocalChildrenById(localMember.ParentId.Value).Count(siblin => siblin.Name == localMember.Name && siblin.SubscriptionType == SubscriptionType.Unchecked) >= 1;
 	}
 }

@@ -4,7 +4,6 @@ using System.Threading;
 using AutoMapper;
 using Common.DB.Models;
 using Sync.Services;
-using static Core.Synchronization.ISyncRunningLocker;
 using Sync.Persistence;
 
 namespace Sync.SyncEngine
@@ -44,6 +43,14 @@ namespace Sync.SyncEngine
             _syncDataStore.UpdateAll(l2RPendingLocalMove);
 
             InvalidateLocalMemberTreeToRootWhereChashIsNull();
+        }
+
+        /// <summary>
+        /// The cloud members marked modified get their hashes calculated again.
+        /// </summary>
+        public void UpdateCloudMemberHashes()
+        {
+            _cloudMemberHashesCalculator.RecalculateCloudMemberHashes(_syncDataStore.GetModifiedCloudMembers());
         }
 
         public void UpdateLocalMemberHashes(CancellationToken ct)

@@ -36,7 +36,7 @@ namespace Sync.SyncEngine
             _serviceStopper.StopBackgroundAndFileWatcherService();
             // Services are stopped and then started again by Leave; both calls go out right away,
             // so their order relies on the stopper's own handling.
-            return LeaveBeforeReconnected(SyncState.Pausing);
+            return LeaveBeforeReconnected(SyncState.WaitForPause);
         }
         private SyncState LeaveBeforeReconnected(SyncState nextState)
         {
@@ -61,15 +61,15 @@ namespace Sync.SyncEngine
         {
             _serviceStopper.StopBackgroundServiceAndStorageService();
             _internetConnectionTester.CancelWaitingForReconnect();
-            return SyncState.Disabling;
+            return SyncState.WaitForDisabled;
         }
         
         public override SyncState OnReconnect()
         {
-            // Only background services are stopped here before ReconnectInitiated; the storage
+            // Only background services are stopped here before WaitForReconnecting; the storage
             // service and file watcher stay as they are.
             _serviceStopper.StopBackgroundService();
-            return SyncState.ReconnectInitiated;
+            return SyncState.WaitForReconnecting;
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Sync.SyncEngine
         public override SyncState Disable()
         {
             _serviceStopper.StopBackgroundServiceAndStorageService();
-            return SyncState.Disabling;
+            return SyncState.WaitForDisabled;
         }
 
         private SyncState StartSync()
@@ -55,7 +55,7 @@ namespace Sync.SyncEngine
             _syncErrorController.ResetErrors();
             _syncRun.Start();
 
-            return SyncState.SynchronizeNow;
+            return SyncState.Running;
         }
 
         private void UpdateSession()

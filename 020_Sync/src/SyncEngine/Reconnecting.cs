@@ -47,7 +47,7 @@ namespace Sync.SyncEngine
         {
             _serviceStopper.StopSyncRunAndBackgroundServiceAndFileWatcherAndCancelReconnection();
             // The reconnection is cancelled and then the wait starts again, so a later reconnect
-            // can still wake the client from Suspended or Disabling.
+            // can still wake the client from Suspended or WaitForDisabled.
             _internetConnectionTester.BeginWaitingForReconnect();
             return SyncState.Suspended;
         }
@@ -56,7 +56,7 @@ namespace Sync.SyncEngine
         {
             _serviceStopper.StopSyncRunAndBackgroundServiceAndCancelReconnection();
             _internetConnectionTester.BeginWaitingForReconnect();
-            return SyncState.Disabling;
+            return SyncState.WaitForDisabled;
         }
 
         public override SyncState OnReconnect()
@@ -66,7 +66,7 @@ namespace Sync.SyncEngine
             if(_globalSyncRunInformation.IsRunning)
             {
                 _backgroundServiceManager.StartServices();
-                return SyncState.SynchronizeNow;
+                return SyncState.Running;
             }
             return StartSync();
         }
@@ -77,7 +77,7 @@ namespace Sync.SyncEngine
             // ServicesStopped only after it has been sent.
             _serviceStopper.StopSyncRunAndBackgroundServiceAndCancelReconnectionAndRaiseNoInternet();
             _internetConnectionTester.BeginWaitingForReconnect();
-            return SyncState.GoingOffline;
+            return SyncState.WaitForOffline;
         }
 
         private SyncState StartSync()
@@ -87,7 +87,7 @@ namespace Sync.SyncEngine
             _backgroundServiceManager.StartServices();
             _syncRun.Start();
 
-            return SyncState.SynchronizeNow;
+            return SyncState.Running;
         }
 
         private void UpdateSession()

@@ -140,13 +140,13 @@ public class Running : BaseState
         // still sees the permission change if this one failed badly.
         if (!_syncErrorController.HasFatalErrors()) _syncRun.UserAclChanged = false;
 
-        // Moved-container memory and ini cleanup run only when the machine leaves for Waiting,
+        // Moved-container memory and ini cleanup run only when the machine leaves for Idle,
         // never between chained restarts.
         _containerMovedMemory.Clean();
 
         if (_containerIniCleaner.ShouldClean()) _containerIniCleaner.CleanOrFixInis();
 
-        return Leave(SyncState.Waiting);
+        return Leave(SyncState.Idle);
     }
 
     public override SyncState OnUserPermissionsChanged()
@@ -169,11 +169,11 @@ public class Running : BaseState
         {
             case LocalPathTooLongException:
                 _logger.Error("Running: LocalPathTooLong error while running sync.", e);
-                return Leave(SyncState.Waiting);
+                return Leave(SyncState.Idle);
 
             case LocalSecurityException:
                 _logger.Error("Running: LocalSecurity error while running sync.", e);
-                return Leave(SyncState.Waiting);
+                return Leave(SyncState.Idle);
 
             case InsufficientStorageException:
                 _serviceStopper.StopBackgroundAndFileWatcherService();
@@ -226,7 +226,7 @@ public class Running : BaseState
                 _logger.Error("Running: Disk full while running sync.", e);
                 _syncErrorController.AddByLocalPath(OperationExecutionError.DiskFull, _appService.LocalApplicationDataFolderPath);
 
-                return Leave(SyncState.Waiting);
+                return Leave(SyncState.Idle);
             }
         }
 
@@ -235,7 +235,7 @@ public class Running : BaseState
         // it to.
         _syncErrorController.AddByLocalPath(OperationExecutionError.Other, string.Empty);
 
-        return Leave(SyncState.Waiting);
+        return Leave(SyncState.Idle);
     }
 
     private void DisposeDatabaseConnections()

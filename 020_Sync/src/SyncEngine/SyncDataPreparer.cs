@@ -52,7 +52,7 @@ namespace Sync.SyncEngine
             _logger.Info("SyncDataStore count before: {0}", _syncDataStore.Count());
             _performanceLogger.StartMeasuring("SyncPass0_BuildChangeSet");
             var fastChangesetList = _localChangeset.Build(token, rootPath);
-            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.AfterLocalSync);
+            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.PresyncChangeset);
             _performanceLogger.StopMeasuring("SyncPass0_BuildChangeSet");
             token.ThrowIfCancellationRequested();
 
@@ -94,7 +94,7 @@ namespace Sync.SyncEngine
             {
                 var syncPreparationData = _syncPreparationDataBuilder.Build(fastChangesetList);
 
-                _memoryLogger.TakeSnapshot(MemoryMeasurePoint.BeforeMultifolderCorrectMoveBetweenStores);
+                _memoryLogger.TakeSnapshot(MemoryMeasurePoint.PresyncPreparationData);
                 _multifolderFeatureSyncContext.CorrectMoveBetweenStores(syncPreparationData);
                 _syncDataStore.PrepareInsertAndUpdateForSync(syncPreparationData);
                 _syncDataStore.PrepareDeletionForSync(syncPreparationData.LocalMembersToDelete);
@@ -103,7 +103,7 @@ namespace Sync.SyncEngine
             {
                 // Any failure in this step is wrapped as StoringApiChangesFailed, and the original
                 // is kept as the inner exception.
-                throw new ApiException(e) { ApiError = ApiErrorState.StoringApiChangesFailed };
+                throw new ApiException(e) { ApiError = ApiErrorState.BulkDbUpdateFailed };
             }
             _logger.Info("Finish PrepareSyncDataStore");
         }

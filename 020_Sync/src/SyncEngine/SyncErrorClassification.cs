@@ -15,12 +15,12 @@ namespace Sync.SyncEngine
 
         public bool IsConnectionError(Exception ex)
         {
-            return ConvertToApiException(ex).ApiError == ApiErrorState.ConnectionError;
+            return ConvertToApiException(ex).ApiError == ApiErrorState.ServiceNotAvailable;
         }
 
         public bool IsAuthorizationError(Exception ex)
         {
-            return ConvertToApiException(ex).ApiError == ApiErrorState.AuthenticationError;
+            return ConvertToApiException(ex).ApiError == ApiErrorState.NotAuthorized;
         }
 
         public bool IsBadRequestError(Exception ex)
@@ -45,17 +45,17 @@ namespace Sync.SyncEngine
                 return false;
             }
 
-            return ConvertToApiException(ex).ApiError == ApiErrorState.LowSpaceOnDevice;
+            return ConvertToApiException(ex).ApiError == ApiErrorState.BulkDbUpdateFailed;
         }
 
         public bool IsApiNotAvailable(Exception ex)
         {
-            return ConvertToApiException(ex).ApiError == ApiErrorState.ApiIsNotAvailable;
+            return ConvertToApiException(ex).ApiError == ApiErrorState.ApiNotAvailable;
         }
 
         /// <summary>
         /// Checks only the exception and its direct inner exception; deeper wrapping falls through
-        /// to UnknownError, so none of the Is* checks succeed.
+        /// to None, so none of the Is* checks succeed.
         /// </summary>
         private static ApiException ConvertToApiException(Exception ex)
         {
@@ -83,7 +83,7 @@ namespace Sync.SyncEngine
             // response is known.
             return new ApiException
             {
-                ApiError = ApiErrorState.UnknownError,
+                ApiError = ApiErrorState.None,
                 HttpStatusCode = 0
             };
         }

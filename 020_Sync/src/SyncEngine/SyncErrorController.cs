@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Common.Adapter;
 using Common.DB.Models;
-using Common.Enumerations.Helper;
 using Common.Logging;
 using Common.Enumerations;
 using Core.Sync;

@@ -92,7 +92,7 @@ public partial class SyncPass2 : ISyncPass2
             // if the recursion stops partway.
             HandleChangedChashAndUpdateResult(localMember, result);
             await RecursiveSyncPass2(syncSession, ct, localMember);
-            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.LocalRecursiveSyncPass);
+            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.SyncPass2);
         }
 
         // Reached for both new and existing items; an upload that returned no remote member also

@@ -18,7 +18,7 @@ namespace Sync.SyncEngine
         }
 
         /// <summary>
-        /// Insert, Update and Delete each go to their own list; None and Ignore are dropped. Any
+        /// Insert, Update and Delete each go to their own list; None and Error are dropped. Any
         /// other value throws.
         /// </summary>
         public SyncPreparationData Build(IEnumerable<FileSystemEntry> fastChangeset)
@@ -41,7 +41,7 @@ namespace Sync.SyncEngine
                         break;
                     case DbAction.None:
                         break;
-                    case DbAction.Ignore:
+                    case DbAction.Error:
                         break;
                     default:
                         throw new ArgumentOutOfRangeException(nameof(fastChangeset),

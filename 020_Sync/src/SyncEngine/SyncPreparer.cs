@@ -71,7 +71,7 @@ namespace Sync.SyncEngine
             MarkMemberTreeWherePermissionMightHaveChanged();
             ct.ThrowIfCancellationRequested();
 
-            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.MemberHashUpdaterFinished);
+            _memoryLogger.TakeSnapshot(MemoryMeasurePoint.PresyncPrepareSync);
         }
 
         /// <summary>

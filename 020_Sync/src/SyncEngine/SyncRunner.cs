@@ -103,7 +103,7 @@ public class SyncRunner : ISyncRunner, ISetTotalUpSyncData, ISyncPass2Runner
 	/// </summary>
 	public virtual async Task Run(ISyncSession syncSession, bool userAclChanged, SyncRunRootData rootData, CancellationToken ct)
 	{
-		_memoryLogger.Start(MemoryMeasurePoint.Sync_Start);
+		_memoryLogger.Start(MemoryMeasurePoint.SyncStart);
 		_syncEventManager.RaiseSyncPresync();
 		_logger.Info($"{nameof(SyncRunner)}: Starting sync. For luid: {rootData.Luid}. Is Multifolder: {rootData.IsMultifolder}");
 
@@ -193,7 +193,7 @@ public class SyncRunner : ISyncRunner, ISetTotalUpSyncData, ISyncPass2Runner
 
 		_syncErrorsHelper.ReportFailedLocalMembers();
 		_performanceLogger.StopMeasuring("SyncDuration");
-		_memoryLogger.Stop(MemoryMeasurePoint.Sync_Finish);
+		_memoryLogger.Stop(MemoryMeasurePoint.SyncEnded);
 	}
 	
     /// <summary>

@@ -27,16 +27,16 @@ public class SyncStateMachine : ISyncStateMachine
         _stateResolver = stateResolver;
         _logger = logger;
         _syncErrorController = syncErrorController;
-        CurrentSyncTransferState = SyncTransferState.Idle;
+        CurrentSyncTransferState = SyncTransferState.StandBy;
 
         Session = new SyncSession();
 
         // Transfer-phase events from the sync engine update the transfer state, and each change
         // raises SyncStateChanged.
-        syncEventManager.SyncPresync += () => { CurrentSyncTransferState = SyncTransferState.Idle; };
+        syncEventManager.SyncPresync += () => { CurrentSyncTransferState = SyncTransferState.StandBy; };
         syncEventManager.SyncDownloading += () => { CurrentSyncTransferState = SyncTransferState.Downloading; };
         syncEventManager.SyncUploading += () => { CurrentSyncTransferState = SyncTransferState.Uploading; };
-        syncEventManager.SyncNoDataTransfer += () => { CurrentSyncTransferState = SyncTransferState.NoDataTransfer; };
+        syncEventManager.SyncNoDataTransfer += () => { CurrentSyncTransferState = SyncTransferState.NoTransfer; };
     }
 
     public int SyncRunCount { get; private set; }
@@ -229,8 +229,8 @@ public class SyncStateMachine : ISyncStateMachine
 
     /// <summary>
     /// Leaving Running logs the count and resets it to 0. Entering Running from another state adds
-    /// 1. For example, Waiting to Running gives 1, Running to Running keeps 1, and Running to
-    /// Waiting logs 1 then resets.
+    /// 1. For example, Idle to Running gives 1, Running to Running keeps 1, and Running to
+    /// Idle logs 1 then resets.
     /// </summary>
     private void CountSyncRuns(SyncState current, SyncState next)
     {

@@ -10,10 +10,10 @@ public class WaitForCancellation : BaseState
     }
 
     /// <summary>
-    /// Reached after Running.Cancel. Once the services stop, the machine returns to Waiting.
+    /// Reached after Running.Cancel. Once the services stop, the machine returns to Idle.
     /// </summary>
     public override SyncState OnServicesStopped()
     {
-        return SyncState.Waiting;
+        return SyncState.Idle;
     }
 }

@@ -1,6 +1,5 @@
 using Common.DB.Models;
 using Common.Infrastructure;
-using Core.Common;
 
 namespace Sync.Synchronization
 {

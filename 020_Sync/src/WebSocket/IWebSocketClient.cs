@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using WebSocket4Net;
-using CoreCommon = Core.Common;
-using Core.Common;
 
 namespace Sync.WebSocket
 {

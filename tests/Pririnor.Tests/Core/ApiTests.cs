@@ -1,15 +1,8 @@
 using System.Net;
-using System.Text;
-using Common.Adapter;
 using Common.Enumerations;
-using Common.Logging;
 using Core.API;
 using Core.API.SyncedFolder;
 using Core.Extensions;
-using Core.Logging;
-using Core.OAuth;
-using Core.Services;
-using Pririnor.Tests.Common;
 using Xunit;
 
 namespace Pririnor.Tests.Core;
@@ -58,6 +51,11 @@ public class ApiTests
                 "/dir?path=%2fdocs&offset=5000&members=dirs&fields=id,name,parent_id,path,type,size,ctime,mtime,readable,writable,mhash,chash,nhash,member_count,members",
                 Form, "", """{"id":"d","type":"dir","members":[{"id":"m","name":"x","type":"dir"}]}""",
                 r => Assert.True(((GetDirInfoResponse)r).Members.Single().TypeIsDir)),
+            (() => Run(new CreateDirByPidAndPath("d1", "new dir", mtime, mtime)), "POST", "/dir", Form,
+                "parent_id=d1&name=new+dir&mtime=1704164645&parent_mtime=1704164645", """{"id":"d2","parent_id":"d1","type":"dir"}""",
+                r => Assert.Equal("d2", ((GetDirInfoResponse)r).Id)),
+            (() => Run(new FilesystemDeleteByPath(["/a", "/b c"])), "DELETE", "/filesystem", Form, "path=%2fa&path=%2fb+c", "",
+                r => Assert.Equal(true, r)),
             (() => Run(new GetAllSharelink()), "GET",
                 "/sharelink?fields=id,name,path,status,type,uri,created,count,last_modified,maxcount,status,ttl,has_password,password,pid,size", Form, "",
                 """[{"id":"l1","name":"a%20b","path":"%2Fa%20b","count":2,"maxcount":5}]""",

@@ -37,13 +37,13 @@ public class CoreIoCConfigTests
         builder.RegisterInstance(Fake.Of<IApiServiceEventManager>());
         using var container = builder.Build();
 
-        var services = container.ComponentRegistry.Registrations
-            .SelectMany(r => r.Services).OfType<IServiceWithType>().Select(s => s.ServiceType)
-            .Where(t => t.Namespace?.StartsWith("Core") == true || t == typeof(ILogger)).Distinct().ToList();
+        var services = container.ComponentRegistry.Registrations.SelectMany(r => r.Services)
+            .Where(s => s is IServiceWithType t && (t.ServiceType.Namespace?.StartsWith("Core") == true || t.ServiceType == typeof(ILogger)))
+            .Distinct().ToList();
         Assert.True(services.Count > 60);
         foreach (var service in services)
         {
-            Assert.NotNull(container.ResolveOptional(service) ?? container.ResolveNamed("syncApiService", service));
+            Assert.NotNull(container.ResolveService(service));
         }
     }
 }

@@ -1,5 +1,3 @@
-using App.Core.Crypt.LocalUserKeyProvider;
-using App.Core.CryptContainerReferenceFile;
 
 namespace App.Core.CameraUpload.Settings
 {

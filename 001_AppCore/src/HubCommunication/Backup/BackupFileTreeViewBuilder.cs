@@ -43,6 +43,14 @@ public class BackupFileTreeViewBuilder : IBackupFileTreeViewBuilder
     }
 
     /// <summary>
+    /// The tree for a backup that is not configured yet: every drive root, unchecked.
+    /// </summary>
+    public List<BackupTreeNode> BuildRootTrees()
+    {
+        return BuildTrees([], []);
+    }
+
+    /// <summary>
     /// Loads one level below a path on demand: first a files node for the path itself, then every
     /// non-hidden subfolder, all with the given state.
     /// </summary>

@@ -5,7 +5,7 @@ using Common.Enumerations;
 using Common.Extensions;
 using Common.Logging;
 using Common.UserManagement;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using App.Core.HubCommunication.SignalRBoilerplate;
 

@@ -4,7 +4,7 @@ using App.Core.Crypt;
 using App.Core.IPC;
 using App.Core.Services;
 using Common.Logging;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using App.Core.HubCommunication.SignalRBoilerplate;
 using Core.Services;

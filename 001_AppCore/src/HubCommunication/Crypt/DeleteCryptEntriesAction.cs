@@ -1,7 +1,7 @@
 using App.Core.IPC;
 using App.Core.Services;
 using Common.Logging;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using System.Collections.Generic;
 using System.Linq;

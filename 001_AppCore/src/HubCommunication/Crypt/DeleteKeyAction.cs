@@ -4,7 +4,7 @@ using App.Core.IPC;
 using App.Core.Services;
 using App.Core.Services.ContainerDeletionService;
 using Common.Logging;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using System;
 using System.Collections.Generic;

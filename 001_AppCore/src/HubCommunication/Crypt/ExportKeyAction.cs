@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using App.Core.Crypt.UserKeyController;
 using Common.Logging;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using App.Core.HubCommunication.SignalRBoilerplate;
 

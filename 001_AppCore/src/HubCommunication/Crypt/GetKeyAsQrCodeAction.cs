@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using App.Core.QRCode;
 using Common.Logging;
 using Core.Crypt;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using ZXing;
 using App.Core.HubCommunication.SignalRBoilerplate;

@@ -1,5 +1,5 @@
 using App.Core.Crypt;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using System.Threading.Tasks;
 using App.Core.HubCommunication.SignalRBoilerplate;

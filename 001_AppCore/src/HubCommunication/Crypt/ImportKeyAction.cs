@@ -1,9 +1,8 @@
 using System.Threading.Tasks;
 using App.Core.Crypt.UserKeyController;
 using App.Core.IPC;
-using App.Core.Security;
 using Common.Logging;
-using Hub.Common.HubMessageNames;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 using App.Core.HubCommunication.SignalRBoilerplate;
 using static Hub.Common.MessageData.ImportKeyResult;

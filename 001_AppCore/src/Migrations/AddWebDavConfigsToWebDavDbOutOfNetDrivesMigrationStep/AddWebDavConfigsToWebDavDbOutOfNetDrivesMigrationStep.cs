@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System;
 using Common.Logging;
 using Common.WebDav;

@@ -11,14 +11,14 @@ public class HierarchyTraversionRules(ISyncDataStore syncDataStore) : IHierarchy
     private readonly ISyncDataStore _syncDataStore = syncDataStore;
 
     /// <summary>
-    /// Children are descended into only for folders whose operation neither failed, nor waited on
-    /// dependencies, nor asked to skip recursion.
+    /// Children are descended into only for folders whose operation neither failed, nor was put
+    /// off to a later run (Cancelled), nor asked to skip recursion.
     /// </summary>
     public bool CanSyncChildren(ApiMember apiMember, SyncOperationResult syncOperationResult) =>
         apiMember.IsFolder
         && !syncOperationResult.SkipRecursiveCallForChildren
         && syncOperationResult.OperationExecutionResult is not OperationExecutionResult.Failed
-        && syncOperationResult.OperationExecutionResult is not OperationExecutionResult.DependenciesNotMet;
+        && syncOperationResult.OperationExecutionResult is not OperationExecutionResult.Cancelled;
 
     public bool MemberIsInSync(LocalMember localMember, CloudMember cloudMember, ApiMember apiMember) =>
         localMember is { PermissionCheckRequired: false }

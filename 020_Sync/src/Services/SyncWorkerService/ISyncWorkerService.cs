@@ -1,7 +1,4 @@
 using Common.DB.Models;
-using Core.Encryption;
-using Core.Enums;
-using Core.Sql;
 using Sync.Synchronization;
 using Sync.Persistence;
 

@@ -100,7 +100,7 @@ public class SyncWorkerService(
             {
                 SkipRecursiveCallForChildren = true,
                 IsMemberModified = true,
-                OperationExecutionResult = OperationExecutionResult.Success
+                OperationExecutionResult = OperationExecutionResult.Succeeded
             };
         }
 
@@ -117,7 +117,7 @@ public class SyncWorkerService(
             // so it aborts the run.
             throw new ApiException
             {
-                ApiError = ApiErrorState.NotAvailable
+                ApiError = ApiErrorState.ServiceNotAvailable
             };
         }
         catch (Exception exception)
@@ -148,7 +148,7 @@ public class SyncWorkerService(
             _r2LDeleteService.Delete(localMember, localMemberPath);
             return new SyncOperationResult
             {
-                OperationExecutionResult = OperationExecutionResult.Success, IsMemberModified = true
+                OperationExecutionResult = OperationExecutionResult.Succeeded, IsMemberModified = true
             };
         }
         catch (DeleteFailedException deleteFailedException)
@@ -217,7 +217,7 @@ public class SyncWorkerService(
             _logger.Error(@"WebException on GetDirInfo.", insufficientStorageException);
             throw new ApiException
             {
-                ApiError = ApiErrorState.InsuffcientStorage
+                ApiError = ApiErrorState.InsufficientStorage
             };
         }
         catch (WebException webException)
@@ -239,7 +239,7 @@ public class SyncWorkerService(
             _logger.Error(@"WebException on GetDirInfo.", webException);
             throw new ApiException
             {
-                ApiError = ApiErrorState.NotAvailable
+                ApiError = ApiErrorState.ServiceNotAvailable
             };
         }
         catch (TimeoutException)
@@ -247,7 +247,7 @@ public class SyncWorkerService(
             _logger.Error(@"Timeout Exception. Service is not available");
             throw new ApiException
             {
-                ApiError = ApiErrorState.NotAvailable
+                ApiError = ApiErrorState.ServiceNotAvailable
             };
         }
         catch (Exception exception)

@@ -206,7 +206,7 @@ namespace Sync.SyncTemplates.Crypt
         private CloudMember CreateCloudMemberForFile(ApiMember apiMember)
         {
             CloudMember cloudMember = _mapper.Map<CloudMember>(apiMember);
-            cloudMember.PendingTransferState = PendingTransferState.PendingUpload;
+            cloudMember.PendingTransferState = PendingTransferState.Upload;
             return cloudMember;
         }
 

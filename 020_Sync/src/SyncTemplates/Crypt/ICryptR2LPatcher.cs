@@ -1,12 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Common.DB.Models;
-using Common.ErrorHandling;
 using Common.Infrastructure;
-using Common.Tools;
-using Core.Common;
-using Core.Common.CustomExceptions;
-using Core.Common.Extensions;
 using Crypt;
 using Sync.Persistence;
 using Sync.Persistence.DataTransferObjects;

@@ -1,15 +1,10 @@
 using System.Security.Cryptography;
 using AutoMapper;
 using Common.DB.Models;
-using Common.DB.Repositories;
-using Common.ErrorHandling;
 using Common.Infrastructure;
-using Core.Api;
-using Core.Common.Extensions;
 using Crypt;
 using NLog;
 using Sync.Synchronization.Crypt;
-using Core.Common;
 using Sync.Synchronization;
 using Sync.Synchronization.SyncEngine;
 using Sync.SyncEngine;

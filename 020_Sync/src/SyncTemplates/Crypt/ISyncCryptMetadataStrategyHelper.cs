@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Common.DB.Models;
-using Common.DB.Repositories;
 using Sync.Persistence.DataTransferObjects;
 using Sync.Synchronization.Crypt;
 

@@ -45,7 +45,7 @@ public class R2LModifyR2LInterruptedCreateCryptFileStrategy : IR2LModifyR2LInter
     public async Task PatchR2L(ApiMember apiMember, LocalMember localMember, CloudMember cloudMember, string pathToFile, CancellationToken ct)
     {
         _logger.Info($"R2LModify interrupted R2LCreate crypt file '{apiMember.LocalName}' ('{apiMember.Name}'), Pid: '{apiMember.Pid}'");
-        cloudMember.PendingTransferState = PendingTransferState.DownloadPending;
+        cloudMember.PendingTransferState = PendingTransferState.Download;
         _syncDataStore.Update(cloudMember);
 
         ContentKey fileKey = _contentKeyDecryptorService.DecryptMemberKeyRecursively(apiMember);

@@ -33,7 +33,7 @@ public class RenameMoveCryptContainerLocalMemberStrategy : IRenameMoveLocalMembe
             var keyMember = fastChangesetCache.FindById(localMember.KeyId.Value);
             keyMember.EncryptedBytes = _containerEncryptor.EncryptContainerKey(containerKey, newName, localMember.EncryptedName);
             // An entry already queued for another action keeps it, as in the other crypt members.
-            keyMember.DbAction = keyMember.DbAction == DbAction.NoAction ? DbAction.BigEdit : keyMember.DbAction;
+            keyMember.DbAction = keyMember.DbAction == DbAction.None ? DbAction.Update : keyMember.DbAction;
             fastChangesetCache.UpdateItemById(keyMember);
         }
 

@@ -57,10 +57,10 @@ public class RenameMoveCryptLocalMemberHelper : IRenameMoveCryptLocalMemberHelpe
 
         localKeyMember.ParentId = newParentId;
         // An entry already queued as an add, delete or other edit keeps that action; only an
-        // untouched entry is promoted to BigEdit, so a pending insert is not turned into an
+        // untouched entry is promoted to Update, so a pending insert is not turned into an
         // update.
-        localKeyMember.DbAction = localKeyMember.DbAction == DbAction.NoAction 
-            ? DbAction.BigEdit 
+        localKeyMember.DbAction = localKeyMember.DbAction == DbAction.None 
+            ? DbAction.Update 
             : localKeyMember.DbAction;
 
         fastChangesetCache.UpdateItemById(localKeyMember);
@@ -92,8 +92,8 @@ public class RenameMoveCryptLocalMemberHelper : IRenameMoveCryptLocalMemberHelpe
         localKeyMember.Name = names.KeyFileName;
         localKeyMember.EncryptedName = names.KeyFileName;
 
-        localKeyMember.DbAction = localKeyMember.DbAction == DbAction.NoAction
-            ? DbAction.BigEdit
+        localKeyMember.DbAction = localKeyMember.DbAction == DbAction.None
+            ? DbAction.Update
             : localKeyMember.DbAction;
 
         fastChangesetCache.UpdateItemById(localKeyMember);
@@ -134,7 +134,7 @@ public class RenameMoveCryptLocalMemberHelper : IRenameMoveCryptLocalMemberHelpe
             return;
         }
 
-        overflowMember.DbAction = DbAction.Deleted;
+        overflowMember.DbAction = DbAction.Delete;
         fastChangesetCache.UpdateItemById(overflowMember);
     }
 
@@ -169,7 +169,7 @@ public class RenameMoveCryptLocalMemberHelper : IRenameMoveCryptLocalMemberHelpe
             IsCrypt = true,
             ParentId = newParentId,
             IsFolder = false,
-            DbAction = DbAction.Changed,
+            DbAction = DbAction.Insert,
         };
 
         fastChangesetCache.AddEntry(newOverflowMember);

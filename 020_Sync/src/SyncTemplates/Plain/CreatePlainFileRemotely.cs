@@ -90,9 +90,9 @@ namespace Sync.SyncTemplates.Plain
         CloudMember CreateCloudMemberForFile(ApiMember apiMember)
         {
             var cloudMember = _mapper.Map<CloudMember>(apiMember);
-            // The cloud record is stored as Applying, because content beyond the first chunk has
+            // The cloud record is stored as Upload pending, because content beyond the first chunk has
             // not been uploaded yet.
-            cloudMember.PendingTransferState = Common.Enumerations.PendingTransferState.Applying;
+            cloudMember.PendingTransferState = Common.Enumerations.PendingTransferState.Upload;
             return cloudMember;
         }
     }

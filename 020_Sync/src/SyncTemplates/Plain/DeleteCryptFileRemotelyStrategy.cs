@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Common.DB.Models;
 using Common.Logging;
-using Common.Request;
 using Core.API;
 using Core.Crypt;
 using Sync.Crypt;

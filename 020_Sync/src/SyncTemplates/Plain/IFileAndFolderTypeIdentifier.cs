@@ -1,6 +1,4 @@
 using Common.DB.Models;
-using Common.DB.Repositories.Plain;
-using Core.Api;
 using Core.Sync;
 
 namespace Sync.SyncTemplates.Plain

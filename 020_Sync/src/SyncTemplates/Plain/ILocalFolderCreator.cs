@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using Common.DB.Repositories;
 using System.Threading.Tasks;
 
 namespace Sync.SyncTemplates.Plain

@@ -1,9 +1,5 @@
 using AutoMapper;
 using Common.DB.Models;
-using Common.DB.Repositories.Plain;
-using Core.Api;
-using Core.Common;
-using Core.Common.Extensions;
 using Crypt;
 
 namespace Sync.SyncTemplates.Plain

@@ -116,7 +116,7 @@ public class R2LModifyPlainFileStrategy : IR2LModifyFileStrategy
 
     private bool ChunkAlreadyDownloaded(IFileStream cacheFileStream, Patch patch)
     {
-        cacheFileStream.Seek(patch.Offset, SeekOrigin.Begin);
+        cacheFileStream.Seek((long)patch.Offset, SeekOrigin.Begin);
         var chunkFromCache = new byte[patch.Subsize];
         // A single Read call is assumed to fill the whole buffer; Subsize is narrowed to int, so
         // it must fit within Int32.
@@ -149,11 +149,11 @@ public class R2LModifyPlainFileStrategy : IR2LModifyFileStrategy
 
             foreach (var patch in patchesToDownload)
             {
-                cacheFileStream.Seek(patch.Offset, SeekOrigin.Begin);
+                cacheFileStream.Seek((long)patch.Offset, SeekOrigin.Begin);
                 var chunkFromCache = new byte[patch.Subsize];
                 cacheFileStream.Read(chunkFromCache, 0, (int)patch.Subsize);
 
-                syncFolderFileStream.Seek(patch.Offset, SeekOrigin.Begin);
+                syncFolderFileStream.Seek((long)patch.Offset, SeekOrigin.Begin);
                 syncFolderFileStream.Write(chunkFromCache, 0, (int)patch.Subsize);
             }
         }
@@ -191,9 +191,9 @@ public class R2LModifyPlainFileStrategy : IR2LModifyFileStrategy
 
     private async Task DownloadToCache(IFileStream cacheFileStream, Patch patch, string pid, CancellationToken ct)
     {
-        var block = await _syncDownloadService.DownloadRange(ct, pid, patch.Offset, patch.Subsize);
+        var block = await _syncDownloadService.DownloadRange(ct, pid, (long)patch.Offset, (long)patch.Subsize);
 
-        WriteToStream(cacheFileStream, patch.Offset, block);
+        WriteToStream(cacheFileStream, (long)patch.Offset, block);
     }
 
     private static void WriteToStream(IFileStream cacheFileStream, long offset, byte[] block)

@@ -1,7 +1,6 @@
 using Common.Adapter;
 using Common.DB.Models;
 using Common.Logging;
-using Common.Utils.Extensions;
 using Core.Services;
 using Sync.Persistence;
 using Sync.Services;
@@ -57,7 +56,7 @@ public class R2LModifyR2LInterruptedCreatePlainFileStrategy : IR2LModifyR2LInter
 
     private void SetDownloadPending(CloudMember cloudMember)
     {
-        cloudMember.PendingTransferState = Common.Enumerations.PendingTransferState.DownloadPending;
+        cloudMember.PendingTransferState = Common.Enumerations.PendingTransferState.Download;
 
         _syncDataStore.Update(cloudMember);
     }

@@ -40,7 +40,7 @@ public class RenameMovePlainFileRemotelyStrategy : IRenameMoveRemotelyStrategy
         var previousRemoteSrcParentMtime = await _remoteParentMtimeProvider.GetPrevousSrcParentMtime(apiMember);
         var previousRemoteDstParentMtime = await _remoteParentMtimeProvider.GetPreviousRemoteDstParentMtime(apiMember, newParent, previousRemoteSrcParentMtime);
 
-        var moveFileMethod = new MoveFile(apiMember.ParentPid, newParent.Pid, apiMember.Name, localMember.Name, previousRemoteSrcParentMtime, previousRemoteDstParentMtime, OnExistAction.Throw);
+        var moveFileMethod = new MoveFile(apiMember.ParentPid, newParent.Pid, apiMember.Name, localMember.Name, previousRemoteSrcParentMtime, previousRemoteDstParentMtime, OnExistAction.Nothing);
 
         var fileResponse = await _apiService.ExecuteWithAccessTokenAsync(moveFileMethod);
 

@@ -118,11 +118,11 @@ public class SyncPlainMetadataStrategyHelper : ISyncPlainMetadataStrategyHelper
 
     SubscriptionType GetSubscriptionType(ApiMember apiMember, long parentLocalMemberId)
     {
-        // Members the tree view cannot select are always Selective, whatever the parent's
+        // Members the tree view cannot select are always Checked, whatever the parent's
         // subscription is.
         if (IsNotSelectableInTreeView(apiMember))
         {
-            return SubscriptionType.Selective;
+            return SubscriptionType.Checked;
         }
         // The parent is looked up again for every call; a missing parent throws
         // NullReferenceException.

@@ -1,5 +1,4 @@
 using Common.DB.Models;
-using Common.Debugging;
 using Common.Logging;
 using Crypt;
 using Sync.Crypt;

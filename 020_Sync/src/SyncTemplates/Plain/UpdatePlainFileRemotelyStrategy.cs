@@ -6,7 +6,6 @@ using Common.DB.Models;
 using Common.Enumerations;
 using Common.Logging;
 using Core.API;
-using Core.API.Concurrency;
 using Core.Services;
 using Sync.Services;
 

@@ -1,5 +1,4 @@
 using Common.Infrastructure;
-using Core.Common;
 using Core.Sync;
 
 namespace Sync.Synchronization.SyncEngine

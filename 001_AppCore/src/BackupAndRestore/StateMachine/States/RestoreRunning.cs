@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using App.Core.Utils;
 using Common;
 using Common.Exceptions;
 using Common.Logging;
@@ -151,7 +150,7 @@ public class RestoreRunning(IRestoreWorker restoreWorker, ICancellationTokenSour
 
     /// <summary>
     /// Normal end: the restore worker cleans up, then the next state depends on whether a backup is
-    /// configured and whether one was missed.
+    /// configured and whether one was missed; a missed backup runs at once.
     /// </summary>
     private void HandleRestoreEnd()
     {
@@ -159,7 +158,7 @@ public class RestoreRunning(IRestoreWorker restoreWorker, ICancellationTokenSour
 
         var nextState = _settings.HasConfiguredBackup
             ? (_missedBackupChecker.BackupWasMissed()
-                ? BackupAndRestoreStates.MissedBackupExists
+                ? BackupAndRestoreStates.BackupRunning
                 : BackupAndRestoreStates.Idle)
             : BackupAndRestoreStates.WaitingForBackupConfiguration;
         Leave(nextState);

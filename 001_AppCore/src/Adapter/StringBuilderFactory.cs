@@ -1,0 +1,6 @@
+namespace App.Core.Adapter;
+
+public class StringBuilderFactory : IStringBuilderFactory
+{
+    public IStringBuilder CreateStringBuilder() => new StringBuilderAdapter();
+}

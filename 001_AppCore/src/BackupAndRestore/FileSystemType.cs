@@ -1,0 +1,8 @@
+namespace App.Core.BackupAndRestore
+{
+    public enum FileSystemType
+    {
+        Directory,
+        File
+    }
+}

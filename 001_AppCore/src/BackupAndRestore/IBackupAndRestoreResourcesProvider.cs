@@ -1,0 +1,6 @@
+namespace App.Core.BackupAndRestore;
+
+public interface IBackupAndRestoreResourcesProvider
+{
+    string LastBackupIncomplete { get; }
+}

@@ -1,0 +1,6 @@
+namespace App.Core.BackupAndRestore;
+
+public interface IIdentityStorage
+{
+    string GetBackupId();
+}

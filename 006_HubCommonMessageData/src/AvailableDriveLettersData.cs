@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class AvailableDriveLettersData : IHubMessageData
+    {
+        public string[] AvailableDriveLetters { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class CancelLoadRestoreTreeRequest : IHubMessageData
+    {
+        public string CancelTokenUuid { get; set; }
+    }
+}

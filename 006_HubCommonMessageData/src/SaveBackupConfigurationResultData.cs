@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class SaveBackupConfigurationResultData : IHubMessageData
+    {
+        public bool HasNameError { get; set; }
+    }
+}

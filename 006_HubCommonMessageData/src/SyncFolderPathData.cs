@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class SyncFolderPathData : IHubMessageData
+    {
+        public string SyncFolderPath { get; set; }
+    }
+}
