@@ -1,4 +1,3 @@
-using Common.BridgeHeaderSAL;
 using Common.Enumerations;
 using Common.Exceptions;
 using Common.Lifecycle;
@@ -28,7 +27,6 @@ using App.Core.Services.TeamFolderSyncSetupErrorRepository;
 using App.Core.SyncProcessManagement;
 using App.Core.WebDav;
 using Common.Services;
-using Core.Controllers;
 using Core.MultifolderInterfaces;
 using SQLite.DatabaseAdapter;
 using Windows.Common.Adapter;
@@ -306,14 +304,14 @@ namespace App.Core
         private async Task InitialSyncWithNewUi()
         {
             _initialSyncHandler.PrepareInitialSync();
-            await _appToUiCommunicator.OpenOnBoardingWindows(isReSync: false, SyncFolderState.Undefinded);
+            await _appToUiCommunicator.OpenOnBoardingWindows(isResync: false, SyncFolderState.Undefinded);
         }
 
         private async Task ResyncWithNewUi(SyncFolderState syncFolderState)
         {
             _logger.Info($"Re-Sync required due to invalid SyncFolderState: {syncFolderState}");
             _initialSyncHandler.PrepareInitialSync();
-            await _appToUiCommunicator.OpenOnBoardingWindows(isReSync: true, syncFolderState);
+            await _appToUiCommunicator.OpenOnBoardingWindows(isResync: true, syncFolderState);
         }
 
         /// <summary>

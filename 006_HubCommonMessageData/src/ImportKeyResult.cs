@@ -11,7 +11,11 @@ namespace Hub.Common.MessageData
         public enum ImportKeyError
         {
             NoError,
-            NoConnectionToSync
+            NoConnectionToSync,
+            PathInvalid,
+            PasswordEmpty,
+            PasswordInvalid,
+            Unknown
         }
     }
 }

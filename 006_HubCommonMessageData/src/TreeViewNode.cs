@@ -11,6 +11,7 @@ namespace Hub.Common.MessageData
         public string checkState { get; set; }
         public bool cantBeUnchecked { get; set; }
         public bool HasError { get; set; }
+        public bool HasDirs { get; set; }
         public bool? isMultifolder { get; set; }
         public List<TreeViewNode> children { get; set; }
         public long LocalMemberId { get; set; }

@@ -26,14 +26,16 @@ public class SyncClientApp : ISyncClientApp
     private readonly ICameraUploadPreflightChecker _cameraUploadPreflightChecker;
     private readonly ISyncClientAppConfig _config;
     private readonly ICrossAppCommunicationClient _crossAppCommunicationClient;
-    private readonly ISyncClientAppEventListener _eventListener;
+    private readonly Lazy<ISyncClientAppEventListener> _eventListener;
     private readonly ILogger _logger;
     private readonly IMessageBox _messageBox;
     private readonly ISyncClientAppMutex _mutex;
-    private readonly ISyncClientAppSession _session;
+    private readonly Lazy<ISyncClientAppSession> _session;
     private readonly IThreadExceptionMessageBox _threadExceptionMessageBox;
 
-    public SyncClientApp(ISyncClientAppMutex mutex, ISyncClientAppSession session, ISyncClientAppEventListener eventListener,
+    // The session and its listener are built only in the first instance: a second one hands over
+    // without creating anything that touches the shared state.
+    public SyncClientApp(ISyncClientAppMutex mutex, Lazy<ISyncClientAppSession> session, Lazy<ISyncClientAppEventListener> eventListener,
         IAppHelperService appHelperService, ICrossAppCommunicationClient crossAppCommunicationClient,
         ICameraUploadPreflightChecker cameraUploadPreflightChecker, ISetCurrentProcessExplicitAppUserModelID appUserModelId,
         IAppService appService, IApplication application, IApplicationContext applicationContext, IMessageBox messageBox,
@@ -70,15 +72,15 @@ public class SyncClientApp : ISyncClientApp
         try
         {
             _appUserModelId.SetCurrentProcessExplicitAppUserModelID(_appService.AppUserModelId);
-            _eventListener.SubscribeToEvents();
-            _session.Start(args);
+            _eventListener.Value.SubscribeToEvents();
+            _session.Value.Start(args);
             _application.Run(_applicationContext);
             _logger.Info("Message loop ended");
         }
         finally
         {
-            _session.Stop();
-            _eventListener.UnsubscribeFromEvents();
+            _session.Value.Stop();
+            _eventListener.Value.UnsubscribeFromEvents();
             _application.ThreadException -= OnThreadException;
             _mutex.Release();
         }

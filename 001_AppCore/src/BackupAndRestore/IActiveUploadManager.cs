@@ -1,12 +1,6 @@
 using System.Collections.Generic;
-using System.Linq;
-using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
-using App.Core.BackupAndRestore.Upload;
-using Core;
-using Core.API;
-using Core.Services;
 
 namespace App.Core.BackupAndRestore
 {

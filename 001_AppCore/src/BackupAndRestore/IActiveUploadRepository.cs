@@ -1,10 +1,3 @@
-using System;
-using System.IO;
-using Common.Adapter;
-using Common.Logging;
-using Common.Services.AppService;
-using Common.UserManagement;
-
 namespace App.Core.BackupAndRestore
 {
     public interface IActiveUploadRepository

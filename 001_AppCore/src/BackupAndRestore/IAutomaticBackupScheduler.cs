@@ -1,6 +1,4 @@
-using Common.Adapter;
 using System;
-using System.ComponentModel;
 
 namespace App.Core.BackupAndRestore
 {

@@ -1,5 +1,3 @@
-using System;
-
 namespace App.Core.BackupAndRestore
 {
     public interface IBackupConfigMapper

@@ -1,8 +1,4 @@
-using System;
-using System.Net;
 using System.Threading.Tasks;
-using Core.API;
-using Core.Services;
 
 namespace App.Core.BackupAndRestore
 {

@@ -1,10 +1,6 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using App.Core.BackupAndRestore.Upload;
-using Common.Enumerations.Helper;
 
 namespace App.Core.BackupAndRestore
 {

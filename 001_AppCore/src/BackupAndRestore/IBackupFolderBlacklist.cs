@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace App.Core.BackupAndRestore;
 
 public interface IBackupFolderBlacklist

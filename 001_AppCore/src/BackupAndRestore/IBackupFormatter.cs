@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using Common.Converters;
-
 namespace App.Core.BackupAndRestore
 {
     public interface IBackupFormatter

@@ -1,7 +1,4 @@
-using System;
 using System.Threading.Tasks;
-using Core.API;
-using Core.BackupAndRestore;
 
 namespace App.Core.BackupAndRestore;
 

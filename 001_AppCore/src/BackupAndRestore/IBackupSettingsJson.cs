@@ -1,8 +1,5 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
-using App.Core.Services;
-using Common.Adapter;
 
 namespace App.Core.BackupAndRestore;
 

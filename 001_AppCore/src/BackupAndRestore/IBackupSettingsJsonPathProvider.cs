@@ -1,5 +1,3 @@
-using Common.Services.PathProvider;
-
 namespace App.Core.BackupAndRestore
 {
     public interface IBackupSettingsJsonPathProvider

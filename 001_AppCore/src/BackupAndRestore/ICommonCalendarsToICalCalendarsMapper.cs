@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using App.Core.BackupAndRestore.Calendars.Common;
 using App.Core.BackupAndRestore.ICal.Model;
-using AutoMapper;
 
 namespace App.Core.BackupAndRestore;
 

@@ -1,7 +1,4 @@
-using System;
 using AutoMapper;
-using App.Core.BackupAndRestore.Calendars.Common;
-using App.Core.BackupAndRestore.ICal.Model;
 
 namespace App.Core.BackupAndRestore;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AutoMapper;
 using App.Core.BackupAndRestore.Contacts.Common;
 using App.Core.BackupAndRestore.VCard.Model;
 

@@ -1,4 +1,3 @@
-using App.Core.BackupAndRestore.VCard.Model;
 using AutoMapper;
 
 namespace App.Core.BackupAndRestore;

@@ -1,5 +1,3 @@
-using Common.Adapter;
-
 namespace App.Core.BackupAndRestore;
 
 public interface IContactFilenameCounter

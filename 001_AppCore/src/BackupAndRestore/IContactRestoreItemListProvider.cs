@@ -1,7 +1,3 @@
-using App.Core.BackupAndRestore.Downloading;
-using App.Core.BackupAndRestore.VCard.Generator;
-using App.Core.BackupAndRestore.VCard.Model;
-
 namespace App.Core.BackupAndRestore;
 
 public interface IContactRestoreItemListProvider

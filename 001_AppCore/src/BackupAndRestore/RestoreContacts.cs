@@ -4,7 +4,6 @@ using App.Core.BackupAndRestore.ErrorHandling;
 using Common.Adapter;
 using Common.Enumerations;
 using Common.Exceptions;
-using Common.Utils.SmallUtils;
 using System;
 using System.IO;
 using System.Security;

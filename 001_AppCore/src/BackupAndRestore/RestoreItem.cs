@@ -20,5 +20,9 @@ namespace App.Core.BackupAndRestore
         public CommonCalendar Calendar { get; set; }
         public string ICalText { get; set; }
         public bool IsRestored { get; set; }
+        /// <summary>
+        /// Names the partial file of a download in progress; null until the download starts.
+        /// </summary>
+        public string Guid { get; set; }
     }
 }

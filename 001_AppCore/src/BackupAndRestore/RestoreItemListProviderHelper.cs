@@ -1,6 +1,4 @@
 using Common.IoC;
-using Common.UseCases;
-using Common.Strategy;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -141,7 +141,7 @@ namespace App.Core.CameraUpload
         {
             var currentState = _stateHolder.CurrentState;
 
-            return currentState == CameraUploadProcessState.Importing ||
+            return currentState == CameraUploadProcessState.ImportInProgress ||
                    currentState == CameraUploadProcessState.Scanning;
         }
 

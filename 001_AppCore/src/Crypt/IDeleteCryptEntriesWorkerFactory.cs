@@ -1,5 +1,4 @@
 using Core.Models;
-using Crypt.Service.Models.PostCryptOperationsOn;
 
 namespace App.Core.Crypt
 {

@@ -33,7 +33,7 @@ namespace App.Core.ErrorReport
         {
             var state = _backupAndRestoreStateContext.State;
             // In these states there is nothing to export, so no folder or file is created.
-            if (state == BackupAndRestoreStates.Overview ||
+            if (state == BackupAndRestoreStates.Disabled ||
                 state == BackupAndRestoreStates.FeatureInitializing ||
                 state == BackupAndRestoreStates.InitializationErrorUnknown ||
                 state == BackupAndRestoreStates.InitializationErrorOffline)

@@ -6,7 +6,6 @@ using App.Core.Services;
 using Common.Adapter;
 using Common.Services.AppService;
 using Common.Logging;
-using Common.Utils;
 using Core.Services;
 
 namespace App.Core.ErrorReport

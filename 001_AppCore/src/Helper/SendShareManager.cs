@@ -69,13 +69,12 @@ public class SendShareManager : ISendShareManager
 
         try
         {
-            // Clipboard access on Windows needs a single-threaded apartment (other systems have
-            // none), so a dedicated STA thread is used and joined so the copy has finished before
-            // returning.
+            // Clipboard access needs a single-threaded apartment, so a dedicated STA thread is
+            // used and joined so the copy has finished before returning.
             var staThread = new Thread(
                  () => _clipboard.SetText(share.Uri)
                 );
-            if (OperatingSystem.IsWindows()) staThread.SetApartmentState(ApartmentState.STA);
+            staThread.SetApartmentState(ApartmentState.STA);
             staThread.Start();
             staThread.Join();
         }

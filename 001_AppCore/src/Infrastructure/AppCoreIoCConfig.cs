@@ -98,11 +98,10 @@ namespace App.Core.Infrastructure {
         /// </summary>
         public static void AddAppCoreRegistrations(ContainerBuilder builder) {
 
-            // These are extension methods from the SQLite and Crypt infrastructure assemblies.
-            // They are not the private AddCryptRegistrations in this class, which runs separately
-            // further down.
-            builder.AddSQLiteRegistrations();
-            builder.AddCryptRegistrations();
+            // These come from the SQLite and Crypt infrastructure assemblies. They are not the
+            // private AddCryptRegistrations in this class, which runs separately further down.
+            SQLiteIoCConfig.AddSQLiteRegistrations(builder);
+            CryptIoCConfig.AddCryptRegistrations(builder);
 
             builder.RegisterType<SyncClientApp>().As<ISyncClientApp>();
             builder.RegisterType<SyncClientAppSession>().As<ISyncClientAppSession>();
@@ -544,7 +543,7 @@ namespace App.Core.Infrastructure {
             builder.RegisterType<CimDeviceFinder>().As<ICimDeviceFinder>();
             builder.RegisterType<DateTimeParser>().As<IDateTimeParser>();
             builder.RegisterType<DeviceTransferor>().As<IDeviceTransferer>();
-            builder.RegisterType<TaskAdapter>().As<ITask>();
+            builder.RegisterType<WpdNet.Lib.Misc.TaskAdapter>().As<WpdNet.Lib.Misc.ITask>();
             builder.RegisterType<Win32DiskDriveSearcher>().As<IWin32DiskDriveSearcher>();
         }
 

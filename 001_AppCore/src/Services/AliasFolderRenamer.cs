@@ -3,7 +3,6 @@ using Common.DB.Models.BaseModels;
 using Common.Adapter;
 using Common.Services.ExplorerService;
 using Common.UserManagement;
-using Common.Utils;
 using Core.DB;
 using Core.Services;
 using System.IO;

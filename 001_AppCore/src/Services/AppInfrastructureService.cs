@@ -7,15 +7,10 @@ using App.Core.Helper;
 using App.Core.Utils.HardDriveManager;
 using Common;
 using Common.Adapter;
-using Common.Config;
 using Common.DB.Models;
 using Common.DB.Models.BaseModels;
 using Common.Enumerations;
-using Common.Factories;
-using Common.Factories.Helper;
 using Common.Logging;
-using Common.Server;
-using Common.ServiceResult;
 using Common.Services.AppService;
 using Common.Services.OperationSystemService;
 using Common.Services.PathProvider;
@@ -23,11 +18,9 @@ using Common.UserManagement;
 using Core;
 using Core.Crypt;
 using Core.DB;
-using Core.Factories;
 using Core.MultifolderInterfaces;
 using Core.Services;
 using Core.Sync;
-using Core.Utilities.SelectiveSync;
 
 namespace App.Core.Services
 {

@@ -8,13 +8,11 @@ using Common.DB.Models;
 using Common.Enumerations;
 using Common.Enumerations.Helper;
 using Common.Logging;
-using Common.ServiceResult;
 using Common.Services.AppService;
 using Common.Services.OperationSystemService;
 using Common.UserManagement;
 using Core.Crypt;
 using Core.DB;
-using Core.Factories;
 using Core.Services;
 
 namespace App.Core.Services

@@ -1,5 +1,4 @@
 using Common.Enumerations;
-using Common.Resources;
 
 namespace App.Core.Services
 {

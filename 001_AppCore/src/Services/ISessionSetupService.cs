@@ -1,10 +1,8 @@
 using App.Core.CrossAppIPC;
 using Common;
 using Common.Enumerations;
-using Common.Helpers;
 using Common.Infrastructure;
 using Common.Logging;
-using Common.Logging.InternalTracing;
 using Common.WebDav;
 using Crypt;
 

@@ -1,4 +1,3 @@
-using Common.Helpers.Extensions;
 using Common.Infrastructure;
 using Crypt;
 

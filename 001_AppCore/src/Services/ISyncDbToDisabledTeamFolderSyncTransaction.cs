@@ -1,10 +1,6 @@
 using Common;
-using Common.API;
 using Common.DB;
 using Common.DB.Models;
-using Common.Transfer;
-using Common.TreeBuilding;
-using Common.Types;
 using Core.API;
 using Crypt;
 

@@ -1,10 +1,7 @@
 using System.Threading.Tasks;
 using App.Core.Services;
-using Common.API;
 using Common.DB;
 using Common.DB.Models;
-using Common.Transfer;
-using Common.Types;
 using Crypt;
 
 namespace App.Core.Services;

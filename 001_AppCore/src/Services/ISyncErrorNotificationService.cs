@@ -1,8 +1,6 @@
 using Common;
-using Common.API;
 using Common.DB.Models;
 using Common.Enumerations;
-using Common.Helpers.Extensions;
 using Common.Infrastructure;
 
 namespace App.Core.Services;

@@ -1,4 +1,3 @@
-using Common.Models.FileFolder;
 
 namespace App.Core.Services;
 

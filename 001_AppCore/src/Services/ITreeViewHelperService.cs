@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Common.API;
 using Common.DB.Models;
-using Common.Types;
 using Crypt;
 
 namespace App.Core.Services;

@@ -1,5 +1,4 @@
 using Common.DB;
-using Common.DB.Commands;
 using Common.DB.Models;
 using Common.UserManagement;
 

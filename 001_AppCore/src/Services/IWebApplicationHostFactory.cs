@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using CoreWCF;
 using CoreWCF.Configuration;
-using Common.CrossAppComm;
 using App.Core.CrossAppIPC;
 
 namespace App.Core.Services;

@@ -5,7 +5,6 @@ using Common.Logging;
 using Common.UserManagement;
 
 using Core.API;
-using Core.API.IDataHandle;
 using Core.DB;
 using Core.Extensions;
 using Core.MultifolderInterfaces;

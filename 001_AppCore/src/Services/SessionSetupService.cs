@@ -2,9 +2,7 @@ using Common.DB.Models;
 using Common.UserManagement;
 
 using Core.DB;
-using Core.Interfaces;
 using Core.MultifolderInterfaces;
-using Core.Resources.Properties;
 
 
 namespace App.Core.Services

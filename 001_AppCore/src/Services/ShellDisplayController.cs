@@ -4,7 +4,6 @@ using Common.Crypt;
 using Common.IoC;
 using Common.Enumerations;
 
-using Core.API.IDataHandle;
 using Core.MultifolderInterfaces;
 
 using System.Linq;

@@ -4,7 +4,6 @@ using Common.Crypt;
 using Common.IoC;
 using Common.Services.SettingsService;
 
-using Core.Interfaces;
 using Core.MultifolderInterfaces;
 
 

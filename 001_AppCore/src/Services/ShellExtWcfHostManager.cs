@@ -5,9 +5,7 @@ using Autofac;
 using App;
 using Common.Logging;
 using Common.Services.AppService;
-using Core.Configs;
 using Core.Services;
-using Common.Resources.Translations.CommonTranslations.Translations;
 using App.Core.Models;
 using Microsoft.AspNetCore.Builder;
 

@@ -9,7 +9,6 @@ using System.Linq;
 using App.Core.IPC;
 using App.Core.Models;
 using Common.Logging;
-using Common.Resources.Translations.CommonTranslations.Translations;
 using Core.Sync;
 using Core.Services;
 

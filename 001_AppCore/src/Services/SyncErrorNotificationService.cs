@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using Common.Enumerations;
 using Common.Logging;
 using Common.Services.AppService;
-using Core.Configs;
 using Core.Sync;
 using Core.Services;
-using Core.Platforms.Common.Services;
 using App.Core.Models;
 
 

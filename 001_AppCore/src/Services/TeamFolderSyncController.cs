@@ -1,7 +1,6 @@
 using App.Core.App;
 using App.Core.IPC;
 
-using Common.Consts;
 using Common.Logging;
 using Common.UserManagement;
 using Core.IPC;

@@ -6,8 +6,6 @@ using CoreWCF.Description;
 
 
 using Core.IPC;
-using Core.CommonHttpServer;
-using Core.Services.IpcServices;
 
 using App.Core.CrossAppIPC;
 using Microsoft.AspNetCore.Builder;

@@ -5,7 +5,8 @@ using Common.Services.AppService;
 namespace Pririnor.Shared.ApiConfigurations
 {
   /// <summary>
-  /// Forwards every setting to the live or test configuration that Initialize chooses.
+  /// Forwards every setting to the live or test configuration that Initialize chooses; the server
+  /// addresses go through ServerSetting, which can point them at another server.
   /// </summary>
   public class ApiConfigurationProvider : IApiConfigurationProvider, IApiConfiguration
   {
@@ -39,19 +40,19 @@ namespace Pririnor.Shared.ApiConfigurations
         _apiConfiguration = new LiveApiConfiguration();
     }
 
-    public string ApiUri => _apiConfiguration.ApiUri;
+    public string ApiUri => ServerSetting.Apply(_apiConfiguration.ApiUri);
 
-    public string WebSocketUri => _apiConfiguration.WebSocketUri;
+    public string WebSocketUri => ServerSetting.Apply(_apiConfiguration.WebSocketUri);
 
-    public string TestSiteUrl => _apiConfiguration.TestSiteUrl;
+    public string TestSiteUrl => ServerSetting.Apply(_apiConfiguration.TestSiteUrl);
 
     public string UserAgentPrefix => _apiConfiguration.UserAgentPrefix;
 
-    public string AuthorizeUri => _apiConfiguration.AuthorizeUri;
+    public string AuthorizeUri => ServerSetting.Apply(_apiConfiguration.AuthorizeUri);
 
     public string RedirectUri => _apiConfiguration.RedirectUri;
 
-    public string FenbeNixASOAuthUrl => _apiConfiguration.FenbeNixASOAuthUrl;
+    public string FenbeNixASOAuthUrl => ServerSetting.Apply(_apiConfiguration.FenbeNixASOAuthUrl);
 
     public string FenbeNixASClientId => _apiConfiguration.FenbeNixASClientId;
 

@@ -7,8 +7,8 @@ namespace Pririnor.Shared.ChannelConfigurations
   /// </summary>
   public class ProductionChannelConfiguration : IChannelConfiguration
   {
-    public string AcceptedMarketingMessageBaseUrl => "https://wl.drivehost.example/pririnor/windows";
+    public string AcceptedMarketingMessageBaseUrl => ServerSetting.Apply("https://wl.drivehost.example/pririnor/windows");
 
-    public string MarketingMessageUrl => "https://wl.drivehost.example/pririnor/windows/00016/config.xml";
+    public string MarketingMessageUrl => ServerSetting.Apply("https://wl.drivehost.example/pririnor/windows/00016/config.xml");
   }
 }

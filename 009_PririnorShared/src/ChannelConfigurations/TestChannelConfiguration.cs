@@ -7,8 +7,8 @@ namespace Pririnor.Shared.ChannelConfigurations
   /// </summary>
   public class TestChannelConfiguration : IChannelConfiguration
   {
-    public string AcceptedMarketingMessageBaseUrl => "https://dev.cloudvendor.example/fenbenix/apps/windows/marketingmessagetest";
+    public string AcceptedMarketingMessageBaseUrl => ServerSetting.Apply("https://dev.cloudvendor.example/fenbenix/apps/windows/marketingmessagetest");
 
-    public string MarketingMessageUrl => "https://dev.cloudvendor.example/fenbenix/apps/windows/marketingmessagetest/test/config.xml";
+    public string MarketingMessageUrl => ServerSetting.Apply("https://dev.cloudvendor.example/fenbenix/apps/windows/marketingmessagetest/test/config.xml");
   }
 }

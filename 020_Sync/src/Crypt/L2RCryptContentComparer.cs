@@ -65,7 +65,7 @@ namespace Sync.Crypt
             if (localFile.Length < plainOffset)
                 return null;
             var localCryptChunk = GetLocalCryptChunk(localFile, key, plainOffset);
-            var localHash = _hashSyncService.GetLevel1ChashForChunk(localCryptChunk);
+            var localHash = _hashSyncService.GetLevel1ChashForChunk(localCryptChunk, 0);
             return _hashSyncService.HashToString(localHash);
         }
 

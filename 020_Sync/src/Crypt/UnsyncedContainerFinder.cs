@@ -25,7 +25,7 @@ namespace Sync.Crypt
         public List<FileSystemEntry> GetUnsyncedCryptContainers(string startPath, string downloadsPath)
         {
             // ToDictionary throws if the snapshot has two entries with the same luid.
-            var dictionary = _fileSystemEnumerationService.Snapshot(startPath, downloadsPath).ToDictionary(d => d.Luid);
+            var dictionary = _fileSystemEnumerationService.Snapshot(startPath, downloadsPath, CancellationToken.None).ToDictionary(d => d.Luid);
             var cryptContainers = _cryptContainerRepository.GetAll();
 
             var containerDeletionInfoList = new List<FileSystemEntry>();

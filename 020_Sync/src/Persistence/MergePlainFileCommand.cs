@@ -10,7 +10,7 @@ namespace Sync.Persistence;
 /// </summary>
 public class MergePlainFileCommand : ISyncDataCommand
 {
-	public MetadataForMerge Metadata { get; set; } = null!;
+	public MetadataForMerge Metadata { get; set; }
 	public IMapper Mapper { get; set; } = null!;
 
 	public void Execute(IUnitOfWork unitOfWork)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Core.Models;
+using Sync.Crypt;
 using Sync.SyncTemplates;
 
 namespace Sync.Persistence;

@@ -10,7 +10,7 @@ namespace Sync.Persistence;
 /// </summary>
 public class R2LCreatePlainFolderCommand : ISyncDataCommand
 {
-    public MetadataForR2LCreate Metadata { get; set; } = null!;
+    public MetadataForR2LCreate Metadata { get; set; }
     public IMemberHashesInvalidator MemberHashesInvalidator { get; set; } = null!;
     public IMapper Mapper { get; set; } = null!;
 

@@ -8,7 +8,7 @@ namespace Sync.Persistence;
 /// </summary>
 public class R2LRenameMovePlainFileCommand : ISyncDataCommand
 {
-    public MetadataForR2LMove MetadataChangeset { get; set; } = null!;
+    public MetadataForR2LMove MetadataChangeset { get; set; }
 
     public void Execute(IUnitOfWork unitOfWork)
     {

@@ -10,7 +10,7 @@ namespace Sync.Persistence;
 /// </summary>
 public class R2LRenameMovePlainFolderCommand : ISyncDataCommand
 {
-    public MetadataForR2LMove MetadataChangeset { get; set; } = null!;
+    public MetadataForR2LMove MetadataChangeset { get; set; }
     public IMemberHashesInvalidator MemberHashesInvalidator { get; set; } = null!;
 
     public void Execute(IUnitOfWork unitOfWork)

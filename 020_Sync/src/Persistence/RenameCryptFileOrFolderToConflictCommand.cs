@@ -10,7 +10,7 @@ namespace Sync.Persistence;
 /// </summary>
 public class RenameCryptFileOrFolderToConflictCommand : ISyncDataCommand
 {
-    public MetadataForRenameCryptMemberToConflict Metadata { get; set; } = null!;
+    public MetadataForRenameCryptMemberToConflict Metadata { get; set; }
     public IMemberHashesInvalidator MemberHashesInvalidator { get; set; } = null!;
 
     public void Execute(IUnitOfWork unitOfWork)

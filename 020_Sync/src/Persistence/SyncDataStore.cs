@@ -774,7 +774,7 @@ namespace Sync.Persistence
             // changes by the caller do not reach the command.
             var command = new PrepareDeletionForSyncCommand
             {
-                LocalMembersToDelete = new(localMembersToDelete)
+                LocalMembersToDelete = new List<LocalMember>(localMembersToDelete)
             };
 
             ExecuteCommand(command);

@@ -40,7 +40,7 @@ namespace Sync.Services
                 // the middle of one.
                 ct.ThrowIfCancellationRequested();
                 var stepOffset = offset + (ulong)(i * (long)stepSize);
-                var chashBytes = _hashSyncService.GetLevelBlockChash(fs, level, (long)stepOffset);
+                var chashBytes = _hashSyncService.GetLevelBlockChash(fs, level, (long)stepOffset, 0);
                 chashes[i] = _hashSyncService.HashToString(chashBytes);
             }
 

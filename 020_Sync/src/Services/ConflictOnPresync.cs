@@ -77,7 +77,7 @@ namespace Sync.Services
                 catch (ConflictSolvingException ex)
                 {
                     _logger.Info("Cannot proceed applying subscription: " + ex.Message);
-                    _syncErrorController.AddByLocalMember(OperationExecutionError.RenameFailed, conflictedMember);
+                    _syncErrorController.AddByLocalMember(OperationExecutionError.RenameMoveException, conflictedMember);
 
                     FinalizeFailedSubscription(currentFolder, subscription, IsPendingSubscription(subscription));
                     return true;
@@ -86,7 +86,7 @@ namespace Sync.Services
             else if (_r2LConflictUtils.IsIgnoredLocalElement(localPath))
             {
                 _logger.Info($"Cannot proceed applying subscription: The path '{localPath}' exists and is an locally ignored element");
-                _syncErrorController.AddByLocalMemberAndLocalPath(OperationExecutionError.IgnoredLocalFile, currentFolder, localPath);
+                _syncErrorController.AddByLocalMemberAndLocalPath(OperationExecutionError.WindowsNameConflictWithIgnoredLocalFileSystemEntry, currentFolder, localPath);
                 FinalizeFailedSubscription(currentFolder, subscription, IsPendingSubscription(subscription));
                 return true;
             }

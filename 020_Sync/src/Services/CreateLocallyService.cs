@@ -63,7 +63,7 @@ namespace Sync.Services
             catch (System.IO.PathTooLongException)
             {
                 _logger.Info("Failed R2LCreateOperation for {0} because of PathTooLong", apiMember.LocalName);
-                _syncErrorController.AddByApiMember(OperationExecutionError.FILE_PATH_TOO_LONG, apiMember);
+                _syncErrorController.AddByApiMember(OperationExecutionError.PathTooLong, apiMember);
                 return GenerateServiceResultError();
             }
             catch (WebException e)
@@ -96,7 +96,7 @@ namespace Sync.Services
             }
             catch (UnauthorizedAccessException)
             {
-                _syncErrorController.AddByApiMember(OperationExecutionError.FILE_IN_USE, apiMember);
+                _syncErrorController.AddByApiMember(OperationExecutionError.FileIsLocked, apiMember);
                 return GenerateServiceResultError();
             }
             catch (FileChangedLocallyDuringR2LModifyException e)
@@ -111,7 +111,7 @@ namespace Sync.Services
             catch (Exception e)
             {
                 _logger.Warn("HandleDownloadFileException", e);
-                _syncErrorController.AddByApiMember(OperationExecutionError.HANDLE_DOWNLOAD_FILE_EXCEPTION, apiMember);
+                _syncErrorController.AddByApiMember(OperationExecutionError.DownloadFileException, apiMember);
                 return GenerateServiceResultError();
             }
         }

@@ -88,7 +88,7 @@ namespace Sync.Services
             catch (InsufficientStorageException)
             {
                 _logger.Error($"L2RCreate failed for {localMember.Name}, due to insufficient storage.");
-                _syncErrorController.AddByLocalMember(OperationExecutionError.DAILY_TRANSFER_SPACE_EXCEEDED, localMember);
+                _syncErrorController.AddByLocalMember(OperationExecutionError.InsufficientStorage, localMember);
                 // Rethrown after recording, so the caller's sync run sees the storage failure
                 // instead of an ERROR result.
                 throw;
@@ -119,7 +119,7 @@ namespace Sync.Services
                 _logger.Warn(
                     $"L2RCreate failed due to a naming conflict with a Multifolder: " +
                     $"LocalMember Name: {localMember.Name}, LocalMember Id:{localMember.Id}");
-                _syncErrorController.AddByLocalMemberAndLocalPath(OperationExecutionError.MULTIFOLDER_NAME_CONFLICT, localMember, localMemberPath);
+                _syncErrorController.AddByLocalMemberAndLocalPath(OperationExecutionError.MemberNameConflictWithMultifolderError, localMember, localMemberPath);
                 return GenerateServiceResultError();
             }
             catch (WebException e)
@@ -143,19 +143,19 @@ namespace Sync.Services
             catch (System.IO.DirectoryNotFoundException e)
             {
                 _logger.Error($"L2RCreate failed for {localMember.Name}", e);
-                _syncErrorController.AddByLocalPath(OperationExecutionError.FUNCTIONAL_ERROR, localMemberPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.Unknown, localMemberPath);
                 return GenerateServiceResultError();
             }
             catch (System.IO.FileNotFoundException e)
             {
                 _logger.Error($"L2RCreate failed for {localMember.Name}", e);
-                _syncErrorController.AddByLocalPath(OperationExecutionError.FUNCTIONAL_ERROR, localMemberPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.Unknown, localMemberPath);
                 return GenerateServiceResultError();
             }
             catch (Exception e)
             {
                 _logger.Error($"L2RCreate failed for {localMember.Name}", e);
-                _syncErrorController.AddByLocalPath(OperationExecutionError.CONFLICT, localMemberPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.Conflict, localMemberPath);
                 return GenerateServiceResultError();
             }
         }
@@ -173,7 +173,7 @@ namespace Sync.Services
             catch (ConflictSolvingException e)
             {
                 _logger.Error($"Failed to resolve conflict on {localMember.Name}: ", e);
-                _syncErrorController.AddByLocalMember(OperationExecutionError.CONFLICT_UNRESOLVED_NAMING_CONFLICT,
+                _syncErrorController.AddByLocalMember(OperationExecutionError.UnresolvableConflict,
                     localMember);
                 return;
             }

@@ -81,7 +81,7 @@ namespace Sync.Services
         private string CalculateLocalChash(int fileLevel, byte[] localFileCryptContent)
         {
             var localFileCryptContentStream = _memoryStreamFactory.NewMemoryStream(localFileCryptContent);
-            var localFileChashBytes = _hashSyncService.GetLevelBlockChash(localFileCryptContentStream, fileLevel, 0);
+            var localFileChashBytes = _hashSyncService.GetLevelBlockChash(localFileCryptContentStream, fileLevel, 0, 0);
             return _hashSyncService.HashToString(localFileChashBytes);
         }
 

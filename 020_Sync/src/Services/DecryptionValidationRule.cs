@@ -28,8 +28,8 @@ namespace Sync.Services
 
             // The unwritable case gets its own error so it can be reported separately.
             var operationExecutionError = !_baseMember.Writable
-                ? OperationExecutionError.NotDecryptableBecauseUnwritable 
-                : OperationExecutionError.MemberNotDecryptable;
+                ? OperationExecutionError.Unwritable 
+                : OperationExecutionError.CryptError;
 
             validationMemberResult.AddValidationError(operationExecutionError);
 

@@ -28,7 +28,7 @@ namespace Sync.Services
 
             if (PathIsExcluded())
             {
-                validationMemberResult.AddValidationError(OperationExecutionError.MemberIsInExcludedPath);
+                validationMemberResult.AddValidationError(OperationExecutionError.ExcludedMember);
             }
 
             return validationMemberResult;

@@ -65,6 +65,8 @@ public class FileService : IFileService
     {
         try
         {
+            // The target is only given up once there is a cache file to take its place.
+            if (!_file.Exists(cacheFullPath)) throw new FileNotFoundException("No cache file", cacheFullPath);
             if (_file.Exists(fileFullPath)) _file.Delete(fileFullPath);
             _file.Move(cacheFullPath, fileFullPath);
         }

@@ -48,7 +48,7 @@ public class FileSystemEntryValueProvider : IFileSystemEntryValueProvider
     public long GetSize(IFileSystemInfo fileSystemInfo, bool isFile, FileSystemInfoConverterResult serviceResult)
     {
         if (!isFile) return 0;
-        return Read(() => ((FileInfo)fileSystemInfo.ToImplementation()).Length, serviceResult);
+        return Read(() => fileSystemInfo.ToImplementation() is FileInfo fileInfo ? fileInfo.Length : 0, serviceResult);
     }
 
     public string GetLuid(string path, FileSystemInfoConverterResult serviceResult)

@@ -25,7 +25,7 @@ namespace Sync.Services
                 return false;
             }
 
-            _syncErrorController.AddByLocalPath(OperationExecutionError.SynchronizingLinksNotSupported,
+            _syncErrorController.AddByLocalPath(OperationExecutionError.FileSystemLink,
                 fileSystemEntryAnalysis.FileSystemInfo.FullName);
             return true;
         }

@@ -64,19 +64,19 @@ namespace Sync.Services
                 // Each local failure is recorded against its path and then rethrown, so the whole
                 // snapshot aborts rather than returning a partial list.
                 _syncErrorController.AddByLocalPath(
-                    Common.Enumerations.OperationExecutionError.LONG_PATH_ERROR,
+                    Common.Enumerations.OperationExecutionError.PathTooLong,
                     exception.FullPath);
                 throw;
             }
             catch (LocalSecurityException ex)
             {
-                _syncErrorController.AddByLocalPath(Common.Enumerations.OperationExecutionError.READ_PROTECTED,
+                _syncErrorController.AddByLocalPath(Common.Enumerations.OperationExecutionError.LocalSecurityException,
                     ex.FullPath);
                 throw;
             }
             catch (LocalInvalidFileNameException ex)
             {
-                _syncErrorController.AddByLocalPath(Common.Enumerations.OperationExecutionError.MEMBER_INVALID_NAME,
+                _syncErrorController.AddByLocalPath(Common.Enumerations.OperationExecutionError.LocalInvalidFileName,
                     ex.FullPath);
                 throw;
             }

@@ -29,7 +29,7 @@ namespace Sync.Services
 
             if (CryptMemberAnalyzer.IsContainer(Member) && !UserKeyManager.HasUserKey)
             {
-                validationMemberResult.AddValidationError(OperationExecutionError.MemberHasNoUserKey);
+                validationMemberResult.AddValidationError(OperationExecutionError.NoUserKey);
             }
 
             return validationMemberResult;

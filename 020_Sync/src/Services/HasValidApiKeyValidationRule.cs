@@ -29,7 +29,7 @@ namespace Sync.Services
         {
             if (!ApiMemberHasValidKey(out var result))
             {
-                result.AddValidationError(OperationExecutionError.MemberNotDecryptable);
+                result.AddValidationError(OperationExecutionError.CryptError);
             }
 
             return result;

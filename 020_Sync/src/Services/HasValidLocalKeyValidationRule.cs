@@ -37,7 +37,7 @@ namespace Sync.Services
 
             if (!MemberHasValidKey(validationMemberResult))
             {
-                validationMemberResult.AddValidationError(OperationExecutionError.MemberNotDecryptable);
+                validationMemberResult.AddValidationError(OperationExecutionError.CryptError);
             }
 
             return validationMemberResult;

@@ -23,6 +23,8 @@ namespace Sync.Services
 
         public bool SymbolsInNameAreValid(string name) => !FilenameHasInvalidSymbols(name);
 
+        private bool FilenameHasInvalidSymbols(string name) => name.IndexOfAny(InvalidFileNameChars) >= 0;
+
         /// <summary>
         /// Splits on backslash only and skips the first node, which holds the root such as the
         /// drive, so its colon is not rejected.

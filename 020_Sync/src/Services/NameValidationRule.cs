@@ -27,12 +27,12 @@ namespace Sync.Services
             {
                 if (FileNameIsInvalid())
                 {
-                    result.AddValidationError(OperationExecutionError.MemberWithInvalidName);
+                    result.AddValidationError(OperationExecutionError.InvalidFileName);
                 }
             }
             else if (FolderNameIsInvalid())
             {
-                result.AddValidationError(OperationExecutionError.MemberWithInvalidName);
+                result.AddValidationError(OperationExecutionError.InvalidFileName);
             }
 
             return result;

@@ -203,5 +203,14 @@ namespace Sync.Services
                              $"Path: '{localPath}')  in LocalUpdateService.");
             }
         }
+
+        /// <summary>
+        /// The stored children as new LocalMember objects, which the post-recursion step updates and
+        /// saves.
+        /// </summary>
+        private List<LocalMember> LoadChildren(IReadonlyLocalMember currentFolder)
+        {
+            return _syncDataStore.GetLocalChildrenById(currentFolder.Id).Select(child => _mapper.Map<LocalMember>(child)).ToList();
+        }
     }
 }

@@ -63,7 +63,7 @@ namespace Sync.Services
             catch (PathTooLongException)
             {
                 _logger.Warn(GetWarningForPathTooLong(oldPath, item.ApiMember));
-                _syncErrorController.AddByLocalPath(OperationExecutionError.PathTooLongError, oldPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.PathTooLong, oldPath);
                 return GenerateServiceResultError();
             }
             catch (Synchronization.SyncEngine.SkipMemberException ex)
@@ -75,19 +75,19 @@ namespace Sync.Services
             catch (IOException ioe) when (ioe.IsAccessDenied())
             {
                 _logger.Warn("R2LRenameMove file is in use. Skip.");
-                _syncErrorController.AddByLocalPath(OperationExecutionError.FileIsUsedByOtherProcess, oldPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.FileIsLocked, oldPath);
                 return GenerateServiceResultError();
             }
             catch (Exception ex) when (ex.IsSharingViolation())
             {
                 _logger.Warn("R2LRenameMove file is in use. Skip.");
-                _syncErrorController.AddByLocalPath(OperationExecutionError.FileIsUsedByOtherProcess, oldPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.FileIsLocked, oldPath);
                 return GenerateServiceResultError();
             }
             catch (Exception e)
             {
                 _logger.Warn("R2LRenameMove failed due to unknown reason. Skip.", e);
-                _syncErrorController.AddByLocalPath(OperationExecutionError.RenameMoveLocallyFailed, oldPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.RenameMoveException, oldPath);
                 return GenerateServiceResultError();
             }
         }

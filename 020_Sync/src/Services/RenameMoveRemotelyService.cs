@@ -78,7 +78,7 @@ public class RenameMoveRemotelyService : IRenameMoveRemotelyService
         }
         catch (InsufficientStorageException)
         {
-            _syncErrorController.AddError(OperationExecutionError.NotEnoughSpaceOnServer, item);
+            _syncErrorController.AddError(OperationExecutionError.InsufficientStorage, item);
             throw;
         }
         catch (WebException webException)
@@ -95,7 +95,7 @@ public class RenameMoveRemotelyService : IRenameMoveRemotelyService
                 catch (ConflictSolvingException ex)
                 {
                     _logger.Info("L2RRenameMove: Failed to resolve conflict: " + ex.Message);
-                    _syncErrorController.AddByLocalMember(OperationExecutionError.CloudMemberNameAlreadyExists, item.LocalMember);
+                    _syncErrorController.AddByLocalMember(OperationExecutionError.Conflict, item.LocalMember);
                 }
 
                 return result;
@@ -116,7 +116,7 @@ public class RenameMoveRemotelyService : IRenameMoveRemotelyService
         catch (Exception ex)
         {
             _logger.Error("L2RRenameMove failed", ex);
-            _syncErrorController.AddError(OperationExecutionError.RenameMoveFailed, item);
+            _syncErrorController.AddError(OperationExecutionError.RenameMoveException, item);
             return GenerateServiceResultError();
         }
 
@@ -159,7 +159,7 @@ public class RenameMoveRemotelyService : IRenameMoveRemotelyService
     {
         if (IsRenameOfTeamFolder(item))
         {
-            _syncErrorController.AddError(OperationExecutionError.CantRenameTeamFolder, item);
+            _syncErrorController.AddError(OperationExecutionError.InvalidTeamFolderRename, item);
         }
         else
         {

@@ -142,7 +142,7 @@ public class SizeChashFileService : ISizeChashFileService
 
                 // Only this case records a sync error; other exceptions are just logged and the
                 // item is returned as failed.
-                _syncErrorController.AddError(OperationExecutionError.FailedToCreateConflictedCopy, item);
+                _syncErrorController.AddError(OperationExecutionError.FailedToCreateSafetyFolder, item);
                 return GenerateServiceResultError();
             }
             catch (Exception e)
@@ -246,7 +246,7 @@ public class SizeChashFileService : ISizeChashFileService
         catch (MoveCachedFileFailedException mce)
         {
             _logger.Error("R2LModify file '" + item.LocalMember.Pid + "'.", mce);
-            _syncErrorController.AddError(OperationExecutionError.CannotCopyDownloadedFileToSyncFolder, item);
+            _syncErrorController.AddError(OperationExecutionError.DownloadFileException, item);
             return GenerateServiceResultError();
         }
         catch (FileChangedLocallyDuringR2LModifyException cle)
@@ -262,18 +262,18 @@ public class SizeChashFileService : ISizeChashFileService
         }
         catch (Exception e) when (e.IsSharingViolation())
         {
-            _syncErrorController.AddError(OperationExecutionError.FailedToWriteFileBecauseFileIsReadOnly, item);
+            _syncErrorController.AddError(OperationExecutionError.Unwritable, item);
             return GenerateServiceResultError();
         }
         catch (Exception e) when (e.IsInsufficientDiscSpace())
         {
-            _syncErrorController.AddError(OperationExecutionError.InsufficientFreeSpace, item);
+            _syncErrorController.AddError(OperationExecutionError.InsufficientDiscSpace, item);
             return GenerateServiceResultError();
         }
         catch (Exception e)
         {
             _logger.Error("R2LModify file '" + item.LocalMember.Pid + "'.", e);
-            _syncErrorController.AddError(OperationExecutionError.ApplyingModifiedChashAndSizeFailed, item);
+            _syncErrorController.AddError(OperationExecutionError.SyncFailedForUnidentifiableReason, item);
             return GenerateServiceResultError();
         }
     }
@@ -319,14 +319,14 @@ public class SizeChashFileService : ISizeChashFileService
         catch (Exception e) when (e.IsSharingViolation())
         {
             _logger.Error("Update file remotely failed", e);
-            AddSyncError(OperationExecutionError.FailedToWriteFileBecauseFileIsReadOnly, item);
+            AddSyncError(OperationExecutionError.Unwritable, item);
 
             return GenerateServiceResultError();
         }
         catch (Exception e)
         {
             _logger.Error("L2RModify failed", e);
-            AddSyncError(OperationExecutionError.UnknownError, item);
+            AddSyncError(OperationExecutionError.Unknown, item);
             return GenerateServiceResultError();
         }
     }

@@ -130,20 +130,20 @@ namespace Sync.Services
                 {
                     // Team folder clashes get their own error and do not also get the generic case
                     // error.
-                    _syncErrorController.AddByLocalMember(OperationExecutionError.CASE_INSENSITIVE_TEAM_FOLDER_ERROR,
+                    _syncErrorController.AddByLocalMember(OperationExecutionError.TeamFolderWindowsNameConflict,
                         possibleFailedMember);
                     return;
                 }
 
                 _syncErrorController.AddByLocalMemberAndLocalPath(
-                    OperationExecutionError.CASE_INSENSITIVE_MEMBER_NAME_ERROR,
+                    OperationExecutionError.UnresolvableConflict,
                     possibleFailedMember, localPath);
                 return;
             }
 
             if (IsConflictWithIgnoredElement(localPath))
             {
-                _syncErrorController.AddByLocalMemberAndLocalPath(OperationExecutionError.CONFLICT_WITH_IGNORED_ELEMENT,
+                _syncErrorController.AddByLocalMemberAndLocalPath(OperationExecutionError.WindowsNameConflictWithIgnoredLocalFileSystemEntry,
                     possibleFailedMember, localPath);
             }
         }

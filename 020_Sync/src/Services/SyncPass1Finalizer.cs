@@ -85,7 +85,7 @@ class SyncPass1Finalizer
 
         // Returns the item's stored result, which the mtime and delete steps may have set to
         // Failed.
-        return item.SyncOperationResult.OperationExecutionResult;
+        return item.SyncOperationResult.OperationExecutionResult ?? OperationExecutionResult.Undefined;
     }
 
     private void ReloadLocalMember(SyncPassWorkItem item)

@@ -36,7 +36,7 @@ namespace Sync.Services
             // The root-child check runs last, after the cheaper checks have passed.
             if (DoesNotExistLocally() && IsUnreadableAndUnwritable() && IsTeamFolder())
             {
-                validationMemberResult.ValidationErrors.Add(OperationExecutionError.MemberIsInExcludedPath);
+                validationMemberResult.ValidationErrors.Add(OperationExecutionError.ExcludedMember);
             }
 
             return validationMemberResult;

@@ -58,7 +58,7 @@ namespace Sync.Services
                         // or Unchecked choice is reported to the user as an error.
                         if (SubscriptionChangedByUser(childFolder))
                         {
-                            _syncErrorController.AddByLocalMember(ApplyingSubscription, childFolder);
+                            _syncErrorController.AddByLocalMember(ApplySubscriptionError, childFolder);
                         }
 
                         _subscriptionService.RestorePreviousSubscription(childFolder);

@@ -63,7 +63,7 @@ public class R2LConflictHandler : IR2LConflictHandler
 		catch (ConflictSolvingException e)
 		{
 			_logger.Info($"R2LCreate: Failed to resolve conflict before creating file: {e.Message}");
-			_syncErrorController.AddByLocalMember(OperationExecutionError.CasingAndOrDiacritics, caseInsensitiveConflictingLocalMember);
+			_syncErrorController.AddByLocalMember(OperationExecutionError.UnresolvableConflict, caseInsensitiveConflictingLocalMember);
 			// A failed file conflict only skips this file, unlike folders, which throw so their
 			// children are skipped too.
 			return SkipActualUseCase();
@@ -80,7 +80,7 @@ public class R2LConflictHandler : IR2LConflictHandler
 		catch (ConflictSolvingException e)
 		{
 			_logger.Info($"R2LCreate: Failed to resolve conflict before creating folder: {e.Message}");
-			_syncErrorController.AddByLocalMember(OperationExecutionError.CasingAndOrDiacritics, caseInsensitiveConflictingLocalMember);
+			_syncErrorController.AddByLocalMember(OperationExecutionError.UnresolvableConflict, caseInsensitiveConflictingLocalMember);
 			// Throwing skips the folder together with its children.
 			throw new SkipMemberException("Skipping R2LCreate folder");
 		}
@@ -113,7 +113,7 @@ public class R2LConflictHandler : IR2LConflictHandler
 		// never renamed.
 		if (_r2LConflictUtils.IsTeamFolderConflict(caseInsensitiveConflictingLocalMember))
 		{
-			_syncErrorController.AddByApiMember(OperationExecutionError.CasingAndOrDiacritics_TeamFolder, apiMember);
+			_syncErrorController.AddByApiMember(OperationExecutionError.TeamFolderWindowsNameConflict, apiMember);
 			throw new SkipMemberException("TeamFolder and its children cannot be synced because it has a windows name conflict with another TeamFolder.");
 		}
 
@@ -124,7 +124,7 @@ public class R2LConflictHandler : IR2LConflictHandler
 		catch (ConflictSolvingException e)
 		{
 			_logger.Info($"R2LRenameMove: Cannot proceed renaming file/folder locally: {e.Message}");
-			_syncErrorController.AddByLocalMember(OperationExecutionError.CasingAndOrDiacritics, caseInsensitiveConflictingLocalMember);
+			_syncErrorController.AddByLocalMember(OperationExecutionError.UnresolvableConflict, caseInsensitiveConflictingLocalMember);
 			throw new SkipMemberException("Skipping R2LRenameMove");
 		}
 	}
@@ -175,7 +175,7 @@ public class R2LConflictHandler : IR2LConflictHandler
 		{
 			if (_r2LConflictUtils.IsTeamFolderConflict(caseInsensitiveConflictingLocalMember))
 			{
-				_syncErrorController.AddByApiMember(OperationExecutionError.CasingAndOrDiacritics_TeamFolder, apiMember);
+				_syncErrorController.AddByApiMember(OperationExecutionError.TeamFolderWindowsNameConflict, apiMember);
 
 				return SkipActualUseCase();
 			}
@@ -360,7 +360,7 @@ public class R2LConflictHandler : IR2LConflictHandler
 
 	private void AddSyncErrorForWindowsNameConflictWithIgnoredLocalElement(ApiMember apiMember)
 	{
-		_syncErrorController.AddByApiMember(OperationExecutionError.CasingAndOrDiacritics_LocalIgnoredMember, apiMember);
+		_syncErrorController.AddByApiMember(OperationExecutionError.WindowsNameConflictWithIgnoredLocalFileSystemEntry, apiMember);
 	}
 
 	private LocalMember GetCaseInsensitiveConflictingLocalMember(long newParentLocalMemberId, ApiMember apiMember)

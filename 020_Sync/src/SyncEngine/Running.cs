@@ -224,7 +224,7 @@ public class Running : BaseState
             {
                 DisposeDatabaseConnections();
                 _logger.Error("Running: Disk full while running sync.", e);
-                _syncErrorController.AddByLocalPath(OperationExecutionError.DiskFull, _appService.LocalApplicationDataFolderPath);
+                _syncErrorController.AddByLocalPath(OperationExecutionError.InsufficientDiscSpace, _appService.LocalApplicationDataFolderPath);
 
                 return Leave(SyncState.Idle);
             }
@@ -233,7 +233,7 @@ public class Running : BaseState
         _logger.Error("Running: Unknown error while running sync.", e);
         // An unknown error is recorded with an empty local path, since there is no file to attach
         // it to.
-        _syncErrorController.AddByLocalPath(OperationExecutionError.Other, string.Empty);
+        _syncErrorController.AddByLocalPath(OperationExecutionError.Unknown, string.Empty);
 
         return Leave(SyncState.Idle);
     }

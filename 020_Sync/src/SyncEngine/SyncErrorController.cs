@@ -6,6 +6,7 @@ using Common.Adapter;
 using Common.DB.Models;
 using Common.Logging;
 using Common.Enumerations;
+using Common.Enumerations.Helper;
 using Core.Sync;
 using MultifolderFeature.Common.Model;
 using Sync.Services;

@@ -168,6 +168,18 @@ public partial class SyncPass2 : ISyncPass2
         }
     }
 
+    /// <summary>
+    /// The stored children as new LocalMember objects; key and overflow files are left out, since
+    /// they travel with their crypt member.
+    /// </summary>
+    private List<LocalMember> GetRelevantLocalChildMembers(LocalMember localMember)
+    {
+        return _syncDataStore.GetLocalChildrenById(localMember.Id)
+            .Where(child => !child.IsAnyCryptKey() && !child.IsAnyOverflowFile())
+            .Select(child => _mapper.Map<LocalMember>(child))
+            .ToList();
+    }
+
     private void HandleChangedChashAndUpdateResult(LocalMember? localMember, SyncOperationResult result)
     {
         InvalidateCloudMemberChash(localMember.Pid);

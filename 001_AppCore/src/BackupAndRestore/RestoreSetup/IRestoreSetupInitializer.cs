@@ -8,6 +8,6 @@ namespace App.Core.BackupAndRestore.RestoreSetup
         /// <summary>
         /// Builds the config for one backup and the chosen restore path. It can be cancelled.
         /// </summary>
-        Task<RestoreSetupConfig> InitializeRestoreSetupConfig(Backup backup, string selectedRestorePath, CancellationToken ct);
+        Task<RestoreSetupConfig> InitializeRestoreSetupConfig(Backup backup, string selectedRestorePath, CancellationToken ct = default);
     }
 }

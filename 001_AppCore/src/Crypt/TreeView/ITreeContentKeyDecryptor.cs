@@ -1,5 +1,4 @@
 using Common.DB.Models.BaseModels;
-using Common.Exceptions.Models;
 
 namespace App.Core.Crypt.TreeView
 {

@@ -69,7 +69,7 @@ public class UserKeyController : IUserKeyController
         {
             importedUserKey = _userKeyImporter.ImportKeyPair(userKeyBytes, password);
         }
-        catch (CryptException e) when (e.CryptErrorCode == CryptErrorCodes.KeySerializerFormatError)
+        catch (CryptException e) when (e.CryptErrorCode == CryptCode.HDCRYPT_E_BAD_KEY_FILE_FORMAT)
         {
             userKeyBytes = _userKeyFixer.GetFixedUserKeyBytes(userKeyBytes);
             importedUserKey = _userKeyImporter.ImportKeyPair(userKeyBytes, password);

@@ -179,7 +179,7 @@ namespace App.Core.HubCommunication.Backup
         private void AddDirectoryAsRootNode(BackupTreeNode tree, BackupItem backupItem,
             CancellationToken cancellationToken)
         {
-            if (backupItem.FileSystemType == FileSystemTypes.Folder)
+            if (backupItem.FileSystemType == FileSystemType.Directory)
             {
                 AddFolderNode(tree, backupItem, cancellationToken);
             }
@@ -212,7 +212,7 @@ namespace App.Core.HubCommunication.Backup
         {
             cancellationToken.ThrowIfCancellationRequested();
 
-            if (backupItem.FileSystemType == FileSystemTypes.Folder)
+            if (backupItem.FileSystemType == FileSystemType.Directory)
             {
                 AddFolderNode(parentNode, backupItem, cancellationToken);
                 return;

@@ -47,7 +47,7 @@ public class ChangeDriveAction : IHubAction
                 // Password precedence: a non-empty password in the request, then the stored
                 // configuration's password, else an empty password.
                 var password = GetPassword(request);
-                _webDavManager.CreateWebDavDrive(request.DriveLetter, password, request.StorePassword, setDefaultLabel: false);
+                _webDavManager.CreateWebDavDrive(request.DriveLetter, password, request.StorePassword, isAutoStartup: false);
                 _webDavManager.SaveWebDavConfiguration(request.DriveLetter, password, request.StorePassword);
                 _webDavStateContext.ConfigurationUpdated();
                 _uiNotificationService.ShowSettingsConfigUpdateSuccess();

@@ -72,7 +72,7 @@ public class SetUpDriveAction : IHubAction
 
         // The drive is created before the configuration is saved, so a failed mapping throws
         // before anything is saved or the state context is notified.
-        _webDavManager.CreateWebDavDrive(driveLetter, sharePassword, rememberDriveSetup, setDefaultLabel: false);
+        _webDavManager.CreateWebDavDrive(driveLetter, sharePassword, rememberDriveSetup, isAutoStartup: false);
         _webDavManager.SaveWebDavConfiguration(driveLetter, sharePassword, rememberDriveSetup);
         _webDavStateContext.ConfigurationSaved();
         _uiNotificationService.ShowSettingsConfigSaveSuccess();

@@ -22,7 +22,7 @@ namespace App.Core.HubCommunication.OnBoarding
             var context = _initialSyncStepFactory.BuildContext(channel);
             // Multifolder nodes added by the tree-view action are removed so that only real
             // selective-sync nodes are validated and saved.
-            context.ReplaceSelectiveSyncNodes(context.FinalSelectiveSyncNodes.Where(node => !node.isMultifolder).ToList());
+            context.ReplaceSelectiveSyncNodes(context.FinalSelectiveSyncNodes.Where(node => node.isMultifolder != true).ToList());
 
             var saveTreeViewCacheStep = _initialSyncStepFactory.CreateSaveTreeViewCacheStep();
             // Only the first step is called here. Later steps are started from within each step

@@ -1,5 +1,4 @@
 using Common.Adapter;
-using Common.Helper;
 using System;
 using System.IO.Pipes;
 using System.Net.Sockets;

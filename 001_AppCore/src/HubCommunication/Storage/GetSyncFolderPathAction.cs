@@ -1,6 +1,7 @@
 using App.Core.HubCommunication.SignalRBoilerplate;
 using Common.UserManagement;
 using Hub.Common;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 
 namespace App.Core.HubCommunication.Storage;

@@ -8,6 +8,7 @@ using Common.Logging;
 using Common.Services.AppService;
 using Core.Sync;
 using Hub.Common;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 
 namespace App.Core.HubCommunication.Storage;

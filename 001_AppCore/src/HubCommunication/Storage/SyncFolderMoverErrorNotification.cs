@@ -1,4 +1,3 @@
-using Common.SyncFolderService;
 using Hub.Common.MessageData;
 using Hub.Common.MessageData.MessageBox;
 using Common.Services.AppService;

@@ -6,6 +6,7 @@ using Common.Logging;
 using Core.Sync;
 using Core.Utils.EventManagement;
 using Hub.Common;
+using static Hub.Common.HubMessageNames;
 using Hub.Common.MessageData;
 
 namespace App.Core.HubCommunication.SyncErrors;

@@ -120,8 +120,8 @@ public class ConvertDateTimeToTicksMigrationStep : IMigrationStep
 
         void CopyData(string table)
         {
-            conn.Execute(_sqliteScriptCreator.CopyAndMapColumn(table: table, columnOld: "ModificationTime_Old", columnNew: "ModificationTime", mapping: convert));
-            conn.Execute(_sqliteScriptCreator.CopyAndMapColumn(table: table, columnOld: "CreationTime_Old", columnNew: "CreationTime", mapping: convert));
+            conn.Execute(_sqliteScriptCreator.CopyAndMapColumn(table: table, originColumn: "ModificationTime_Old", targetColumn: "ModificationTime", modifier: convert));
+            conn.Execute(_sqliteScriptCreator.CopyAndMapColumn(table: table, originColumn: "CreationTime_Old", targetColumn: "CreationTime", modifier: convert));
         }
 
         CopyData("LocalMember");

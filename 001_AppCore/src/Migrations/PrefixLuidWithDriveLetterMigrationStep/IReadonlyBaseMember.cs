@@ -1,10 +1,7 @@
 using Common.DB.Models.BaseModels;
-using Common.DB.Entities;
 using Common.Enumerations;
 using Common.Extensions;
 using Common.Infrastructure;
-using Common.Resources;
-using Common.Wrappers.Date;
 using Crypt;
 
 namespace App.Core.Migrations.PrefixLuidWithDriveLetterMigrationStep

@@ -1,9 +1,6 @@
-using Common.DB.Entities;
 using Common.Enumerations;
 using Common.Extensions;
 using Common.Infrastructure;
-using Common.Resources;
-using Common.Wrappers.Date;
 using Crypt;
 
 namespace App.Core.Migrations.PrefixLuidWithDriveLetterMigrationStep

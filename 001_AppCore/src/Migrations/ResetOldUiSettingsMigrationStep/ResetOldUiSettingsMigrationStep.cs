@@ -1,5 +1,6 @@
 using System;
 using App.Core.Services;
+using Common.Enumerations;
 using Common.Logging;
 using Common.Services.SettingsRepository;
 using Common.Services.SettingsService;
@@ -28,7 +29,7 @@ namespace App.Core.Migrations.ResetOldUiSettingsMigrationStep
                 // Loading, changing and saving all sit inside the try block, so a failure anywhere
                 // is logged and reported as Failed instead of being thrown.
                 var settings = _settingsRepository.Load();
-                settings.Culture = Culture.System;
+                settings.Culture = (int)AvailableAppLanguages.System;
                 _settingsRepository.Save(settings);
 
                 return MigrationResult.Success;

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Common;
-using Common.API;
 using Common.DB;
-using Common.Transfer;
-using Common.TreeBuilding;
-using Common.Types;
-using Common.Types.Enums;
 using Common.UserManagement;
 using Core.Models;
 using Crypt;

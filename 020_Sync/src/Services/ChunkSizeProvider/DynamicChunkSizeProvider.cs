@@ -35,7 +35,7 @@ public class DynamicChunkSizeProvider(IWebRequest webRequest) : IChunkSizeProvid
 
     private ChunkSizeInfo RetrieveChunkSizeInfoFromWebservice()
     {
-        var request = _webRequest.CreateJson(url: @"https://static.vendor.example/windows/chunksize.json");
+        var request = _webRequest.CreateJson(@"https://static.vendor.example/windows/chunksize.json");
         var s = request.GetJson();
         var chunkSizeInfor = JsonConvert.DeserializeObject<ChunkSizeInfo>(s);
         return chunkSizeInfor;

@@ -31,7 +31,7 @@ public class AliasChangedRequest(
         {
             // The return value is ignored, so this assumes a current user is cached.
             _userCache.TryGetCurrentUser(out var user);
-            var response = await _apiService.ExecuteWithAccessTokenAsync(new GetMetadata(path: user.Home));
+            var response = await _apiService.ExecuteWithAccessTokenAsync(new GetMetadata(string.Empty, user.Home));
             _logger.Info($@" Ping api successful: {response != null}");
             //ping api
             return false;

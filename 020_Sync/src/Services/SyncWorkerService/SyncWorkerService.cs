@@ -82,7 +82,7 @@ public class SyncWorkerService(
             switch (apiMember.Writable)
             {
                 case false when !isTeamFolder:
-                    _syncErrorController.AddByApiMember(OperationExecutionError.Write_Protection, apiMember);
+                    _syncErrorController.AddByApiMember(OperationExecutionError.Unwritable, apiMember);
                     return GenerateServiceResultError();
             }
 
@@ -123,7 +123,7 @@ public class SyncWorkerService(
         catch (Exception exception)
         {
             _logger.Error(@"L2RDeleteAction failed.", exception);
-            _syncErrorController.AddByApiMember(OperationExecutionError.UnknownErrors, apiMember);
+            _syncErrorController.AddByApiMember(OperationExecutionError.Unknown, apiMember);
             return GenerateServiceResultError();
         }
     }
@@ -154,7 +154,7 @@ public class SyncWorkerService(
         catch (DeleteFailedException deleteFailedException)
         {
             _logger.Warn(@"R2LDelete failed.", deleteFailedException);
-            _syncErrorController.AddByLocalMember(OperationExecutionError.UnknownErrors, localMember);
+            _syncErrorController.AddByLocalMember(OperationExecutionError.Unknown, localMember);
             return GenerateServiceResultError();
         }
         catch (Exception exception)
@@ -163,12 +163,12 @@ public class SyncWorkerService(
             // an unknown error.
             if (exception.IsSharingViolation())
             {
-                _syncErrorController.AddByLocalMember(OperationExecutionError.File_Locked, localMember);
+                _syncErrorController.AddByLocalMember(OperationExecutionError.FileIsLocked, localMember);
                 return GenerateServiceResultError();
             }
 
             _logger.Error(@"R2LDelete failed.", exception);
-            _syncErrorController.AddByLocalMember(OperationExecutionError.UnknownErrors, localMember);
+            _syncErrorController.AddByLocalMember(OperationExecutionError.Unknown, localMember);
             return GenerateServiceResultError();
         }
     }
@@ -177,7 +177,7 @@ public class SyncWorkerService(
     {
         try
         {
-            var metadataResponse = await _apiService.ExecuteWithAccessTokenAsync(new GetMetadata(path: apiRootPath));
+            var metadataResponse = await _apiService.ExecuteWithAccessTokenAsync(new GetMetadata(string.Empty, apiRootPath));
             _logger.Info($@" {nameof(GetApiRootMeta)} successful: {metadataResponse != null}");
             return _mapper.Map<ApiMember>(metadataResponse);
         }

@@ -77,7 +77,7 @@ namespace Sync.SyncTemplates.Crypt
             catch (MoveCachedFileFailedException)
             {
                 _safeIoService.DeleteFile(cacheFileFullPath);
-                throw new DownloadFileFailedException(OperationExecutionError.ERROR_FILE_LOCKED_BY_OTHER_PROCESS);
+                throw new DownloadFileFailedException(OperationExecutionError.FileIsLocked);
             }
 
             return fileCreationData;
@@ -95,7 +95,7 @@ namespace Sync.SyncTemplates.Crypt
             }
             catch (CryptException e)
             {
-                throw new DownloadFileFailedException($"Failed to decrypt file key: {e.CryptErrorCode}", e, OperationExecutionError.CRYPT_DECRYPTION_FILE);
+                throw new DownloadFileFailedException($"Failed to decrypt file key: {e.CryptErrorCode}", e, OperationExecutionError.CryptError);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Sync.SyncTemplates.Crypt
             if (chash != apiMember.Chash)
             {
                 _logger.Info($"Downloaded file {apiMember.Name} has another chash than cloud file with pid {apiMember.Pid} before download");
-                throw new DownloadFileFailedException(OperationExecutionError.ERROR_FILE_LOCKED_BY_OTHER_PROCESS);
+                throw new DownloadFileFailedException(OperationExecutionError.FileIsLocked);
             }
 
             // LocalMemberSize is the plain byte count written, not apiMember.Size.
@@ -185,13 +185,13 @@ namespace Sync.SyncTemplates.Crypt
 
                 string message = "Failed to write into file " + existingFilePath;
                 _logger.Info(message, e);
-                throw new DownloadFileFailedException(message, e, OperationExecutionError.ERROR_FILE_LOCKED_BY_OTHER_PROCESS);
+                throw new DownloadFileFailedException(message, e, OperationExecutionError.FileIsLocked);
             }
             catch (Exception e)
             {
                 string message = "Failed to write into file " + existingFilePath;
                 _logger.Info(message, e);
-                throw new DownloadFileFailedException(message, e, OperationExecutionError.ERROR_FILE_LOCKED_BY_OTHER_PROCESS);
+                throw new DownloadFileFailedException(message, e, OperationExecutionError.FileIsLocked);
             }
         }
     }

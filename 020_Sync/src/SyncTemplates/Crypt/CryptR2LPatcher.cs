@@ -10,6 +10,7 @@ using Core.Services;
 using Crypt;
 using Sync.Crypt;
 using Sync.Services;
+using Sync.Synchronization;
 
 namespace Sync.SyncTemplates.Crypt
 {
@@ -86,7 +87,7 @@ namespace Sync.SyncTemplates.Crypt
             if (chashCalculator != null && chashCalculator.CalculateChash() != apiMember.Chash)
             {
                 _logger.Info($"Downloaded file {apiMember.Name} has another chash than cloud file with pid {apiMember.Pid}");
-                throw new DownloadFileFailedException(OperationExecutionError.DownloadedFileNotComplete);
+                throw new DownloadFileFailedException(OperationExecutionError.DownloadFileException);
             }
         }
     }

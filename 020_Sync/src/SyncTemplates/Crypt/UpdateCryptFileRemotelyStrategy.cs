@@ -149,7 +149,7 @@ namespace Sync.SyncTemplates.Crypt
             var encryptedChunk = EncryptChunk(localMember, fileFullPath, fileKey);
             await UploadChunk(pid, encryptedChunk, localMember.ModificationTime, ct);
 
-            var newChashByteArray = _hashSyncService.GetLevel0ChashForChunk(encryptedChunk);
+            var newChashByteArray = _hashSyncService.GetLevel0ChashForChunk(encryptedChunk, 0);
             localMember.Chash = _hashSyncService.HashToString(newChashByteArray);
         }
 
@@ -158,7 +158,7 @@ namespace Sync.SyncTemplates.Crypt
             var encryptedChunk = EncryptChunk(localMember, fileFullPath, fileKey);
             await UploadChunk(pid, encryptedChunk, localMember.ModificationTime, ct);
 
-            var newChashByteArray = _hashSyncService.GetLevel1ChashForChunk(encryptedChunk);
+            var newChashByteArray = _hashSyncService.GetLevel1ChashForChunk(encryptedChunk, 0);
             localMember.Chash = _hashSyncService.HashToString(newChashByteArray);
         }
 
@@ -171,7 +171,7 @@ namespace Sync.SyncTemplates.Crypt
             if (chunks.Count != 1)
             {
                 _logger.Warn($"Expected only one chunk to be read but got {chunks.Count}");
-                throw new UploadFileFailedException(new IOException(), OperationExecutionError.FileChunkingError)
+                throw new UploadFileFailedException(new IOException(), OperationExecutionError.UploadFileException)
                 {
                     Data = { ["LocalMember"] = localMember.ToFullString() },
                 };
@@ -214,7 +214,7 @@ namespace Sync.SyncTemplates.Crypt
                 // The plain offset is passed so each chunk encrypts as it would within the whole
                 // file; using the encrypted offset here would give different ciphertext.
                 var encryptedChunk = _contentEncryptor.Encrypt(fileKey, plainChunk, plainChunkOffset, localMember.Size);
-                var encryptedChunkByteChash = _hashSyncService.GetLevel1ChashForChunk(encryptedChunk);
+                var encryptedChunkByteChash = _hashSyncService.GetLevel1ChashForChunk(encryptedChunk, 0);
                 chashCalculator.AddLevel1Hash(encryptedChunkByteChash);
                 if (HashesDiffer(remoteHashes, chunkCounter, encryptedChunkByteChash))
                 {

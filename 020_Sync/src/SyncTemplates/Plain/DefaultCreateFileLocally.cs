@@ -57,7 +57,7 @@ namespace Sync.SyncTemplates.Plain
             catch (MoveCachedFileFailedException)
             {
                 _safeIoService.DeleteFile(cacheFileFullPath);
-                throw new DownloadFileFailedException(Common.Enumerations.OperationExecutionError.DownloadedFileNotComplete);
+                throw new DownloadFileFailedException(Common.Enumerations.OperationExecutionError.DownloadFileException);
             }
             return fileCreationData;
         }
@@ -92,7 +92,7 @@ namespace Sync.SyncTemplates.Plain
             if (locaMemberChash != apiMember.Chash)
             {
                 _logger.Info($"Downloaded file {apiMember.Name} has another chash than cloud file with pid {apiMember.Pid} before download");
-                throw new DownloadFileFailedException(Common.Enumerations.OperationExecutionError.DownloadedFileNotComplete);
+                throw new DownloadFileFailedException(Common.Enumerations.OperationExecutionError.DownloadFileException);
             }
 
             return new FileCreationData()

@@ -1,4 +1,5 @@
 using Common.DB.Models;
+using Common.Debugging;
 using Common.Logging;
 using Crypt;
 using Sync.Crypt;

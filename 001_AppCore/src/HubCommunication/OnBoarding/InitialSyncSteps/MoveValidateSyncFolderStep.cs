@@ -6,7 +6,6 @@ using App.Core.Services;
 using Common.Adapter;
 using Common.DB.Models;
 using Common.Enumerations;
-using Common.UI;
 using Hub.Common;
 using Hub.Common.MessageData;
 

@@ -13,7 +13,7 @@ public class AndroidContactsLabelMapper : IAndroidContactsLabelMapper
 	{
 		return new CommonContactPropertyLabel
 		{
-			LabelType = MapToLabelType(androidAddress.LabelType),
+			LabelType = MapToLabelType((AndroidAddressLabelType)androidAddress.LabelType),
 			LabelText = androidAddress.Label
 		};
 	}
@@ -22,7 +22,7 @@ public class AndroidContactsLabelMapper : IAndroidContactsLabelMapper
 	{
 		return new CommonContactPropertyLabel
 		{
-			LabelType = MapToLabelType(androidEmail.LabelType),
+			LabelType = MapToLabelType((AndroidEmailLabelType)androidEmail.LabelType),
 			LabelText = androidEmail.Label
 		};
 	}
@@ -31,7 +31,7 @@ public class AndroidContactsLabelMapper : IAndroidContactsLabelMapper
 	{
 		return new CommonContactPropertyLabel
 		{
-			LabelType = MapToLabelType(androidTelephone.LabelType),
+			LabelType = MapToLabelType((AndroidTelephoneLabelType)androidTelephone.LabelType),
 			LabelText = androidTelephone.Label
 		};
 	}

@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class ConnectivityStatus : IHubMessageData
+    {
+        public bool IsConnected { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class DecryptDataProgressReport : IHubMessageData
+    {
+        public int Completion { get; set; }
+    }
+}

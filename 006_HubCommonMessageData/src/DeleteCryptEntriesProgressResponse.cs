@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class DeleteCryptEntriesProgressResponse : IHubMessageData
+    {
+        public int Completion { get; set; }
+    }
+}

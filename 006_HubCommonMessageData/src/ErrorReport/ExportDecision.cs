@@ -1,0 +1,8 @@
+namespace Hub.Common.MessageData.ErrorReport
+{
+    public enum ExportDecision
+    {
+        SendPerMail,
+        SaveLocally
+    }
+}

@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class ExportKeyRequest : IHubMessageData
+    {
+        public string ExportPath { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class LocalCryptContainerCountData : IHubMessageData
+    {
+        public int ContainerCount { get; set; }
+    }
+}

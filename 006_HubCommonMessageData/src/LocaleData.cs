@@ -1,0 +1,7 @@
+namespace Hub.Common.MessageData
+{
+    public class LocaleData : IHubMessageData
+    {
+        public string Locale { get; set; }
+    }
+}
