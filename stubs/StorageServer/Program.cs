@@ -23,6 +23,7 @@ if (urls.Split(';').Any(u => !Uri.TryCreate(u, UriKind.Absolute, out var uri) ||
 }
 
 builder.WebHost.UseUrls(urls);
+builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
 builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
 var tokenSeconds = long.Parse(config["token-lifetime"] ?? "3600");
 var quota = long.Parse(config["quota"] ?? (10L << 30).ToString());
@@ -284,7 +285,7 @@ IResult Upload(Req r, bool replace)
 On("PUT", "/file", r => Upload(r, true));
 On("POST", "/file", r => Upload(r, false));
 
-// Writes the body into the file at offset (upload of one range of a file).
+// Writes the body into the file at offset: one range of an upload (IUploadService.UploadRange).
 On("PATCH", "/file", r =>
 {
     var path = store.FileAt(store.PathOf(r["pid"]));

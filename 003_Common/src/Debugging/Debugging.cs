@@ -3,7 +3,7 @@ using System.Diagnostics;
 namespace Common.Debugging
 {
   /// <summary>
-  /// For values a configuration does not define: stops in an attached debugger, else gives empty.
+  /// Stops in an attached debugger; for values a configuration does not define it then gives empty.
   /// </summary>
   public static class Debugging
   {
@@ -12,6 +12,12 @@ namespace Common.Debugging
       if (Debugger.IsAttached)
         Debugger.Break();
       return string.Empty;
+    }
+
+    public static void BreakIfIsAttached()
+    {
+      if (Debugger.IsAttached)
+        Debugger.Break();
     }
   }
 }

@@ -29,8 +29,8 @@ public class ConsentManager : IConsentManager
 
         // Each flag maps true to Accepted and false to Declined, so any earlier undecided state is
         // overwritten.
-        user.SendUserStatistics = consentData.SendUserStatistics ? EConsentState.Accepted : EConsentState.Declined;
-        user.ShowMarketingMessages = consentData.SendMarketingMessages ? EConsentState.Accepted : EConsentState.Declined;
+        user.SendUserStatistics = consentData.SendUserStatistics ? EConsentState.Accepted : EConsentState.Denied;
+        user.ShowMarketingMessages = consentData.SendMarketingMessages ? EConsentState.Accepted : EConsentState.Denied;
 
         _userFromDatabaseService.UpdateDbUser(user);
     }

@@ -139,7 +139,7 @@ namespace App.Core.Migrations.AddWebDavConfigsToWebDavDbOutOfNetDrivesMigrationS
             // Remembered scope also includes persistent mappings that are not currently connected.
             var res = WNetOpenEnum(ResourceScope.Remembered, ResourceType.Disk, ResourceUsage.All, null, out var resultHandle);
 
-            if (res != WNetError.Success) 
+            if (res != WNetError.NoError) 
                 throw new WNetException("Failed to enumerate net resources", res, GetErrorInformation(res));
 
             // Runs until NoMoreItems. Any other non-success code throws.
@@ -147,7 +147,7 @@ namespace App.Core.Migrations.AddWebDavConfigsToWebDavDbOutOfNetDrivesMigrationS
             {
                 res = WNetEnumResource(resultHandle, ref dwNetEntries, netResource, ref dwNetResourceSize);
 
-                if (res == WNetError.Success)
+                if (res == WNetError.NoError)
                 {
                     var res1 = new NetResource();
                     // PtrToStructure copies the strings into managed memory, so reusing the buffer

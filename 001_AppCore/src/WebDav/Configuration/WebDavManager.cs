@@ -178,11 +178,11 @@ namespace App.Core.WebDav.Configuration
 
         webDavConnectionStrategy.CreateWebDavConnection(Convert.ToChar(driveLetter), currentInMemoryUser.Alias, password);
       }
-      catch (WNetException e) when (e.Error == WNetError.ERROR_NOT_AUTHENTICATED)
+      catch (WNetException e) when (e.Error == WNetError.NotAuthenticated)
       {
         throw new InvalidPasswordException("Invalid password", e, currentInMemoryUser.Alias);
       }
-      catch (WNetException e) when (e.Error == WNetError.ERROR_BAD_NET_NAME)
+      catch (WNetException e) when (e.Error == WNetError.BadNetName)
       {
         throw new BadNetNameException("Bad net name", e, currentInMemoryUser.Alias);
       }

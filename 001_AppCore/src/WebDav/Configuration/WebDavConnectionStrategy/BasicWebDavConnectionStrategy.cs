@@ -24,8 +24,8 @@ namespace App.Core.WebDav.Configuration.WebDavConnectionStrategy
           userName,
           password);
 
-      if (netDriveCreationResult.ReturnCode == WNetError.NO_ERROR)
-        return WNetError.NO_ERROR;
+      if (netDriveCreationResult.ReturnCode == WNetError.NoError)
+        return WNetError.NoError;
       else
         throw netDriveCreationResult.Exception;
     }

@@ -39,13 +39,13 @@ namespace App.Core.WebDav.Configuration.WebDavConnectionStrategy
             userName,
             password);
 
-        if (netDriveCreationResult.ReturnCode == WNetError.NO_ERROR)
-          return WNetError.NO_ERROR;
+        if (netDriveCreationResult.ReturnCode == WNetError.NoError)
+          return WNetError.NoError;
 
         // ERROR_BAD_NET_NAME is always retried, because the network may not be up yet during boot.
         bool isRetryable =
-          netDriveCreationResult.ReturnCode == WNetError.ERROR_BAD_NET_NAME
-          || (netDriveCreationResult.ReturnCode == WNetError.ERROR_NOT_AUTHENTICATED
+          netDriveCreationResult.ReturnCode == WNetError.BadNetName
+          || (netDriveCreationResult.ReturnCode == WNetError.NotAuthenticated
               && !_webDavRetryHandler.ShouldThrowNotAuthenticated());
 
         if (!isRetryable)
@@ -63,7 +63,7 @@ namespace App.Core.WebDav.Configuration.WebDavConnectionStrategy
       _uiNotificationService.ShowWebDavAutomaticRetryFailed();
       // Running out of retries returns an error code instead of throwing, so the caller does not
       // show a second failure notice.
-      return WNetError.ERROR_BAD_NET_NAME;
+      return WNetError.BadNetName;
     }
   }
 }
