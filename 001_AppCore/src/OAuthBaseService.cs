@@ -169,7 +169,7 @@ namespace App.Core
 
         private static bool IsNotAuthorized(ApiException apiException)
         {
-            return apiException.ApiError == ApiErrorState.Unauthorized;
+            return apiException.ApiError == ApiErrorState.NotAuthorized;
         }
 
         public string GetAccessTokenSync()

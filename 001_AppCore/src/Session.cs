@@ -235,7 +235,7 @@ namespace App.Core
             _sessionSetupService.SetupOnLogin(currentUser.IsNewUser);
             StartSyncCommunication();
             _wcfHostManager.StartWcfServerHost();
-            _sessionState.CurrentSessionStateValue = SessionStateValue.Authenticating;
+            _sessionState.CurrentSessionStateValue = SessionStateValue.Connecting;
             _refreshSharesWorkerController.StartRefreshSharesWorker();
             _webDavFeatureToggle.EnableFeature();
             // Check sync folder
@@ -304,7 +304,7 @@ namespace App.Core
         private async Task InitialSyncWithNewUi()
         {
             _initialSyncHandler.PrepareInitialSync();
-            await _appToUiCommunicator.OpenOnBoardingWindows(isResync: false, SyncFolderState.Undefinded);
+            await _appToUiCommunicator.OpenOnBoardingWindows(isResync: false, SyncFolderState.Undefined);
         }
 
         private async Task ResyncWithNewUi(SyncFolderState syncFolderState)
@@ -329,7 +329,7 @@ namespace App.Core
                     case Common.Services.AppCredentialCorruptionHandler.AppCredentialCorruptionException appCredentialCorruptionException:
                         // Credential corruption is the only case that leaves the session in
                         // Failed; the general failure and disk-full cases reset it to
-                        // InitialState.
+                        // Uninitialized.
                         _sessionState.CurrentSessionStateValue = SessionStateValue.Failed;
                         _logger.Error("Failed to initialize session.", appCredentialCorruptionException);
                         Logout("Failed to login.");
@@ -354,12 +354,12 @@ namespace App.Core
                             // A full disk does not log out, so the user keeps the session data and
                             // can retry after freeing space.
                             case SQLite.SQLiteException sqlException when sqlException.IsDiscIsFullBySqLite():
-                                _sessionState.CurrentSessionStateValue = SessionStateValue.InitialState;
+                                _sessionState.CurrentSessionStateValue = SessionStateValue.Uninitialized;
                                 _logger.Fatal("Failed to initialize databases, not enough free space");
                                 EventManager.NotEnoughFreeSpace();
                                 break;
                             default:
-                                _sessionState.CurrentSessionStateValue = SessionStateValue.InitialState;
+                                _sessionState.CurrentSessionStateValue = SessionStateValue.Uninitialized;
                                 // Sync is disabled before logging out; DisableSync returns early
                                 // when no connection was ever established.
                                 DisableSync();
@@ -518,7 +518,7 @@ namespace App.Core
         private SyncFolderState CheckSyncFolder()
         {
             var validationResult = _syncFolderService.ValidateSyncFolderOnInitializeSession();
-            if (validationResult == SyncFolderState.Invalid)
+            if (validationResult == SyncFolderState.InvalidPath)
             {
                 _logger.Warn("Invalid SyncFolder path");
                 ResetFolderPaths();
@@ -658,7 +658,7 @@ namespace App.Core
         {
             return
                 _sessionState.CurrentSessionStateValue == SessionStateValue.Waiting ||
-                _sessionState.CurrentSessionStateValue == SessionStateValue.Authenticating;
+                _sessionState.CurrentSessionStateValue == SessionStateValue.Connecting;
         }
 
         /// <summary>
@@ -667,7 +667,7 @@ namespace App.Core
         /// </summary>
         private async Task PerformInitialize()
         {
-            _sessionState.CurrentSessionStateValue = SessionStateValue.Authenticating;
+            _sessionState.CurrentSessionStateValue = SessionStateValue.Connecting;
             _appInfrastructureService.EnsureCommonAppDataFolders();
             InitializeProxy();
             HandleInitialStart();

@@ -34,8 +34,8 @@ namespace App.Core
             _eventManager = eventManager;
             _refreshSharesWorkerController = refreshSharesWorkerController;
             _uiNotificationService = uiNotificationService;
-            // The status starts as NoConnection until the first sync state change is mapped.
-            _currentSessionStateValue = SessionStateValue.NoConnection;
+            // The status starts as Offline until the first sync state change is mapped.
+            _currentSessionStateValue = SessionStateValue.Offline;
         }
 
         public SessionStateValue CurrentSessionStateValue
@@ -55,7 +55,7 @@ namespace App.Core
                     }
                     _currentSessionStateValue = value;
 
-                    if (_currentSessionStateValue == SessionStateValue.Connected)
+                    if (_currentSessionStateValue == SessionStateValue.InactiveSyncWithoutErrors)
                     {
                         // Reaching Connected drops the last cached UI notification before
                         // subscribers are told about the change.
@@ -95,33 +95,33 @@ namespace App.Core
         {
             switch (syncState.SyncState)
             {
-                case SyncState.Idle:
+                case SyncState.Suspended:
                 case SyncState.Paused:
                 case SyncState.Offline:
                 case SyncState.UsageExceeded:
                 case SyncState.RescueModeDone:
                 case SyncState.ReadOnlyStorageMode:
-                    CurrentSessionStateValue = SessionStateValue.Paused;
+                    CurrentSessionStateValue = SessionStateValue.SyncStopped;
                     break;
                 case SyncState.ShutdownTriggered:
-                case SyncState.SyncDisabled:
+                case SyncState.Disabled:
                     CurrentSessionStateValue = SessionStateValue.Disabled;
                     break;
                 case SyncState.Running:
                     CurrentSessionStateValue = MapRunningStateToSessionState(syncState.SyncTransferState);
                     break;
-                case SyncState.IdleNoWarnings:
+                case SyncState.Idle:
                 case SyncState.Success:
                     // Idle and Success count as Connected only when no fatal errors were reported.
-                    CurrentSessionStateValue = syncState.HasFatalErrors ? SessionStateValue.Error : SessionStateValue.Connected;
+                    CurrentSessionStateValue = syncState.HasFatalErrors ? SessionStateValue.InactiveSyncWithErrors : SessionStateValue.InactiveSyncWithoutErrors;
                     break;
                 case SyncState.NoUpdateAvailable:
                 case SyncState.UpdateDelayed:
                     CurrentSessionStateValue = SessionStateValue.BlockedByPackageManager;
                     break;
                 case SyncState.PartialError:
-                case SyncState.StorageFull:
-                    CurrentSessionStateValue = SessionStateValue.Error;
+                case SyncState.InsufficientStorage:
+                    CurrentSessionStateValue = SessionStateValue.InactiveSyncWithErrors;
                     break;
                 case SyncState.StorageFullWarning:
                 case SyncState.SyncDisabledWarning:
@@ -140,14 +140,14 @@ namespace App.Core
         {
             switch (syncTransferState)
             {
-                case SyncTransferState.Download:
-                    return SessionStateValue.SyncingDownload;
-                case SyncTransferState.Upload:
-                    return SessionStateValue.SyncingUpload;
-                case SyncTransferState.Sync:
-                    return SessionStateValue.SyncFiles;
-                case SyncTransferState.None:
-                    return SessionStateValue.ScanLocalFiles;
+                case SyncTransferState.Downloading:
+                    return SessionStateValue.DownSyncInProgress;
+                case SyncTransferState.Uploading:
+                    return SessionStateValue.UpSyncInProgress;
+                case SyncTransferState.NoTransfer:
+                    return SessionStateValue.SyncInProgress;
+                case SyncTransferState.StandBy:
+                    return SessionStateValue.Presyncing;
                 default:
                     throw new ArgumentOutOfRangeException(syncTransferState.ToString());
             }

@@ -93,7 +93,7 @@ namespace Pririnor.App
           ResetTokens();
           throw new ApiException()
                 {
-                  ApiError = ApiErrorState.SecondFactorRequired,
+                  ApiError = ApiErrorState.NotAuthorized,
                 };
         }
         Log.Info("End GetAccessToken");

@@ -85,7 +85,7 @@ namespace MultifolderFeature
             // missing sync connection leaves the state untouched.
             DisableSync(MultifolderOperation.Add);
 
-            _sessionState.CurrentSessionStateValue = SessionStateValue.MultifolderAdd;
+            _sessionState.CurrentSessionStateValue = SessionStateValue.MultifolderConfigurationPending;
 
             try
             {
@@ -218,7 +218,7 @@ namespace MultifolderFeature
 
         /// <summary>
         /// Any session state outside the four login and logout states counts as connected,
-        /// including MultifolderAdd.
+        /// including MultifolderConfigurationPending.
         /// </summary>
         private bool IsConnectedToCloud() =>
             _sessionState

@@ -1,3 +1,4 @@
+using Common.Enumerations;
 using Common.DB.Models;
 using Core.DB;
 using MultifolderFeature.Sync.Persistence;
@@ -42,7 +43,7 @@ public class MultifolderSubscriptionContext : IMultifolderSubscriptionContext
         // recursively are cleared.
         _subscriptionRepository.RemoveChildrenSubs(new List<long> { subscription.LocalMemberId });
 
-        var containingSubscriptions = _syncDataStoreProvider.GetSyncDataStore().GetContainingChildrenRecursively(localMembers).Where(c => c.SubscriptionType != SubscriptionType.None).ToList();
+        var containingSubscriptions = _syncDataStoreProvider.GetSyncDataStore().GetContainingChildrenRecursively(localMembers).Where(c => c.SubscriptionType != SubscriptionType.Unchecked).ToList();
         if (!containingSubscriptions.Any())
         {
             return;

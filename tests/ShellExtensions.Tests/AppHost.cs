@@ -28,7 +28,6 @@ namespace ShellExtensions.Tests
 
         public AppHost()
         {
-            ServicePointManager.DefaultConnectionLimit = 100;
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -14,6 +14,13 @@ namespace ShellExtensions.Tests
     /// </summary>
     public class ShellExtensionRulesTests : IDisposable
     {
+        /// <summary>
+        /// Explorer's threads carry no WinForms synchronization context. Mono's WCF client blocks
+        /// until its send timeout now and then when a call starts on a thread that has one, and
+        /// WinForms installs one on the thread that creates the menu.
+        /// </summary>
+        static ShellExtensionRulesTests() => WindowsFormsSynchronizationContext.AutoInstall = false;
+
         private readonly AppHost _app = new AppHost();
         private readonly string _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
@@ -33,46 +40,47 @@ namespace ShellExtensions.Tests
 
         private static string[] Texts(ContextMenuStrip menu) => Entries(menu).Select(e => e is ToolStripSeparator ? "-" : e.Text).ToArray();
 
-        private static void ClickAll(ContextMenuStrip menu) => Entries(menu).Skip(1).Where(e => !(e is ToolStripSeparator)).ToList().ForEach(e => { var t = DateTime.Now; e.PerformClick(); File.AppendAllText("/tmp/t.log", $"{e.Text} {(DateTime.Now - t).TotalSeconds}\n"); });
+        private static void ClickAll(ContextMenuStrip menu) => Entries(menu).Skip(1).Where(e => !(e is ToolStripSeparator)).ToList().ForEach(e => e.PerformClick());
 
         [Fact]
-        public void FolderSelectionGetsTheFlaggedEntriesAndTheirClicksReachTheApp()
+        public void FolderSelectionGetsItsFlaggedEntriesAndIsCopiedWhereTheAppSays()
         {
             var folder = Directory.CreateDirectory(Path.Combine(_dir, "docs")).FullName;
-            _app.Menu = (paths, folderPath) => new[] { true, true, true, false, false, true, true };
+            File.WriteAllText(Path.Combine(folder, "a.txt"), "content");
+            _app.CopyDestination = Path.Combine(_dir, "synced", "docs");
+            _app.Menu = (paths, folderPath) => new[] { true, true, true, false, true, false, true };
             var entry = Factory().ContextMenuEntry();
 
             Assert.True(entry.CanShowMenu(new[] { folder, "second" }, _dir));
             var menu = entry.CreateMenu(new[] { folder, "second" }, _dir);
             Assert.Equal(new[] { "WlpName", "ContextMenu_CreateCryptContainer", "-", "ContextMenu_ShareFolder", "-", "Multifolder_Remove", "-",
-                "Multifolder_Add", "-", "ContextMenu_OpenSettings" }, Texts(menu));
+                "ContextMenu_CopyToSyncFolder", "-", "ContextMenu_OpenSettings" }, Texts(menu));
             ClickAll(menu);
 
             // Container creation goes to the folder shown, every other entry to the first selected path.
-            Assert.Equal(new[] { $"AddMultifolder {folder}", $"CanShowMenu {folder},second {_dir}", $"CanShowMenu {folder},second {_dir}",
-                $"CreateCryptContainer {_dir}", $"OpenCreateShare {folder}", "OpenSettings", $"RemoveMultifolder {folder}" },
+            Assert.Equal(new[] { $"CanShowMenu {folder},second {_dir}", $"CanShowMenu {folder},second {_dir}", $"CreateCryptContainer {_dir}",
+                $"GetCopyDestination {folder}", $"OpenCreateShare {folder}", "OpenSettings", $"RemoveMultifolder {folder}" },
                 _app.WaitForCalls(7).OrderBy(c => c, StringComparer.Ordinal));
+            var copy = Path.Combine(_app.CopyDestination, "a.txt");
+            System.Threading.SpinWait.SpinUntil(() => File.Exists(copy), 10000);
+            Assert.Equal("content", File.ReadAllText(copy));
         }
 
         [Fact]
-        public void FileSelectionGetsShareAndCopyEntriesAndIsCopiedWhereTheAppSays()
+        public void FileSelectionGetsItsFlaggedEntriesAndTheirClicksReachTheApp()
         {
             var file = Path.Combine(_dir, "a.txt");
-            File.WriteAllText(file, "content");
-            _app.CopyDestination = Path.Combine(_dir, "synced", "a.txt");
-            _app.Menu = (paths, folderPath) => new[] { true, false, false, true, true, false, false };
+            _app.Menu = (paths, folderPath) => new[] { true, false, true, true, false, true, false };
 
             var menu = Factory().ContextMenuEntry().CreateMenu(new[] { file }, _dir);
-            Assert.Equal(new[] { "WlpName", "Share_extensions_Share_Edit", "Share_extensions_Share_Remove", "Share_extensions_Share_Copy_Link",
-                "Share_extensions_Share_Send_email", "Share_extensions_Share_Open_in_web", "-", "ContextMenu_CopyToSyncFolder", "-",
-                "ContextMenu_OpenSettings" }, Texts(menu));
+            Assert.Equal(new[] { "WlpName", "ContextMenu_ShareFile", "-", "Share_extensions_Share_Edit", "Share_extensions_Share_Remove",
+                "Share_extensions_Share_Copy_Link", "Share_extensions_Share_Send_email", "Share_extensions_Share_Open_in_web", "-",
+                "Multifolder_Add", "-", "ContextMenu_OpenSettings" }, Texts(menu));
             ClickAll(menu);
 
-            Assert.Equal(new[] { $"CanShowMenu {file} {_dir}", $"CopyShareLinkToClipboard {file}", $"GetCopyDestination {file}", $"OpenEditShare {file}",
-                "OpenSettings", $"OpenShareInWebBrowser {file}", $"RemoveShare {file}", $"SendShareLinkViaEmail {file}" },
-                _app.WaitForCalls(8).OrderBy(c => c, StringComparer.Ordinal));
-            System.Threading.SpinWait.SpinUntil(() => File.Exists(_app.CopyDestination), 10000);
-            Assert.Equal("content", File.ReadAllText(_app.CopyDestination));
+            Assert.Equal(new[] { $"AddMultifolder {file}", $"CanShowMenu {file} {_dir}", $"CopyShareLinkToClipboard {file}", $"OpenCreateShare {file}",
+                $"OpenEditShare {file}", "OpenSettings", $"OpenShareInWebBrowser {file}", $"RemoveShare {file}", $"SendShareLinkViaEmail {file}" },
+                _app.WaitForCalls(9).OrderBy(c => c, StringComparer.Ordinal));
         }
 
         [Fact]

@@ -106,13 +106,13 @@ public class BackupItemExecutor : IBackupItemExecutor
                     _errorController.AddBackupError(OperationExecutionError.PathTooLong, backupItem.LocalPath);
                     return;
                 case System.IO.IOException:
-                    _errorController.AddBackupError(OperationExecutionError.DriveNotReady, backupItem.LocalPath);
+                    _errorController.AddBackupError(OperationExecutionError.FileIsLocked, backupItem.LocalPath);
                     return;
                 case SecurityException:
-                    _errorController.AddBackupError(OperationExecutionError.FileAccessDenied, backupItem.LocalPath);
+                    _errorController.AddBackupError(OperationExecutionError.AccessDenied, backupItem.LocalPath);
                     return;
                 case System.UnauthorizedAccessException:
-                    _errorController.AddBackupError(OperationExecutionError.FileAccessDenied, backupItem.LocalPath);
+                    _errorController.AddBackupError(OperationExecutionError.AccessDenied, backupItem.LocalPath);
                     return;
             }
         }
@@ -123,7 +123,7 @@ public class BackupItemExecutor : IBackupItemExecutor
         await _remoteBackupJson.UpdateFileMetaData();
     }
 
-    private static bool IsFatalError(OperationExecutionError operationExecutionError) => operationExecutionError == OperationExecutionError.ServicesUnavailable;
+    private static bool IsFatalError(OperationExecutionError operationExecutionError) => operationExecutionError == OperationExecutionError.ServiceNotAvailable;
 
     /// <summary>
     /// The file list is committed before the remote deletes run, so the list no longer names items

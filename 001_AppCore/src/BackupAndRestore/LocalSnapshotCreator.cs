@@ -123,11 +123,11 @@ public class LocalSnapshotCreator : ILocalSnapshotCreator
         }
         catch (PathTooLongException)
         {
-            return ProcessFullNameError(fileSystemInfo, OperationExecutionError.SourcePathTooLong);
+            return ProcessFullNameError(fileSystemInfo, OperationExecutionError.PathTooLong);
         }
         catch (SecurityException)
         {
-            return ProcessFullNameError(fileSystemInfo, OperationExecutionError.SourceAccessDenied);
+            return ProcessFullNameError(fileSystemInfo, OperationExecutionError.AccessDenied);
         }
 
         backupItem.LocalPath = fullPath;
@@ -149,22 +149,22 @@ public class LocalSnapshotCreator : ILocalSnapshotCreator
             }
             catch (PathTooLongException)
             {
-                _errorController.AddBackupError(OperationExecutionError.SourcePathTooLong, file.FullName);
+                _errorController.AddBackupError(OperationExecutionError.PathTooLong, file.FullName);
                 return CreateErrorBackupItem(file.FullName, file.Name);
             }
             catch (UnauthorizedAccessException)
             {
-                _errorController.AddBackupError(OperationExecutionError.SourceAccessDenied, file.FullName);
+                _errorController.AddBackupError(OperationExecutionError.AccessDenied, file.FullName);
                 return CreateErrorBackupItem(file.FullName, file.Name);
             }
             catch (IOException)
             {
-                _errorController.AddBackupError(OperationExecutionError.SourceSharingViolation, file.FullName);
+                _errorController.AddBackupError(OperationExecutionError.FileIsLocked, file.FullName);
                 return CreateErrorBackupItem(file.FullName, file.Name);
             }
             catch (Exception ex)
             {
-                _errorController.AddBackupError(OperationExecutionError.SourceUnknownEror, file.FullName);
+                _errorController.AddBackupError(OperationExecutionError.Unknown, file.FullName);
                 ex.Data.Add("LocalFilePath", file.FullName);
                 _logger.Error("Could not calculate fingerprint", ex);
                 return CreateErrorBackupItem(file.FullName, file.Name);

@@ -70,19 +70,19 @@ namespace App.Core.BackupAndRestore
             }
             catch (SecurityException)
             {
-                AddRestoreError(OperationExecutionError.AccessError, restorePath);
+                AddRestoreError(OperationExecutionError.AccessDenied, restorePath);
             }
             catch (IOException)
             {
-                AddRestoreError(OperationExecutionError.DiskError, restorePath);
+                AddRestoreError(OperationExecutionError.FileIsLocked, restorePath);
             }
             catch (UnauthorizedAccessException)
             {
-                AddRestoreError(OperationExecutionError.AccessError, restorePath);
+                AddRestoreError(OperationExecutionError.AccessDenied, restorePath);
             }
             catch (InsufficientDiskSpaceException)
             {
-                AddRestoreError(OperationExecutionError.Space, restorePath);
+                AddRestoreError(OperationExecutionError.InsufficientDiscSpace, restorePath);
                 throw;
             }
             catch (Exception exception)

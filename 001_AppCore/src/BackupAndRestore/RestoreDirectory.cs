@@ -32,7 +32,7 @@ namespace App.Core.BackupAndRestore
                 // skipped, not thrown.
                 if (!IsInsideBasePath(restorePath, restoreBasePath))
                 {
-                    AddRestoreError(OperationExecutionError.AccessError, restorePath);
+                    AddRestoreError(OperationExecutionError.AccessDenied, restorePath);
                     continue;
                 }
 
@@ -57,15 +57,15 @@ namespace App.Core.BackupAndRestore
             }
             catch (SecurityException)
             {
-                AddRestoreError(OperationExecutionError.AccessError, restorePath);
+                AddRestoreError(OperationExecutionError.AccessDenied, restorePath);
             }
             catch (IOException)
             {
-                AddRestoreError(OperationExecutionError.DiskError, restorePath);
+                AddRestoreError(OperationExecutionError.FileIsLocked, restorePath);
             }
             catch (UnauthorizedAccessException)
             {
-                AddRestoreError(OperationExecutionError.AccessError, restorePath);
+                AddRestoreError(OperationExecutionError.AccessDenied, restorePath);
             }
             catch
             {

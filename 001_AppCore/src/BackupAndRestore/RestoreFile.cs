@@ -112,7 +112,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (PathTooLongException)
             {
-                AddRestoreError(OperationExecutionError.MaxPathLengthExceeded, restorePath);
+                AddRestoreError(OperationExecutionError.PathTooLong, restorePath);
                 return;
             }
             catch (System.Security.SecurityException)
@@ -122,7 +122,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (IOException)
             {
-                AddRestoreError(OperationExecutionError.FileInUse, restorePath);
+                AddRestoreError(OperationExecutionError.FileIsLocked, restorePath);
                 return;
             }
             catch (UnauthorizedAccessException)
@@ -132,7 +132,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (Common.Exceptions.InsufficientDiskSpaceException)
             {
-                AddRestoreError(OperationExecutionError.NotEnoughStorage, restorePath);
+                AddRestoreError(OperationExecutionError.InsufficientDiscSpace, restorePath);
                 throw;
             }
             catch (Exception ex)
@@ -186,7 +186,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (PathTooLongException)
             {
-                const OperationExecutionError operationExecutionError = OperationExecutionError.MaxPathLengthExceeded;
+                const OperationExecutionError operationExecutionError = OperationExecutionError.PathTooLong;
 
                 // Local path and IO errors can't be fixed by trying again, so the item is marked
                 // restored and its progress counted, which keeps it out of later attempts.
@@ -200,7 +200,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (IOException)
             {
-                const OperationExecutionError operationExecutionError = OperationExecutionError.FileInUse;
+                const OperationExecutionError operationExecutionError = OperationExecutionError.FileIsLocked;
 
                 ProcessUnsolvableItemError(operationExecutionError, restoreBasePath, restoreItem);
             }
@@ -212,7 +212,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (Common.Exceptions.InsufficientDiskSpaceException)
             {
-                const OperationExecutionError operationExecutionError = OperationExecutionError.NotEnoughStorage;
+                const OperationExecutionError operationExecutionError = OperationExecutionError.InsufficientDiscSpace;
 
                 ProcessUnsolvableItemError(operationExecutionError, restoreBasePath, restoreItem);
                 // The item is marked as done, but running out of disk space still ends the whole

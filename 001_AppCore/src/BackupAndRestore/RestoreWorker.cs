@@ -79,7 +79,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (PathTooLongException)
             {
-                _errorController.AddRestoreError(OperationExecutionError.MaxPathLengthExceeded, _currentRestoreSettings.CurrentRestorePath);
+                _errorController.AddRestoreError(OperationExecutionError.PathTooLong, _currentRestoreSettings.CurrentRestorePath);
                 _uiNotificationService.ShowRestoreCompletedWithErrorsUiNotification(_currentRestoreSettings.CurrentBackup.Name);
                 // The user is told about the failure here, since rethrowing means the notification
                 // at the end of Execute is never reached.

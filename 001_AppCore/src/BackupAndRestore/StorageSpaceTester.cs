@@ -44,8 +44,8 @@ public class StorageSpaceTester : IStorageSpaceTester
         {
             // The error is recorded with no path before the exception is thrown, because it
             // concerns the whole account.
-            _errorController.AddBackupError(OperationExecutionError.TargetAvailableSpaceExhausted, string.Empty);
-            throw new ApiException { ApiError = ApiErrorState.InsufficientSpaceLeftOnRemote };
+            _errorController.AddBackupError(OperationExecutionError.InsufficientStorage, string.Empty);
+            throw new ApiException { ApiError = ApiErrorState.InsufficientStorage };
         }
     }
 

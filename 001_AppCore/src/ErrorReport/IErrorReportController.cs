@@ -5,7 +5,7 @@ namespace App.Core.ErrorReport
     /// <summary>
     /// Registered only when the custom bug report feature is on.
     /// </summary>
-    [NoIocRegistrationRequired(ExceptForFeature = Feature.CustomBugReport)]
+    [NoIocRegistrationRequired(ExceptForFeature = Feature.ErrorReporting)]
     public interface IErrorReportController
     {
         /// <summary>

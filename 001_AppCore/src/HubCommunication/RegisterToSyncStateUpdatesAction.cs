@@ -47,7 +47,7 @@ namespace App.Core.HubCommunication
         {
             var syncStatus = new Hub.Common.MessageData.SyncStatus
             {
-                IsDisabled = sessionState == SessionStateValue.DisableSignal,
+                IsDisabled = sessionState == SessionStateValue.Disabled,
                 SessionState = sessionState.ToString()
             };
 

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 namespace App.Core.HubCommunication
 {
     /// <summary>
-    /// Switches between enabled and disabled: DisableSignal leads to EnableSync, and any other
+    /// Switches between enabled and disabled: Disabled leads to EnableSync, and any other
     /// state leads to DisableSync.
     /// </summary>
     public class ToggleSyncStateAction : IHubAction
@@ -35,7 +35,7 @@ namespace App.Core.HubCommunication
 
             try
             {
-                if (_session.CurrentSessionState == Common.Enumerations.SessionStateValue.DisableSignal)
+                if (_session.CurrentSessionState == Common.Enumerations.SessionStateValue.Disabled)
                 {
                     _appToSyncCommunicator.EnableSync();
                 }

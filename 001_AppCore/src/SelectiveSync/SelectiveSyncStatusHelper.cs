@@ -93,7 +93,7 @@ namespace App.Core.SelectiveSync
         /// </summary>
         private void SubscribeRoot(IReadOnlyList<TreeViewNode> nodes)
         {
-            nodes.Single().checkState = _subscriptionEnumStringMapper.Map(SubscriptionType.Synced);
+            nodes.Single().checkState = _subscriptionEnumStringMapper.Map(SubscriptionType.Checked);
         }
 
 	    private void UpdateSubscriptions(IReadOnlyList<TreeViewNode> nodes)

@@ -23,14 +23,14 @@ public abstract class BaseAppLanguagesService : IAppLanguagesService
     {
         return appCulture switch
         {
-            AvailableAppLanguages.Deutsch => "de-DE",
-            AvailableAppLanguages.English => "en-US",
-            AvailableAppLanguages.Portugues => "pt-BR",
-            AvailableAppLanguages.Français => "fr-FR",
-            AvailableAppLanguages.Español => "es-ES",
-            AvailableAppLanguages.Dutch => "nl-NL",
-            AvailableAppLanguages.Swedish => "sv-SE",
-            AvailableAppLanguages.Turkish => "tr-TR",
+            AvailableAppLanguages.De => "de-DE",
+            AvailableAppLanguages.En => "en-US",
+            AvailableAppLanguages.Pt => "pt-BR",
+            AvailableAppLanguages.Fr => "fr-FR",
+            AvailableAppLanguages.Es => "es-ES",
+            AvailableAppLanguages.Nl => "nl-NL",
+            AvailableAppLanguages.Sv => "sv-SE",
+            AvailableAppLanguages.Tr => "tr-TR",
             _ => DefaultLanguageCode,
         };
     }

@@ -51,8 +51,8 @@ namespace App.Core.Services
         }
 
         /// <summary>
-        /// Checks run in order and the first failure wins, so a missing folder reports DoesNotExist
-        /// and is never probed for write access; an empty or null path reports NotSet.
+        /// Checks run in order and the first failure wins, so a missing folder reports NotFound
+        /// and is never probed for write access; an empty or null path reports InvalidPath.
         /// </summary>
         public SyncFolderState ValidateSyncFolderOnInitializeSession()
         {
@@ -60,17 +60,17 @@ namespace App.Core.Services
 
             if (string.IsNullOrEmpty(syncFolderPath))
             {
-                return SyncFolderState.NotSet;
+                return SyncFolderState.InvalidPath;
             }
 
             if (!SyncFolderExists(syncFolderPath))
             {
-                return SyncFolderState.DoesNotExist;
+                return SyncFolderState.NotFound;
             }
 
             if (!SyncFolderIsWritable(syncFolderPath))
             {
-                return SyncFolderState.ReadOnly;
+                return SyncFolderState.NotWritable;
             }
 
             return SyncFolderState.Valid;
@@ -78,7 +78,7 @@ namespace App.Core.Services
 
         /// <summary>
         /// Only a single directory move is attempted here; any failure other than a missing source
-        /// is reported as ExceptionCouldNotMove with the exception message, and the caller decides
+        /// is reported as Failure with the exception message, and the caller decides
         /// what to do next.
         /// </summary>
         public TeamfolderChangeResult Move(string oldSyncFolderPath, string newSyncFolderPath)
@@ -86,17 +86,17 @@ namespace App.Core.Services
             try
             {
                 _directory.Move(oldSyncFolderPath, newSyncFolderPath);
-                return new TeamfolderChangeResult {SyncFolderMoveState = SyncFolderMoveState.Succeeded};
+                return new TeamfolderChangeResult {SyncFolderMoveState = SyncFolderMoveState.Success};
             }
             catch (DirectoryNotFoundException ex)
             {
                 Logger.Error("{0} doesn't exist any more!", oldSyncFolderPath);
-                return new TeamfolderChangeResult {SyncFolderMoveState = SyncFolderMoveState.DirectoryNotFoundException, ErrorMessage = ex.Message};
+                return new TeamfolderChangeResult {SyncFolderMoveState = SyncFolderMoveState.OldDirectoryNotFound, ErrorMessage = ex.Message};
             }
             catch (Exception ex)
             {
                 Logger.Warn("Could not move data folder, trying to copy..");
-                return new TeamfolderChangeResult {SyncFolderMoveState = SyncFolderMoveState.ExceptionCouldNotMove, ErrorMessage = ex.Message};
+                return new TeamfolderChangeResult {SyncFolderMoveState = SyncFolderMoveState.Failure, ErrorMessage = ex.Message};
             }
         }
 
@@ -113,7 +113,7 @@ namespace App.Core.Services
             if (oldFolderPath.Equals(newSelectedPath))
             {
                 result.SelectedPath = oldFolderPath;
-                result.State = SyncFolderValidateState.Validated;
+                result.State = SyncFolderValidateState.Ok;
                 return result;
             }
 
@@ -129,7 +129,7 @@ namespace App.Core.Services
                 {
                     result.RequiredDiskSpace = _byteConverter.GetFormattedStringFromBytes(requiredDiskSpace);
                     result.SelectedPath = oldFolderPath;
-                    result.State = SyncFolderValidateState.RestrictedDiskSpace;
+                    result.State = SyncFolderValidateState.NotEnoughSpace;
                     return result;
                 }
             }
@@ -139,7 +139,7 @@ namespace App.Core.Services
             if (_pathComparisonService.IsSubPath(oldFolderPath, newSelectedPath))
             {
                 result.SelectedPath = oldFolderPath;
-                result.State = SyncFolderValidateState.ForbiddenPath;
+                result.State = SyncFolderValidateState.IsInsideSyncFolder;
                 return result;
             }
 
@@ -168,24 +168,24 @@ namespace App.Core.Services
         }
 
         /// <summary>
-        /// Failures are logged and turned into ExceptionCouldNotDelete instead of being thrown.
+        /// Failures are logged and turned into FailedToDeleteOldFolder instead of being thrown.
         /// </summary>
         protected SyncFolderMoveState TryDeleteOldFolder(string oldSyncFolderPath)
         {
             try
             {
                 IoService.DeleteFolder(oldSyncFolderPath);
-                return SyncFolderMoveState.Succeeded;
+                return SyncFolderMoveState.Success;
             }
             catch (Exception ex)
             {
                 Logger.Error("Failed to delete old data folder (" + oldSyncFolderPath + ")", ex);
-                return SyncFolderMoveState.ExceptionCouldNotDelete;
+                return SyncFolderMoveState.FailedToDeleteOldFolder;
             }
         }
 
         /// <summary>
-        /// A validator exception becomes NotValidated with an empty path. In that case the stored
+        /// A validator exception becomes Failure with an empty path. In that case the stored
         /// sync folder path is not reset.
         /// </summary>
         private SyncFolderValidateResult CommonSyncFolderValidation(string targetFolder, string oldFolderPath, long requiredSizeForRemoteContent)
@@ -200,7 +200,7 @@ namespace App.Core.Services
                 Logger.Error("CatchSyncFolderIsValidFailed: Cannot move syncFolder", ex);
                 return new SyncFolderValidateResult
                 {
-                    State = SyncFolderValidateState.NotValidated,
+                    State = SyncFolderValidateState.Failure,
                     SelectedPath = string.Empty
                 };
             }
@@ -231,6 +231,6 @@ namespace App.Core.Services
         /// ValidatedButWarning counts as success, so callers go ahead with a warning instead of
         /// stopping.
         /// </summary>
-        public bool IsSuccess { get { return State.In(SyncFolderValidateState.Validated, SyncFolderValidateState.ValidatedButWarning); } }
+        public bool IsSuccess { get { return State.In(SyncFolderValidateState.Ok, SyncFolderValidateState.ValidatedButWarning); } }
     }
 }

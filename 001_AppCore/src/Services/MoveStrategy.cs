@@ -49,7 +49,7 @@ public class ToDisableTeamFolderSyncStructure : IMoveStrategy
 
             throw new RecoverableTeamFolderSyncStateChangeException(
                 "Failed to delete old syncFolder " + syncFolderPath,
-                SyncFolderMoveState.UNKNOWN_ERROR,
+                SyncFolderMoveState.Failure,
                 continuationState,
                 exception.Message);
         }
@@ -118,7 +118,7 @@ public class ToDisableTeamFolderSyncStructure : IMoveStrategy
     {
         TeamfolderChangeResult moveState = _syncFolderService.TeamfolderMove(sourcePath, destinationPath);
 
-        if (moveState.SyncFolderMoveState != SyncFolderMoveState.NONE)
+        if (moveState.SyncFolderMoveState != SyncFolderMoveState.Success)
         {
             // Not recoverable: no continuation is attached here, unlike failures while moving to
             // temp.
@@ -181,7 +181,7 @@ public class ToEnabledTeamFolderSyncStructure : IMoveStrategy
     {
         TeamfolderChangeResult moveState = _syncFolderService.TeamfolderMove(tempPath, destinationPath);
 
-        if (moveState.SyncFolderMoveState != SyncFolderMoveState.NONE)
+        if (moveState.SyncFolderMoveState != SyncFolderMoveState.Success)
         {
             throw new TeamFolderSyncStateChangeException("Move temp folder to destination failed!");
         }

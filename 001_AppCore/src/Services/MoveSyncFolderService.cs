@@ -78,7 +78,7 @@ namespace App.Core.Services
 
         /// <summary>
         /// Runs the move without progress tracking or result dialogs and returns the outcome. If
-        /// the strategy throws, the result stays CopyFailure.
+        /// the strategy throws, the result stays FailedToCopyOldFolder.
         /// </summary>
         public SyncFolderMoveState ExecuteSyncFolderMove(string newPath)
         {
@@ -87,7 +87,7 @@ namespace App.Core.Services
             Console.WriteLine("started Move Process");
             var currentInMemoryUser = _userCache.GetCurrentUser();
             RestartExplorerIfNecessary(currentInMemoryUser);
-            var result = SyncFolderMoveState.CopyFailure;
+            var result = SyncFolderMoveState.FailedToCopyOldFolder;
 
             try
             {
@@ -144,9 +144,9 @@ namespace App.Core.Services
         {
             // Any state not listed falls back to the copy-failed dialog.
             DialogReason moveErrorReason = moveResult switch {
-                    SyncFolderMoveState.CopyFailure => DialogReason.MOVE_SYNC_FOLDER_COPY_FAILED,
-                    SyncFolderMoveState.DeleteOldSyncFolderFailed => DialogReason.MOVE_SYNC_FOLDER_DELETE_OLD_SYNC_FOLDER_FAILED,
-                    SyncFolderMoveState.NoMovePermission => DialogReason.MOVE_SYNC_FOLDER_NO_WRITE_AND_DELETE_PERMISSION,
+                    SyncFolderMoveState.FailedToCopyOldFolder => DialogReason.MOVE_SYNC_FOLDER_COPY_FAILED,
+                    SyncFolderMoveState.FailedToDeleteOldFolder => DialogReason.MOVE_SYNC_FOLDER_DELETE_OLD_SYNC_FOLDER_FAILED,
+                    SyncFolderMoveState.FolderNotWritable => DialogReason.MOVE_SYNC_FOLDER_NO_WRITE_AND_DELETE_PERMISSION,
                     SyncFolderMoveState.BlocklistCollision => DialogReason.MOVE_SYNC_FOLDER_ENTRY_BLOCKLIST_COLLISION,
                     SyncFolderMoveState.WarningNoHardDriveDetected => DialogReason.MOVE_SYNC_FOLDER_WARNING_NO_HARD_DRIVE_DETECTED,
                     SyncFolderMoveState.Success => DialogReason.MOVE_SYNC_FOLDER_SUCCESS,
@@ -164,7 +164,7 @@ namespace App.Core.Services
             {
                 // A failed delete of the old folder still leaves a complete copy at the new path,
                 // so the move is finalized as if it had succeeded.
-                case SyncFolderMoveState.Success or SyncFolderMoveState.DeleteOldSyncFolderFailed:
+                case SyncFolderMoveState.Success or SyncFolderMoveState.FailedToDeleteOldFolder:
                     FinalizeSyncFolderMove(newPath, currentInMemoryUser);
                     ShowMessageForSyncFolderMoveState(syncFolderMoveState);
                     break;
@@ -173,10 +173,10 @@ namespace App.Core.Services
                     // location.
                     ShowMessageForSyncFolderMoveState(syncFolderMoveState, currentInMemoryUser.SyncFolderPath);
                     break;
-                case SyncFolderMoveState.NoMovePermission:
+                case SyncFolderMoveState.FolderNotWritable:
                     ShowMessageForSyncFolderMoveState(syncFolderMoveState, newPath);
                     break;
-                case SyncFolderMoveState.CopyFailure:
+                case SyncFolderMoveState.FailedToCopyOldFolder:
                     ShowMessageForSyncFolderMoveState(syncFolderMoveState, currentInMemoryUser.SyncFolderPath, newPath);
                     break;
             }

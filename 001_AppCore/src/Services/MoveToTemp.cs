@@ -50,9 +50,9 @@ public class MoveToTemp : IMoveToTemp
 
     private static void ValidateMoveState(TeamfolderChangeResult moveState, string tempDirPath)
     {
-        // Any state other than NONE throws a recoverable exception that carries the temp path, so
+        // Any state other than Success throws a recoverable exception that carries the temp path, so
         // a retry can resume instead of starting a new temp folder.
-        if (moveState.SyncFolderMoveState != SyncFolderMoveState.NONE)
+        if (moveState.SyncFolderMoveState != SyncFolderMoveState.Success)
         {
             var continuationState = new ChangeTeamFolderStateMoveContinuation
             {

@@ -115,13 +115,13 @@ namespace App.Core.Services
         private bool CanRemoveMultifolder(string selectedPath) => multifolderFeatureContext.CanRemoveMultifolder(selectedPath);
 
         /// <summary>
-        /// Initializing, Offline and LogoutDelayed all count as pre-sync. The session state is
+        /// Preparing, Offline and LogoutDelayed all count as pre-sync. The session state is
         /// resolved fresh on each call.
         /// </summary>
         private static bool IsPreSyncRunning()
         {
             var state = IoCContainer.Resolve<ISessionState>();
-            return state.CurrentSessionStateValue == SessionStateValue.Initializing ||
+            return state.CurrentSessionStateValue == SessionStateValue.Preparing ||
                 state.CurrentSessionStateValue == SessionStateValue.Offline ||
                 state.CurrentSessionStateValue == SessionStateValue.LogoutDelayed;
         }

@@ -78,7 +78,7 @@ public class SubscriptionUpdater : ISubscriptionUpdater
 
         foreach (var removedSubscription in oldSubscriptions.Where(x => !selectedIds.Contains(x.LocalMemberId)))
         {
-            removedSubscription.NewSubType = SubscriptionType.NotSubscribed;
+            removedSubscription.NewSubType = SubscriptionType.Unchecked;
             _subscriptionsToUpdate.Add(removedSubscription);
         }
     }
@@ -91,10 +91,10 @@ public class SubscriptionUpdater : ISubscriptionUpdater
             .ToList();
 
         var notSubscribedSubs = _mapper.Map<List<SubscriptionInfo>, List<Subscription>>(notSubscribedSubscriptionInfos);
-        // Selected entries that are NotSubscribed in both fields are marked UnChecked below
+        // Selected entries that are Unchecked in both fields are marked Unchecked below
         // instead of asking the sync engine for their state.
         var notSubscribedOldSubs =
-            notSubscribedSubs.Where(x => x.SubType == SubscriptionType.NotSubscribed && x.NewSubType == SubscriptionType.NotSubscribed)
+            notSubscribedSubs.Where(x => x.SubType == SubscriptionType.Unchecked && x.NewSubType == SubscriptionType.Unchecked)
                 .ToList();
         if (!notSubscribedSubs.Any())
         {
@@ -104,10 +104,10 @@ public class SubscriptionUpdater : ISubscriptionUpdater
         foreach (var sub in notSubscribedSubs)
         {
             // The chosen type becomes the pending NewSubType, and SubType records the current
-            // state: UnChecked, or what the sync engine reports for the Pid.
+            // state: Unchecked, or what the sync engine reports for the Pid.
             sub.NewSubType = sub.SubType;
             sub.SubType = notSubscribedOldSubs.Contains(sub)
-                ? SubscriptionType.UnChecked
+                ? SubscriptionType.Unchecked
                 : _appToSyncCommunicator.FindLocalMemberSubscriptionByPid(sub.Pid);
         }
 
@@ -162,7 +162,7 @@ public class SubscriptionUpdater : ISubscriptionUpdater
 
     /// <summary>
     /// For a folder selected as Mixed, subscribed children with a Pid that were left out of the
-    /// selection are queued to become NotSubscribed, keeping their current type in SubType.
+    /// selection are queued to become Unchecked, keeping their current type in SubType.
     /// </summary>
     private void GetNewNestedUncheckedSubsForMixedFolder(long localMemberId,
         ICollection<SubscriptionInfo> newSubscriptionInfos)
@@ -170,11 +170,11 @@ public class SubscriptionUpdater : ISubscriptionUpdater
         var localChildren = _appToSyncCommunicator.GetLocalChildrenById(localMemberId).Members.Where(c => c.Pid != null);
         foreach (var child in localChildren)
         {
-            if (child.SubscriptionType != SubscriptionType.NotSubscribed && newSubscriptionInfos.All(ns => ns.LocalMemberId != child.Id))
+            if (child.SubscriptionType != SubscriptionType.Unchecked && newSubscriptionInfos.All(ns => ns.LocalMemberId != child.Id))
             {
                 if (_existingSubsByPid.TryGetValue(child.Pid, out var existingSub))
                 {
-                    existingSub.NewSubType = SubscriptionType.NotSubscribed;
+                    existingSub.NewSubType = SubscriptionType.Unchecked;
                     existingSub.SubType = child.SubscriptionType;
                     _subscriptionsToUpdate.Add(existingSub);
                 }
@@ -184,7 +184,7 @@ public class SubscriptionUpdater : ISubscriptionUpdater
                     {
                         LocalMemberId = child.Id,
                         Pid = child.Pid,
-                        NewSubType = SubscriptionType.NotSubscribed,
+                        NewSubType = SubscriptionType.Unchecked,
                         SubType = child.SubscriptionType
                     };
                     _subscriptionsToInsert.Add(unchekedSubscription);

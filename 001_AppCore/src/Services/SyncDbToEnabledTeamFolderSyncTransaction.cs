@@ -95,7 +95,7 @@ public class SyncDbToEnabledTeamFolderSyncTransaction : ISyncDbToEnabledTeamFold
     /// later.
     /// </summary>
     private static void SetSubscriptionType(LocalMember lm)
-        => lm.SubscriptionType = SubscriptionType.UNCHECKED;
+        => lm.SubscriptionType = SubscriptionType.Unchecked;
 
     private void InternalAction(GetDirInfoResponse dirInfoResponse)
     {

@@ -70,7 +70,7 @@ namespace App.Core.Services
         {
             try
             {
-                // A failed delete is reported as DeleteOldSyncFolderFailed, which the caller still
+                // A failed delete is reported as FailedToDeleteOldFolder, which the caller still
                 // treats as a completed move.
                 _ioService.DeleteFolder(oldPath);
                 return SyncFolderMoveState.Success;
@@ -78,7 +78,7 @@ namespace App.Core.Services
             catch (Exception)
             {
                 _logger.Warn("delete old sync folder failed after syncfolder move ");
-                return SyncFolderMoveState.DeleteOldSyncFolderFailed;
+                return SyncFolderMoveState.FailedToDeleteOldFolder;
             }
         }
 
@@ -114,11 +114,11 @@ namespace App.Core.Services
                 // other exception is reported as no hard drive detected.
                 return _ioService.CopyFolder(oldSyncFolderPath, newSyncFolderPath)
                     ? SyncFolderMoveState.Success
-                    : SyncFolderMoveState.CopyFailure;
+                    : SyncFolderMoveState.FailedToCopyOldFolder;
             }
             catch (UnauthorizedAccessException)
             {
-                return SyncFolderMoveState.NoMovePermission;
+                return SyncFolderMoveState.FolderNotWritable;
             }
             catch(Exception exception)
             {

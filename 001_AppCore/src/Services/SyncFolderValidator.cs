@@ -53,10 +53,10 @@ namespace App.Core.Services
         public SyncFolderValidateResult ValidateSyncFolder
             (string targetFolder, string oldFolderPath, long requiredSizeForRemoteContent)
         {
-            var result = new SyncFolderValidateResult {State = SyncFolderValidateState.Validated};
+            var result = new SyncFolderValidateResult {State = SyncFolderValidateState.Ok};
 
             ValidateIsFreeFolder(ref result, targetFolder, oldFolderPath);
-            if (result.State != SyncFolderValidateState.Validated)
+            if (result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
@@ -65,7 +65,7 @@ namespace App.Core.Services
             // The warning is remembered here because every later check stops on anything other
             // than Validated.
             var result1 = result.State == SyncFolderValidateState.ValidatedButWarning;
-            if (!result1 && result.State != SyncFolderValidateState.Validated)
+            if (!result1 && result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
@@ -73,31 +73,31 @@ namespace App.Core.Services
             // ValidatedButWarning is reset to Validated first, so this and the later checks can
             // use a plain equality test.
             ValidateIsEnoughSpaceFreeOnNtfsDisk(ref result, targetFolder, requiredSizeForRemoteContent);
-            if (result.State != SyncFolderValidateState.Validated)
+            if (result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
 
             ValidateIsWritingPermitted(ref result, targetFolder);
-            if (result.State != SyncFolderValidateState.Validated)
+            if (result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
 
             ValidateIsPathNameShortEnough(ref result, targetFolder);
-            if (result.State != SyncFolderValidateState.Validated)
+            if (result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
 
             ValidateFolderIsNotWithinMultifolder(ref result, targetFolder);
-            if (result.State != SyncFolderValidateState.Validated)
+            if (result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
 
             IsNotBlockedByFile(ref result, targetFolder);
-            if (result.State != SyncFolderValidateState.Validated)
+            if (result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
@@ -123,7 +123,7 @@ namespace App.Core.Services
                 return;
             }
 
-            result.State = SyncFolderValidateState.ForbiddenPathBlockedByFile;
+            result.State = SyncFolderValidateState.SyncfolderBlockedByExistingFile;
         }
 
         /// <summary>
@@ -140,7 +140,7 @@ namespace App.Core.Services
                 return;
             }
 
-            result.State = SyncFolderValidateState.ForbiddenPathContainsData;
+            result.State = SyncFolderValidateState.SyncFolderAlreadyInUse;
         }
 
         private bool TargetFolderIsAlreadyInUse(string targetFolder, string oldFolderPath)
@@ -194,7 +194,7 @@ namespace App.Core.Services
 
         /// <summary>
         /// A failed USB probe ends the check with only a warning, skipping the network and
-        /// fixed-drive test. Network, removable or USB targets give RecommendedPathNotLocal, which
+        /// fixed-drive test. Network, removable or USB targets give NoFixedDrive, which
         /// stops validation.
         /// </summary>
         private void ValidateIsLocalDrive(ref SyncFolderValidateResult result,
@@ -218,7 +218,7 @@ namespace App.Core.Services
             {
                 _logger.Warn($"New sync folder {targetFolder} is no fixed drive. {nameof(isInNetwork)}: {isInNetwork}" +
                              $"; {nameof(isFixedDrive)}: {isFixedDrive}; {nameof(isUsbHardDrive)}: {isUsbHardDrive}");
-                result.State = SyncFolderValidateState.RecommendedPathNotLocal;
+                result.State = SyncFolderValidateState.NoFixedDrive;
             }
         }
 
@@ -231,17 +231,17 @@ namespace App.Core.Services
             var driveInfo = _driveInfoFactory.NewDriveInfo(directoryInfo.Name);
 
             // Anything but NTFS is rejected before free space is checked, so a non-NTFS drive
-            // never reports RestrictedDiskSpace.
+            // never reports NotEnoughSpace.
             if (driveInfo.DriveFormat != "NTFS")
             {
-                result.State = SyncFolderValidateState.RecommendedPathNotNTFS;
+                result.State = SyncFolderValidateState.NoNtfs;
                 return;
             }
 
             // With requiredSizeForRemoteContent 0, as in a move, this never fails.
             if (driveInfo.AvailableFreeSpace < requiredSizeForRemoteContent)
             {
-                result.State = SyncFolderValidateState.RestrictedDiskSpace;
+                result.State = SyncFolderValidateState.NotEnoughSpace;
                 result.RequiredDiskSpace = _byteConverter.GetFormattedStringFromBytes(requiredSizeForRemoteContent);
             }
         }
@@ -254,7 +254,7 @@ namespace App.Core.Services
                 return;
             }
 
-            result.State = SyncFolderValidateState.ForbiddenPathNotExistOrWritable;
+            result.State = SyncFolderValidateState.FolderNotWritable;
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace App.Core.Services
                 return;
             }
 
-            result.State = SyncFolderValidateState.ForbiddenPathTooLong;
+            result.State = SyncFolderValidateState.PathNameNotShortEnough;
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace App.Core.Services
                 return;
             }
             
-            result.State = SyncFolderValidateState.ForbiddenPathWithinMultifolder;
+            result.State = SyncFolderValidateState.TargetFolderWithinMultifolder;
         }
     }
 }

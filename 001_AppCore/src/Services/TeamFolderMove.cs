@@ -28,9 +28,9 @@ public partial class TeamfolderFeatureSyncFolderService : ITeamfolderFeatureSync
     {
         TeamfolderChangeResult result = _syncFolderService.Move(oldSyncFolderPath, newSyncFolderPath);
 
-        // INVALID_SRC_FILEPATH counts as success, so a missing source does not trigger the copy
+        // OldDirectoryNotFound counts as success, so a missing source does not trigger the copy
         // fallback.
-        bool isMoveResultSuccess = result.SyncFolderMoveState is SyncFolderMoveState.NONE or SyncFolderMoveState.INVALID_SRC_FILEPATH;
+        bool isMoveResultSuccess = result.SyncFolderMoveState is SyncFolderMoveState.Success or SyncFolderMoveState.OldDirectoryNotFound;
         // When a direct move fails, it falls back to a copy followed by deleting the source.
         return isMoveResultSuccess ? result : Copy(oldSyncFolderPath, newSyncFolderPath);
     }
@@ -40,13 +40,13 @@ public partial class TeamfolderFeatureSyncFolderService : ITeamfolderFeatureSync
         TeamfolderChangeResult copyResult = TryCopyFolderWithOverwrite(oldSyncFolderPath, newSyncFolderPath);
         // The source is deleted only after a full copy; a failed copy keeps the source so the data
         // is still there.
-        return copyResult.SyncFolderMoveState == SyncFolderMoveState.NONE ? TryDeleteOldFolder(oldSyncFolderPath) : copyResult;
+        return copyResult.SyncFolderMoveState == SyncFolderMoveState.Success ? TryDeleteOldFolder(oldSyncFolderPath) : copyResult;
     }
 
     private TeamfolderChangeResult Copy(string oldSyncFolderPath, string newSyncFolderPath)
     {
         TeamfolderChangeResult copyResult = TryCopyFolder(oldSyncFolderPath, newSyncFolderPath);
-        return copyResult.SyncFolderMoveState == SyncFolderMoveState.NONE ? TryDeleteOldFolder(oldSyncFolderPath) : copyResult;
+        return copyResult.SyncFolderMoveState == SyncFolderMoveState.Success ? TryDeleteOldFolder(oldSyncFolderPath) : copyResult;
     }
 
     private TeamfolderChangeResult TryDeleteOldFolder(string oldSyncFolderPath)
@@ -57,17 +57,17 @@ public partial class TeamfolderFeatureSyncFolderService : ITeamfolderFeatureSync
 
             return new TeamfolderChangeResult
             {
-                SyncFolderMoveState = SyncFolderMoveState.NONE
+                SyncFolderMoveState = SyncFolderMoveState.Success
             };
         }
         catch (Exception exception)
         {
-            // A failed delete comes back as UNKNOWN_ERROR; the copy at the target is left where it
+            // A failed delete comes back as Failure; the copy at the target is left where it
             // is.
             _logger.Error($"Failed to delete old data folder ({oldSyncFolderPath})", exception);
             return new TeamfolderChangeResult
             {
-                SyncFolderMoveState = SyncFolderMoveState.UNKNOWN_ERROR,
+                SyncFolderMoveState = SyncFolderMoveState.Failure,
                 ErrorMessage = exception.Message
             };
         }
@@ -86,7 +86,7 @@ public partial class TeamfolderFeatureSyncFolderService : ITeamfolderFeatureSync
             // failures.
             return new TeamfolderChangeResult
             {
-                SyncFolderMoveState = SyncFolderMoveState.ACCESS_RIGHT_DENIED,
+                SyncFolderMoveState = SyncFolderMoveState.FolderNotWritable,
                 ErrorMessage = e.Message
             };
         }
@@ -95,14 +95,14 @@ public partial class TeamfolderFeatureSyncFolderService : ITeamfolderFeatureSync
             _logger.Error("Failed to copy data folder from {0} to {1}: {2}", oldSyncFolderPath, newSyncFolderPath, exception.Message);
             return new TeamfolderChangeResult
             {
-                SyncFolderMoveState = SyncFolderMoveState.COPY_FAILED,
+                SyncFolderMoveState = SyncFolderMoveState.FailedToCopyOldFolder,
                 ErrorMessage = exception.Message
             };
         }
 
         return new TeamfolderChangeResult
         {
-            SyncFolderMoveState = SyncFolderMoveState.NONE
+            SyncFolderMoveState = SyncFolderMoveState.Success
         };
     }
 }

@@ -55,5 +55,17 @@ namespace Common.Enumerations
         ApplySubscriptionError = 42,
         MemberNameConflictWithMultifolderError = 43,
         MultifolderInsufficientRights = 44,
+        Cancel = 45,
+        InternetConnectionFailed = 46,
+        RestoreNoDataError = 47,
+        NameTooLong = 48,
+        DestinationIsReadOnly = 49,
+        SourceShareNoLongerExist = 50,
+        SourceShareIsReadOnly = 51,
+        DestinationShareNoLongerExist = 52,
+        DestinationShareIsReadOnly = 53,
+        DestinationPathDoesNotExist = 54,
+        RootShareOrParentShareIsAccessible = 55,
+        RootDeleted = 56
     }
 }

@@ -18,6 +18,20 @@ namespace Common.Enumerations
         Disabled,
         ApiNotAvailable,
         MultifolderConfigurationPending,
-        Presyncing
+        Presyncing,
+        Warning,
+        BlockedByPackageManager,
+        Failed,
+        Waiting,
+        LogoutDelayed,
+        NotActive,
+        SwitchedOut,
+        ControlApiInit,
+        OkSignal,
+        CuReadySignal,
+        NotLoggedIn,
+        LoggingIn,
+        LoggingOut,
+        LoggedOut
     }
 }

@@ -8,6 +8,10 @@ namespace Common.Enumerations
     {
         Unchecked = 0,
         Checked = 1,
-        Mixed = 2
+        Mixed = 2,
+        Enabled = 3,
+        OnDemand = 4,
+        RemoteFolder = 5,
+        RemoteDirectory = 6
     }
 }

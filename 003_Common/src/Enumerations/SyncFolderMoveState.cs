@@ -11,5 +11,8 @@ namespace Common.Enumerations
         FailedToCopyOldFolder = 3,
         Failure = 4,
         FolderNotWritable = 5,
+        WarningNoHardDriveDetected = 6,
+        BlocklistCollision = 7,
+        IdenticalPath = 8
     }
 }

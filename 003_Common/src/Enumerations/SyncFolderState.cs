@@ -9,6 +9,10 @@ namespace Common.Enumerations
         InvalidPath,
         NotFound,
         OutstandingMove,
-        NotWritable
+        NotWritable,
+        Undefined,
+        DeletionDbToLocal,
+        ResyncOriginalNotReadable,
+        DatabaseCommunicationFailure
     }
 }

@@ -18,5 +18,16 @@ namespace Common.Enumerations
         PathTooLong = 13,
         TargetFolderWithinMultifolder = 14,
         SyncfolderBlockedByExistingFile = 15,
+        ValidatedButWarning = 16,
+        IsOldOrNewSyncFolder = 17,
+        IsParentOfNewSyncFolder = 18,
+        HasShareItems = 19,
+        IsRestoring = 20,
+        IsInsideNewSyncFolder = 21,
+        IsInsideSyncFolder = 22,
+        SyncProcessStartReplicationIsActive = 23,
+        SyncProcessStartReplicationIsPendingOrPaused = 24,
+        HasPlaceholder = 25,
+        HasStreamingSelectedFolders = 26
     }
 }

@@ -82,7 +82,17 @@ namespace Core.Sync
         WaitForOffline,
         WaitForInsufficientStorage,
         WaitForReconnecting,
-        WaitForApiNotAvailable
+        WaitForApiNotAvailable,
+        UsageExceeded,
+        RescueModeDone,
+        ReadOnlyStorageMode,
+        ShutdownTriggered,
+        NoUpdateAvailable,
+        UpdateDelayed,
+        PartialError,
+        StorageFullWarning,
+        SyncDisabledWarning,
+        Success
     }
 
     public enum SyncTransferState

@@ -127,13 +127,13 @@ namespace Pririnor.App.Services
         }
         
         /// <summary>
-        /// Only ErrorIdle updates the balloon; every other state leaves it unchanged.
+        /// Only InactiveSyncWithErrors updates the balloon; every other state leaves it unchanged.
         /// </summary>
         private void UpdateBalloonMessageSessionStateText()
         {
             switch (_session.CurrentSessionState)
             {
-                case Common.Enumerations.SessionStateValue.ErrorIdle:
+                case Common.Enumerations.SessionStateValue.InactiveSyncWithErrors:
                     _uiNotificationService.ShowSyncIdleWithErrors();
                     break;
             }

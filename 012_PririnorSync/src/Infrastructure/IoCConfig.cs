@@ -17,10 +17,10 @@ public static class IoCConfig
     public static IContainer BuildContainer()
     {
         var builder = new ContainerBuilder();
-        builder.AddCommonRegistrations();
-        builder.AddCoreRegistrations();
+        CommonIoCConfig.AddCommonRegistrations(builder);
+        CoreIoCConfig.AddCoreRegistrations(builder);
         SyncIoCConfig.AddRegistrations(builder);
-        builder.AddSharedRegistrations();
+        SharedIoCConfig.AddSharedRegistrations(builder);
         MultifolderFeatureSyncIoCConfig.AddRegistrations(builder);
         builder.RegisterType<FenbeNixR2LPlainPathMapperFactory>().As<IR2LPlainPathMapperFactory>();
         // Replaces any request-size limit on uploads and downloads.

@@ -1,6 +1,5 @@
 using Common.Enumerations;
 using Common.Logging;
-using Common.ZLogger;
 using Core.API;
 using Core.IPC;
 using Core.Services;
@@ -122,9 +121,9 @@ public class MultifolderRemoteConnection : IMultifolderRemoteConnection
             _syncErrorController.AddByMultifolder(OperationExecutionError.RootDeleted, multifolder);
             return false;
         }
-        catch (Exception ex)
+        catch (System.Exception ex)
         {
-            _logger.Error(description: "Folder exists remotely. But: " + ex.Message, exception: ex);
+            _logger.Error(msg: "Folder exists remotely. But: " + ex.Message, ex: ex);
             return false;
         }
     }

@@ -78,7 +78,7 @@ namespace MultifolderFeature.Sync.Sync
 
                     // Disabled subscriptions are ignored, because a container that is not synced
                     // locally has no local folder to test.
-                    if (crypt.SubscriptionType == SubscriptionType.Disabled)
+                    if (crypt.SubscriptionType == SubscriptionType.Unchecked)
                     {
                         return false;
                     }

@@ -29,7 +29,7 @@ namespace MultifolderFeature.Sync.Sync
             {
                 return _localChangeset.Build(default, rootPath).Any(m => FileWasModified(m) || ContentWasAdded(m));
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 return true;
             }
@@ -61,6 +61,6 @@ namespace MultifolderFeature.Sync.Sync
         /// No null check here. The null guard in FileWasModified does not cover this call once that
         /// method returns false.
         /// </summary>
-        private static bool ContentWasAdded(FileSystemEntry m) => m.DbAction == DbAction.Add;
+        private static bool ContentWasAdded(FileSystemEntry m) => m.DbAction == DbAction.Insert;
     }
 }

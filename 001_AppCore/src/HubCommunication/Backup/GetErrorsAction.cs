@@ -28,7 +28,7 @@ namespace App.Core.HubCommunication.Backup
                 HasRestoreErrors = _errorController.HasRestoreErrors,
                 HasInsufficientSpaceError =
                     _errorController.GetRestoreErrors()
-                        .Any(e => e.OperationExecutionError == OperationExecutionError.BackupNoDiskSpaceError)
+                        .Any(e => e.OperationExecutionError == OperationExecutionError.InsufficientDiscSpace)
             };
 
             await channel.Send(HubMessageNames.App2Ui.GetErrorInfoResponse, response);

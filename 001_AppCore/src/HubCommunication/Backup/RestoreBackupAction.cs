@@ -65,9 +65,9 @@ namespace App.Core.HubCommunication.Backup
             if (validationResult == RestoreSetupConfigValidationResult.NotEnoughSpaceError)
             {
                 response.NotEnoughSpaceError = true;
-                // The space failure is stored under BackupNoDiskSpaceError, the kind
+                // The space failure is stored under InsufficientDiscSpace, the kind
                 // GetErrorsAction looks for to set HasInsufficientSpaceError.
-                _errorController.AddRestoreError(OperationExecutionError.BackupNoDiskSpaceError, restoreSetupConfig.RestorePath);
+                _errorController.AddRestoreError(OperationExecutionError.InsufficientDiscSpace, restoreSetupConfig.RestorePath);
                 return false;
             }
 

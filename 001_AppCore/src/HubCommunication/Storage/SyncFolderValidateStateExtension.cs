@@ -16,7 +16,7 @@ public static class SyncFolderValidateStateExtension
 				return DialogReason.SyncFolderOldNew;
 			case SyncFolderValidateState.IsParentOfNewSyncFolder:
 				return DialogReason.SyncFolderParentOfNew;
-			case SyncFolderValidateState.HasNotFreeSpace:
+			case SyncFolderValidateState.NotEnoughSpace:
 				return DialogReason.SyncFolderNotEnoughFreeSpace;
 			case SyncFolderValidateState.HasShareItems:
 				return DialogReason.SyncFolderHasSharesInside;

@@ -117,7 +117,7 @@ public class GetSyncErrorsAction : IHubAction
     {
         // Fires whenever the previous state was Working, i.e. on leaving Working, whatever the
         // next state is.
-        bool isWorkingStateChanged = oldState.SyncState == SyncState.Working;
+        bool isWorkingStateChanged = oldState.SyncState == SyncState.Running;
         if (isWorkingStateChanged)
         {
             // Runs in the background so the event raiser is not held up by the send.

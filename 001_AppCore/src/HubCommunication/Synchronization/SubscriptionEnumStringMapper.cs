@@ -4,7 +4,7 @@ using Common.Enumerations;
 namespace App.Core.HubCommunication.Synchronization
 {
     /// <summary>
-    /// Converts between subscription types and the check-state strings the UI uses; HalfChecked
+    /// Converts between subscription types and the check-state strings the UI uses; Mixed
     /// maps to "mixed".
     /// </summary>
     public class SubscriptionEnumStringMapper
@@ -17,7 +17,7 @@ namespace App.Core.HubCommunication.Synchronization
                     return "unchecked";
                 case SubscriptionType.Checked:
                     return "checked";
-                case SubscriptionType.HalfChecked:
+                case SubscriptionType.Mixed:
                     return "mixed";
             }
             // Any other value throws, so both directions cover exactly the same three states.
@@ -33,7 +33,7 @@ namespace App.Core.HubCommunication.Synchronization
                 case "checked":
                     return SubscriptionType.Checked;
                 case "mixed":
-                    return SubscriptionType.HalfChecked;
+                    return SubscriptionType.Mixed;
             }
             throw new System.ArgumentOutOfRangeException(nameof(subscriptionType), subscriptionType, null);
         }

@@ -19,11 +19,11 @@ namespace Pririnor.App.Services.AppLanguagesService
             // here.
             return new Dictionary<AvailableAppLanguages, string>
             {
-                { AvailableAppLanguages.SystemLanguage, AppResources.App_System_Language },
-                { AvailableAppLanguages.German,         AppResources.App_Language_German },
-                { AvailableAppLanguages.English,        AppResources.App_Language_English },
-                { AvailableAppLanguages.French,         AppResources.App_Language_French },
-                { AvailableAppLanguages.Espanol,        AppResources.App_Language_Espanol },
+                { AvailableAppLanguages.System, AppResources.App_System_Language },
+                { AvailableAppLanguages.De,         AppResources.App_Language_German },
+                { AvailableAppLanguages.En,        AppResources.App_Language_English },
+                { AvailableAppLanguages.Fr,         AppResources.App_Language_French },
+                { AvailableAppLanguages.Es,        AppResources.App_Language_Espanol },
             };
         }
     }

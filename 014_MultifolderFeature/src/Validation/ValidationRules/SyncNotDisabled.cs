@@ -19,7 +19,7 @@ public class SyncNotDisabled : IMultifolderValidationRule
     {
         // Any other session state, including ones before sign-in, passes.
         return new MultifolderValidationResult(
-            _sessionState.CurrentSessionStateValue != SessionStateValue.SyncDisabled,
+            _sessionState.CurrentSessionStateValue != SessionStateValue.Disabled,
              MultifolderValidationError.GenericFailure);
     }
 }

@@ -35,7 +35,7 @@ public class MoveValidateSyncFolderStep : IInitialSyncStep
         var validateResult = _syncFolderService.ValidateSyncFolderMove(context.OldSyncFolderPath, context.NewSyncFolderPath);
         if (ContainsPathTooLongAfterMove(context.OldSyncFolderPath, context.NewSyncFolderPath))
         {
-            validateResult.State = SyncFolderValidateState.TargetFolderContainsPathTooLong;
+            validateResult.State = SyncFolderValidateState.PathTooLong;
         }
 
         // Only a successful validation goes on to the move step; any failure stops the chain here.
@@ -80,7 +80,7 @@ public class MoveValidateSyncFolderStep : IInitialSyncStep
         var newFilePath = _pathAdjuster.GetPathForNewFolder(fileSystemPath, newSyncFolderPath);
         var result = _validationRuleFactory.GetPathValidationRule(new LocalMember() { IsFolder = isFolder }, newFilePath).Validate();
         
-        return result.ValidationErrors.Contains(OperationExecutionError.TargetFolderContainsPathTooLong);
+        return result.ValidationErrors.Contains(OperationExecutionError.PathTooLong);
     }
 
     /// <summary>

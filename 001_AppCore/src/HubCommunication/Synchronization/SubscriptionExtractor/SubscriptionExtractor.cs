@@ -65,8 +65,8 @@ namespace App.Core.HubCommunication.Synchronization.SubscriptionExtractor
                 {
                     // Only mixed nodes are descended into; checked and unchecked nodes stand for
                     // their whole subtree, so their children are not listed.
-                    case SubscriptionType.HalfChecked:
-                        subscriptionInfo.SubType = SubscriptionType.HalfChecked;
+                    case SubscriptionType.Mixed:
+                        subscriptionInfo.SubType = SubscriptionType.Mixed;
                         results.Add(subscriptionInfo);
                         GetSelectedNodesIncludingTopUncheckedRecursively(subscriptionInfo, node.children, ref results);
                         break;
