@@ -1,7 +1,6 @@
 using Autofac;
 using Common;
 using Common.Infrastructure;
-using Common.Interfaces;
 using Common.IoC;
 using Hub.Infrastructure;
 using System.Threading.Tasks;

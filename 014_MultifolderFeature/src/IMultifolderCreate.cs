@@ -1,3 +1,4 @@
+using App.Core;
 using Core.MultifolderInterfaces;
 
 namespace MultifolderFeature;

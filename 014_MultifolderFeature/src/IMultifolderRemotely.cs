@@ -8,7 +8,7 @@ namespace MultifolderFeature;
 /// </summary>
 public interface IMultifolderRemotely
 {
-    Task<(MultifolderAddResult, ApiMember?)> CreateApiMember(string folderPath);
+    Task<(MultifolderAddResult Result, ApiMember? ApiMember)> CreateApiMember(string folderPath);
     Task<MultifolderAddConflictResult> CheckForConflictWithApiMember(string folderPath);
 
     string ToApiPath(string folderPath);

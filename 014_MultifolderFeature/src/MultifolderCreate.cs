@@ -86,30 +86,30 @@ namespace MultifolderFeature
             _multifolderLocally.CreateSafetyCopy(conflictResult.ConflictingLocalPath);
             Initialize(folderPath, conflictResult.ApiMember);
 
-            // Initialization has already happened, so a RecylceBinMoveFailure result still leaves
+            // Initialization has already happened, so a SuccessWithNeededCleanup result still leaves
             // the new folder registered.
             return _multifolderLocally.TrySolveConflict(conflictResult)
                 ? MultifolderAddResult.Success
-                : MultifolderAddResult.RecylceBinMoveFailure;
+                : MultifolderAddResult.SuccessWithNeededCleanup;
         }
 
         /// <summary>
-        /// Validation errors without a specific result fall through to LocalError.
+        /// Validation errors without a specific result fall through to Failure.
         /// </summary>
         private static MultifolderAddResult MapValidationErrorToMultifolderAddResult(
             MultifolderValidationError validationError)
         {
             return validationError switch
             {
-                MultifolderValidationError.FolderNotWritable => MultifolderAddResult.LocalFolderNotWritable,
-                MultifolderValidationError.FolderOnFat32Drive => MultifolderAddResult.FolderOnFat32DriveFailure,
-                MultifolderValidationError.FolderNotOnLocalDrive => MultifolderAddResult.FolderNotOnLocalDriveFailure,
+                MultifolderValidationError.FolderNotWritable => MultifolderAddResult.FolderNotWritable,
+                MultifolderValidationError.FolderOnFat32Drive => MultifolderAddResult.FolderOnFat32Drive,
+                MultifolderValidationError.FolderNotOnLocalDrive => MultifolderAddResult.FolderNotOnLocalDrive,
                 MultifolderValidationError.CryptConflict => MultifolderAddResult.CryptConflict,
                 MultifolderValidationError.FolderRelatedToMultifolder => MultifolderAddResult
-                    .FolderInsideOutsideMultifolder,
+                    .FolderRelatedToMultifolder,
                 MultifolderValidationError.ExistingName => MultifolderAddResult.ExistingName,
                 MultifolderValidationError.ExistingFile => MultifolderAddResult.ExistingFile,
-                _ => MultifolderAddResult.LocalError
+                _ => MultifolderAddResult.Failure
             };
         }
 

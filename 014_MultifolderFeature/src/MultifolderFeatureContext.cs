@@ -102,7 +102,7 @@ namespace MultifolderFeature
         }
 
         /// <summary>
-        /// Every exception becomes UnknownError, so callers always receive a result and never an
+        /// Every exception becomes Failure, so callers always receive a result and never an
         /// exception.
         /// </summary>
         public async Task<MultifolderAddResult> ConfirmAdd(string localPath)
@@ -114,7 +114,7 @@ namespace MultifolderFeature
             catch (Exception e)
             {
                 _logger.Error("ConfirmAdd failed for path: " + localPath, e);
-                return MultifolderAddResult.UnknownError;
+                return MultifolderAddResult.Failure;
             }
         }
 
@@ -127,7 +127,7 @@ namespace MultifolderFeature
             catch (Exception e)
             {
                 _logger.Error("ConfirmMerge failed for path: " + localPath, e);
-                return MultifolderAddResult.UnknownError;
+                return MultifolderAddResult.Failure;
             }
         }
 

@@ -46,7 +46,7 @@ namespace MultifolderFeature
             }
             catch (Exception)
             {
-                result.Item1 = MultifolderAddResult.LocalError;
+                result.Item1 = MultifolderAddResult.Failure;
             }
 
             return result;

@@ -44,7 +44,7 @@ namespace App.Core.CameraUpload
         private bool HasExactlyOneFunctionalObjectAtRoot(WpdRootEntry device)
         {
             // Reads First() only after Count == 1 is true, so an empty root never throws here.
-            return device.Children.Count == 1 && device.Children.First().ContentType.Type == ItemContentType.DataFunctionalObject && HasNoChildren(device.Children.First());
+            return device.Children.Count == 1 && device.Children.First().ContentType.Type == ItemContentType.FunctionalObject && HasNoChildren(device.Children.First());
         }
 
         private bool IsPhoneOrMediaPlayer(WpdRootEntry device)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using App.Core.App;
 using App.Core.BackupAndRestore;
+using App.Core.BackupAndRestore.ErrorHandling;
 using App.Core.BackupAndRestore.ContactsDeserializer;
 using App.Core.BackupAndRestore.ContactsDeserializer.Android.V0;
 using App.Core.BackupAndRestore.ContactsDeserializer.IOS.V0;

@@ -11,7 +11,6 @@ using CoreWCF;
 using Common.IoC;
 using Common.Logging;
 using Core.MultifolderInterfaces;
-using Core.Utils.RuntimeChecker;
 using Hub.Common.MessageData;
 using Hub.Common.MessageData.MessageBox;
 using WCFClient;

@@ -71,7 +71,7 @@ public class MultifolderLocalStructure : IMultifolderLocalStructure
     /// </summary>
     private bool PathIsSameButTargetingDirectoryHasChanged(IMultifolder multifolderItem)
     {
-        long luidByCurrentDirectory = _luidFactory.SafeGetLuidByPath(multifolderItem.LocalPath);
+        string luidByCurrentDirectory = _luidFactory.SafeGetLuidByPath(multifolderItem.LocalPath);
         return luidByCurrentDirectory != multifolderItem.LocalMemberLuid;
     }
 

@@ -4,8 +4,8 @@ using Core.Crypt;
 namespace Sync.Persistence;
 
 /// <summary>
-/// Maps each crypt directory id found under the local root to its member; an unknown id throws on
-/// enumeration.
+/// The local members the analyzer counts as crypt entries, as LocalSnapshotRepository.GetAllCryptEntries
+/// selects them.
 /// </summary>
 public sealed class GetAllCryptEntriesQuery : ISyncDataQuery<IEnumerable<IReadonlyLocalMember>>
 {
@@ -14,8 +14,6 @@ public sealed class GetAllCryptEntriesQuery : ISyncDataQuery<IEnumerable<IReadon
     public IEnumerable<IReadonlyLocalMember> Execute(IReadonlyMemberGraph readonlyMemberGraph)
     {
         // The result is lazy, so the lookups run only when the caller enumerates it.
-        return CryptMemberAnalyzer
-            .FindAllCryptDirectories(readonlyMemberGraph.GetLocalMemberRoot())
-            .Select(readonlyMemberGraph.GetLocalMemberById);
+        return readonlyMemberGraph.GetLocalMembers().Where(CryptMemberAnalyzer.IsCryptMember);
     }
 }

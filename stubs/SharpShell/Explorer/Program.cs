@@ -20,6 +20,10 @@ static class Program
             return 2;
         }
         string file = Path.GetFullPath(args[0]), folder = Path.GetFullPath(args[1]);
+        // Explorer's threads carry no WinForms synchronization context; with one (WinForms puts it
+        // on the thread that creates the menu) Mono's WCF client now and then blocks a call until
+        // its send timeout.
+        System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
 
         var contextMenu = new PririnorContextMenu();
         ((IShellExtInit)contextMenu).Initialize(folder, new[] { file });

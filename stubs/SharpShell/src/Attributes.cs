@@ -1,6 +1,6 @@
 // Stands in for SharpShell's SharpShell.Attributes (COMServerAssociationAttribute, AssociationType):
-// on Windows they name the registry classes a server is registered for. Nothing registers here;
-// the attribute only records what it was given.
+// on Windows they name the registry classes a server is registered for. Nothing registers servers
+// here, so the attribute only marks the class.
 using System;
 
 namespace SharpShell.Attributes
@@ -15,13 +15,6 @@ namespace SharpShell.Attributes
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class COMServerAssociationAttribute : Attribute
     {
-        public COMServerAssociationAttribute(AssociationType associationType, params string[] associations)
-        {
-            AssociationType = associationType;
-            Associations = associations;
-        }
-
-        public AssociationType AssociationType { get; }
-        public string[] Associations { get; }
+        public COMServerAssociationAttribute(AssociationType associationType) { }
     }
 }

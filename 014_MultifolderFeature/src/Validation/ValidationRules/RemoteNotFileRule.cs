@@ -55,7 +55,7 @@ public class RemoteNotFileRule : IMultifolderValidationRule
 
     private bool IsNameConflictWithFile(ValidationContext context, GetDirInfoResponse apiRootMember)
     {
-        var namesAreEqual = apiRootMember.Members.Any(m => !m.TypeIsDir() && NamesAreEqual(context, m));
+        var namesAreEqual = apiRootMember.Members.Any(m => !m.TypeIsDir && NamesAreEqual(context, m));
         return namesAreEqual;
     }
 

@@ -1,0 +1,94 @@
+using App.Core.BackupAndRestore;
+using App.Core.BackupAndRestore.Calendars.Common;
+using App.Core.BackupAndRestore.Contacts.Common;
+using Common.Adapter;
+using Common.Adapter.PathTooLongValidator;
+using Hub.Common.MessageData;
+using Pririnor.Tests.Common;
+using Xunit;
+
+namespace Pririnor.Tests.AppCore;
+
+/// <summary>The backup settings and folder rules, and the restore rules: which items a tree selection restores and where each lands.</summary>
+public class BackupAndRestoreRulesTests : IDisposable
+{
+    private readonly string _root = Directory.CreateTempSubdirectory("restore").FullName;
+
+    public void Dispose() => Directory.Delete(_root, true);
+
+    [Theory]
+    [InlineData(null, BackupSettingsError.BackupNameEmpty)]
+    [InlineData("", BackupSettingsError.BackupNameEmpty)]
+    [InlineData("Laptop-2024 (Office)", BackupSettingsError.None)]
+    [InlineData("Laptop-2024 (Office)x", BackupSettingsError.BackupNameTooLong)]
+    [InlineData("Home/Work", BackupSettingsError.BackupNameInvalid)]
+    [InlineData("a:b", BackupSettingsError.BackupNameInvalid)]
+    public void BackupNamesMustBeShortAndFitForAFileName(string name, BackupSettingsError expected)
+    {
+        Assert.Equal(expected, new BackupSettingsValidator().Validate(name));
+    }
+
+    [Fact]
+    public void TheTrashFolderIsLeftOutInAnyCase()
+    {
+        var blacklist = new BackupFolderBlacklist();
+        Assert.True(blacklist.Contains(".Trash"));
+        Assert.False(blacklist.Contains("Trash"));
+    }
+
+    [Fact]
+    public void ASelectionRestoresAFolderWithAllBelowItButAFilesNodeOnlyItsOwnFiles()
+    {
+        string P(params string[] parts) => Path.Combine([_root, .. parts]);
+        var items = new List<BackupItem>
+        {
+            new() { LocalPath = P("Docs"), FileSystemType = FileSystemType.Directory },
+            new() { LocalPath = P("Docs", "a.txt"), FileSystemType = FileSystemType.File, SizeInBytes = 3 },
+            new() { LocalPath = P("Docs", "Sub"), FileSystemType = FileSystemType.Directory },
+            new() { LocalPath = P("Docs", "Sub", "b.txt"), FileSystemType = FileSystemType.File },
+            new() { LocalPath = P("Docs2", "c.txt"), FileSystemType = FileSystemType.File },
+            new() { LocalPath = P("Pics", "d.jpg"), FileSystemType = FileSystemType.File },
+            new() { LocalPath = P("Pics", "Old", "e.jpg"), FileSystemType = FileSystemType.File },
+        };
+        var tree = new List<BackupTreeNode>
+        {
+            new() { Path = P("Docs"), IsFolder = true, CheckState = BackupTreeCheckState.Checked },
+            new() { Path = P("Pics"), IsFolder = true, CheckState = BackupTreeCheckState.Mixed, Children =
+            [
+                new() { Path = P("Pics"), IsFolder = false, CheckState = BackupTreeCheckState.Checked },
+                new() { Path = P("Pics", "Old"), IsFolder = true, CheckState = BackupTreeCheckState.Unchecked },
+            ] },
+        };
+        var pathMapper = Fake.Of<IPathMapper>(new Dictionary<string, object>
+        {
+            ["LocalAbsoluteToRemoteRelativeByBackupId"] = (Func<string, string, string>)((local, id) => $"{id}:{local}")
+        });
+        var creator = new RestoreItemListCreator(new SelectedPathsExtractor(), new RestoreItemFactory(pathMapper), new PathAdapter(new PathTooLongValidator()));
+
+        var restore = creator.GetItemsToRestore(items, tree, new Backup { Id = "b1" });
+
+        Assert.Equal([P("Docs"), P("Docs", "a.txt"), P("Docs", "Sub"), P("Docs", "Sub", "b.txt"), P("Pics", "d.jpg")],
+            restore.Select(r => r.ApiPath["b1:".Length..]));
+        Assert.Equal(3, restore[1].SizeInBytes);
+        Assert.Equal(FileSystemType.Directory, restore[0].FileSystemType);
+    }
+
+    [Fact]
+    public void RestoredFilesGetAFreeNameAndStayInsideTheRestoreFolder()
+    {
+        var remover = new InvalidCharRemover();
+        var provider = new RestorePathProvider(new ContactFileNameHelper(remover), new ContactFilenameCounter(new FileAdapter(new PathTooLongValidator())), remover);
+        Directory.CreateDirectory(Path.Combine(_root, "Contacts"));
+        File.WriteAllText(Path.Combine(_root, "Contacts", "Ann Lee.vcf"), "");
+        File.WriteAllText(Path.Combine(_root, "Contacts", "Ann Lee (1).vcf"), "");
+
+        var contactPath = provider.GetContactRestorePath(new CommonContact { FirstName = "Ann", LastName = "Lee" }, _root);
+        var calendarPath = provider.GetCalendarRestorePath(new CommonCalendar { Title = "Work" }, _root);
+
+        Assert.Equal(Path.Combine(_root, "Contacts", "Ann Lee (2).vcf"), contactPath);
+        Assert.Equal(Path.Combine(_root, "Calendars", "Work.ics"), calendarPath);
+        Assert.Equal(Path.Combine(_root, "Docs", "a.txt"), provider.GetFileRestorePath(Path.Combine("Docs", "a.txt"), _root));
+        Assert.Throws<UnauthorizedAccessException>(() => provider.GetFileRestorePath(Path.Combine("..", "escape.txt"), _root));
+        Assert.Throws<UnauthorizedAccessException>(() => provider.GetFileRestorePath(_root + "2", _root));
+    }
+}
