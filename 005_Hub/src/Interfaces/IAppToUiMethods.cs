@@ -9,126 +9,131 @@ namespace Hub.Interfaces;
 
 public interface IAppToUiMethods
 {
-    Task AvailableDriveLettersResponse(AvailableDriveLettersData data);
+    Task GetAvailableDriveLettersResponse(AvailableDriveLettersData data);
 
     Task BackupOrRestoreFinished(BackupOrRestoreFinishedResult data);
-    Task BackupOrRestoreOffline();
-    Task BackupOrRestoreReconnected();
-    Task BackupOrRestoreProgressReport(BackupRestoreProgressReport data);
+    Task BackupAndRestoreOffline();
+    Task BackupAndRestoreOnline();
+    Task BackupRestoreProgressReport(BackupRestoreProgressReport data);
     Task CancelBackupOrRestoreResponse();
     Task ChangeDriveResponse(ChangeDriveResponse data);
 
-    Task ClientInfoResult(ClientInfo info);
-    Task CloseAppResult();
+    Task ClientInfo(ClientInfo info);
+    Task ShutdownUiProcess();
 
     Task CreateContainerResponse(CreateContainerResponse data);
     Task CreateKeyResponse(KeyData data);
     Task CryptKeyPasswordChanged(CryptKeyPasswordChangedResult result);
 
-    Task DecryptDataProgressReport(DecryptDataProgressReport data);
+    Task DecryptDataProgress(DecryptDataProgressReport data);
     Task DecryptDataResponse(DecryptDataResponse data);
     Task DeleteBackupResponse(DeleteBackupResponse data);
-    Task DeleteCryptEntriesProgressResponse(DeleteCryptEntriesProgressResponse data);
+    Task DeleteCryptEntriesProgress(DeleteCryptEntriesProgressResponse data);
     Task DeleteCryptEntriesResponse(DeleteCryptEntriesResponse data);
-    Task DeleteKeyProgressReport(DeleteKeyProgressReport data);
+    Task DeleteKeyProgress(DeleteKeyProgressReport data);
     Task DeleteKeyResponse(DeleteKeyResponse data);
 
     Task ExportKeyResponse(ExportKeyResponse data);
 
-    Task EnableSelectiveSync();
+    Task SelectiveSyncEnabled();
 
-    Task FeatureResponse(FeatureData data);
-    Task ForceCloseApp();
+    Task FeatureActivationResponse(FeatureData data);
+    Task CloseUi();
 
-    Task GetBackupConfigurationResult(BackupConfigurationData data);
-    Task GetDriveConfigResponse(DriveConfig data);
+    Task BackupConfigurationResponse(BackupConfigurationData data);
+    Task DriveConfigResponse(DriveConfig data);
     Task GetErrorInfoResponse(GetErrorInfoResponse data);
-    Task GetBackupErrorsResponse(GetBackupErrorsResponse data);
-    Task GetRestoreErrorsResponse(GetRestoreErrorsResponse data);
+    Task BackupErrorsResponse(GetBackupErrorsResponse data);
+    Task RestoreErrorsResponse(GetRestoreErrorsResponse data);
     Task GetExistingBackupsResponse(GetExistingBackupsResponse data);
-    Task GetInitialSyncDataResponse(InitialSyncData data);
-    Task GetSyncErrorsResponse(GetSyncErrorsResponse data);
+    Task INITIAL_SYNC_AVAILABLE_SPACE(InitialSyncData data);
+    Task SyncErrorsUpdate(GetSyncErrorsResponse data);
 
-    Task ImportCryptKeyResponse(ImportKeyResult data);
+    Task ImportKeyResponse(ImportKeyResult data);
 
-    Task KeyAsQrCodeResponse(CryptKeyData data);
+    Task CryptKeyResponseData(CryptKeyData data);
 
-    Task LoadBackupFileTreeChildrenResult(BackupFileTreePathData data);
-    Task LoadBackupFileTreeResult(BackupFileTreeData data);
-    Task LoadRestoreFileTreeResponse(BackupFileTreeData data);
-    Task LocalCryptContainerCountResult(LocalCryptContainerCountData data);
+    Task BackupFileTreeNodesDataResponse(BackupFileTreePathData data);
+    Task FileTree(BackupFileTreeData data);
+    Task BackupFileTreeData(BackupFileTreeData data);
+    Task LocalCryptContainerCountResponse(LocalCryptContainerCountData data);
 
-    Task LoginChanging();
-    Task LoginInfoResult(GetLoginInfoResponseData infoResponseData);
+    Task Loading();
+    Task GetLoginInfoResponse(GetLoginInfoResponseData infoResponseData);
+    Task LoginInfoResponse(GetLoginInfoResponseData infoResponseData);
     Task LoginResponse(GetLoginInfoResponseData infoResponseData);
-    Task LoginTrigger();
-    Task LogoutResponse();
+    Task ShowAuthenticationForm();
+    Task LogoutTrigger();
 
-    Task MediaUploadStateResult(MediaUploadData data);
+    Task MediaImportEnabledState(MediaUploadData data);
 
-    Task MoveSyncFolderResponse(SyncFolderPathData data);
+    Task SyncFolderMoveResult(SyncFolderPathData data);
 
-    Task OnDemandTreeViewNodesResponse(OnDemandNodesResponse data);
-    Task OpenSharesWindow(ShareData createShareData);
-    Task NudgeSharesWindow(ShareData shareData);
-    Task OpenSettingsWindow(OpenSettingsMessageData data);
+    Task K2U_FillOnDemandTreeView(OnDemandNodesResponse data);
+    Task OpenCreateShareMessage(ShareData createShareData);
+    Task NudgeShareMessage(ShareData shareData);
+    Task OpenSettingsMessage(OpenSettingsMessageData data);
 
-    Task ProxySettingsResult(ProxySettingsData data);
+    Task ProxySettingsData(ProxySettingsData data);
 
-    Task RegisterBackupAndRestoreEventsResponse(RegisterBackupAndRestoreEventsResponse data);
+    Task RegisterBackupAndRestoreEventsOnItIsAlreadyRunning(RegisterBackupAndRestoreEventsResponse data);
     Task RestoreBackupResponse(RestoreBackupResponse data);
 
     Task SaveBackupConfigurationResult(SaveBackupConfigurationResultData data);
-    Task SelectiveSyncStateUpdate(SelectiveSyncState data);
+    Task K2U_SetSelectiveSyncFlag(SelectiveSyncState data);
     Task SetProxySettingsResponse(SetProxySettingsResponseData data);
-    Task GetConnectivityStatusResponse(ConnectivityStatus data);
+    Task ConnectivityStatus(ConnectivityStatus data);
     Task SetUpDriveResponse(SetUpDriveResponseData data);
-    Task SetUpInitialSyncResponse(SetUpInitialSyncResponseData data);
+    Task INITIAL_SYNC_SETUP_RESPONSE(SetUpInitialSyncResponseData data);
     Task ShowCrashWindow(ShowCrashWindowTrigger data);
     Task ShowNotification(ShowNotificationData data);
 
-    Task StorageDataUpdate(StorageData data);
-    Task SyncFolderPathResponse(SyncFolderPathData data);
+    Task SendStorageData(StorageData data);
+    Task SyncFolderPath(SyncFolderPathData data);
     Task SyncStateUpdate(SyncStatus data);
-    Task SyncTransferInfoResult(SyncTransferInfoData data);
+    Task CurrentSyncProgressTransferInfo(SyncTransferInfoData data);
 
-    Task TeamFolderSyncStateUpdate(TeamFolderSyncData data);
-    Task TreeViewDataResponse(TreeViewData data);
+    Task K2U_TeamFolderSyncActiveState(TeamFolderSyncData data);
+    Task TeamFolderSyncUpdate(TeamFolderSyncData data);
+    Task K2U_TreeViewData(TreeViewData data);
+    Task INITIAL_SYNC_TREE_VIEW_DATA(TreeViewData data);
 
-    Task LocaleResult(LocaleData data);
+    Task LocaleChanged(LocaleData data);
 
     Task GetShareLinkResponse(GetShareLinkResponse data);
-    Task UpdateShareResponse(UpdateShareResponse data);
+    Task ShareUpdated(UpdateShareResponse data);
 
-    Task WelcomeTrigger(WelcomeTriggerData data);
+    Task OnboardingUiTrigger(WelcomeTriggerData data);
 
-    Task ConsentTrigger();
+    Task ConsentUiTrigger();
 
-    Task ExportErrorReportResponse();
+    Task ERROR_REPORT_ARCHIVE_CREATION_FINISHED();
 
-    Task CollectErrorReportResponse(ErrorReportSizeData data);
+    Task ErrorReportSize(ErrorReportSizeData data);
 
     Task RequestCommunicationWindowResponse();
 
     Task CreateCryptContainerFromShell(CreateCryptContainerCommand data);
 
-    Task GetFolderShareSettingsResponse(ShareSettingsData data);
-    Task GetFileShareSettingsResponse(ShareSettingsData data);
+    Task FolderShareSettings(ShareSettingsData data);
+    Task FileShareSettings(ShareSettingsData data);
 
-    Task GetConsentResponse(ConsentData data);
+    Task ConsentData(ConsentData data);
 
-    Task ShowMarketingMessage(MarketingMessageData data);
+    Task MarketingMessage(MarketingMessageData data);
 
     Task CameraUploadTrigger();
+    Task CameraUploadUIUsed();
     Task CameraUploadCancelled(CameraUploadCancelled data);
     Task CameraUploadFinished(CameraUploadFinished data);
-    Task ConnectedDevicesResponse(ConnectedDevicesResponse data);
-    Task CameraUploadProgressReport(CameraUploadProgressReport data);
+    Task CameraUploadConnectedDevices(ConnectedDevicesResponse data);
+    Task CameraUploadProgressUpdate(CameraUploadProgressReport data);
     
-    Task MultifolderListResponse(MultifolderListResponseData data);
-    Task RemoveMultifolderFromSettingsResponse(RemoveMultifolderFromSettingsData data);
-    Task OpenMultifolderAddWizard(MultifolderAddData data);
-    Task MultifolderAddResponse(MultifolderAddResponseData data);
+    Task MultifolderList(MultifolderListResponseData data);
+    Task MULTIFOLDERS_INITIAL_SYNC_LIST_RESPONSE(MultifolderListResponseData data);
+    Task RemoveMultifolderResponse(RemoveMultifolderFromSettingsData data);
+    Task OpenMultifolderWizard(MultifolderAddData data);
+    Task MultifolderAddResult(MultifolderAddResponseData data);
 
     Task GetUseShellExtensionsResponse(UseShellExtensionsData data);
 

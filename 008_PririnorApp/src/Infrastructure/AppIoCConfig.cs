@@ -1,4 +1,3 @@
-using App.Core.Common;
 using App.Core.ErrorReport;
 using App.Core.HubCommunication.LifetimeManagement.ProcessManagement;
 using App.Core.ProcessManagement;

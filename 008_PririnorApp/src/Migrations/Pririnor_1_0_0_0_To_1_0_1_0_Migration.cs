@@ -13,7 +13,7 @@ namespace Pririnor.App.Migrations
 
         public virtual MigrationResult Execute()
         {
-            return MigrationResult.OK;
+            return MigrationResult.Success;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Pririnor.App.Migrations
         //Methods
         public virtual MigrationResult Execute()
         {
-            return MigrationResult.OK;
+            return MigrationResult.Success;
         }
     }
 }

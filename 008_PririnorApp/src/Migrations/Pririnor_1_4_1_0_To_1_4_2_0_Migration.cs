@@ -9,7 +9,7 @@ namespace Pririnor.App.Migrations
 
         public MigrationResult Execute()
         {
-            return MigrationResult.Successful;
+            return MigrationResult.Success;
         }
     }
 }

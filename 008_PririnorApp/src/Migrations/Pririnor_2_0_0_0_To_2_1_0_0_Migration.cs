@@ -48,7 +48,7 @@ namespace Pririnor.App.Migrations
         public MigrationResult Execute()
         {
             // Seeding the list with Successful means the result is never better than Successful.
-            var migrationWarning = MigrationResult.Successful;
+            var migrationWarning = MigrationResult.Success;
             var addConsentMigrationResult = _addConsentToUserDbMigrationStep.Execute();
             // Runs even if adding consent failed; the two steps do not depend on each other.
             var removeSendUserStatistics = _removeSendUserStatisticsFromSettingsMigrationStep.Execute();

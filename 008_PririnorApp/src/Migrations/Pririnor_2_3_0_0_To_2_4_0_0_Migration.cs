@@ -4,6 +4,7 @@ using Common.DB.Encryption;
 using Common.IoC;
 using Common.Services.AppService;
 using Common.Services.HashEncryptionService;
+using UserEncryption = App.Core.Migrations.PrefixLuidWithDriveLetterMigrationStep.UserEncryption;
 
 namespace Pririnor.App.Migrations
 {

@@ -10,7 +10,7 @@ namespace Pririnor.App.Migrations
 
         public MigrationResult Execute()
         {
-            return MigrationResult.Successful;
+            return MigrationResult.Success;
         }
     }
 }

@@ -1,11 +1,9 @@
 using App.Core;
-using App.Core.Account;
 using App.Core.Crypt;
 using App.Core.Helper;
 using App.Core.HubCommunication;
 using App.Core.Models;
 using App.Core.Services;
-using App.Core.UserInterface;
 using Autofac;
 using CoreWCF;
 using Common.IoC;

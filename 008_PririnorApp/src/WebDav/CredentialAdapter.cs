@@ -48,15 +48,15 @@ namespace Pririnor.App.WebDav
 
         public CredentialType Type 
         { 
-            get { return this.Instance.Type; } set { this.Instance.Type = value; } 
+            get { return (CredentialType)this.Instance.Type; } set { this.Instance.Type = (CredentialManagement.CredentialType)value; } 
         }
 
         public PersistenceType PersistenceType
         {
             // The library spells this member PersistanceType; this adapter exposes it as
             // PersistenceType.
-            get { return this.Instance.PersistanceType; }
-            set { this.Instance.PersistanceType = value; }
+            get { return (PersistenceType)this.Instance.PersistanceType; }
+            set { this.Instance.PersistanceType = (CredentialManagement.PersistanceType)value; }
         }
 
         public bool Load()

@@ -4,8 +4,8 @@ using Core.Crypt;
 namespace Sync.Persistence;
 
 /// <summary>
-/// The local members the analyzer counts as crypt entries, as LocalSnapshotRepository.GetAllCryptEntries
-/// selects them.
+/// The local members the analyzer counts as crypt entries, the same rows that
+/// LocalSnapshotRepository.GetAllCryptEntries selects.
 /// </summary>
 public sealed class GetAllCryptEntriesQuery : ISyncDataQuery<IEnumerable<IReadonlyLocalMember>>
 {

@@ -31,7 +31,7 @@ namespace Sync.Services
                 pathWithoutTrailingDelimiter = EnsureNoTrailingApiSlash(path);
             }
 
-            if (path.EndsWith("\\"))
+            if (path.EndsWith(Path.DirectorySeparatorChar))
             {
                 pathWithoutTrailingDelimiter = EnsureNoTrailingLocalSlash(path);
             }
@@ -52,7 +52,7 @@ namespace Sync.Services
 
         private static string EnsureNoTrailingLocalSlash(string localPath)
         {
-            return localPath.TrimEnd('\\');
+            return localPath.TrimEnd(Path.DirectorySeparatorChar);
         }
 
         private static string EnsureNoTrailingApiSlash(string apiPath)

@@ -1,3 +1,4 @@
+using System.IO;
 using Common.UserManagement;
 using Sync.Synchronization;
 
@@ -45,8 +46,8 @@ namespace Sync.Services
         private bool IsOtherUserAccountFolderLocally(string path)
         {
             path = EnsureNoTrailingLocalSlash(path);
-            var localPathSplit = path.Split('\\');
-            var pathSplit = _currentInMemoryUser.CurrentAliasFolderPath.Split('\\');
+            var localPathSplit = path.Split(Path.DirectorySeparatorChar);
+            var pathSplit = _currentInMemoryUser.CurrentAliasFolderPath.Split(Path.DirectorySeparatorChar);
             var lastIndex = pathSplit.Length - 1;
             
             // The path must have as many segments as the current alias folder path, else it cannot
@@ -67,8 +68,8 @@ namespace Sync.Services
         private bool IsLocalRootChild(string path)
         {
             path = EnsureNoTrailingLocalSlash(path);
-            var pathSplit = path.Split('\\');
-            var syncFolderPath = _currentInMemoryUser.SyncFolderPath.Split('\\');
+            var pathSplit = path.Split(Path.DirectorySeparatorChar);
+            var syncFolderPath = _currentInMemoryUser.SyncFolderPath.Split(Path.DirectorySeparatorChar);
 
             // The prefix test is case sensitive and plain string based, so the segment count is
             // what limits it to direct children.
@@ -78,7 +79,7 @@ namespace Sync.Services
 
         private static string EnsureNoTrailingLocalSlash(string localPath)
         {
-            return localPath.TrimEnd('\\');
+            return localPath.TrimEnd(Path.DirectorySeparatorChar);
         }
 
         private static string EnsureNoTrailingApiSlash(string apiPath)

@@ -33,9 +33,7 @@ public class SizeChashService : ISizeChashService
         }
         catch (Exception e)
         {
-            // The placeholders are numbered in reverse, so the name fills {0} and the kind fills
-            // {1}.
-            _logger.Error("HandleChangedSizeChash for {1} '{0}' failed", item.ApiMember.IsFolder ? "folder" : "file", item.ApiMember.Name, e);
+            _logger.Error("HandleChangedSizeChash for {0} '{1}' failed", item.ApiMember.IsFolder ? "folder" : "file", item.ApiMember.Name, e);
             throw;
         }
     }

@@ -10,7 +10,7 @@ namespace Pririnor.App.Migrations._2_4_1_0_To_2_4_2_0
 
         public MigrationResult Execute()
         {
-            return MigrationResult.Successful;
+            return MigrationResult.Success;
         }
     }
 }
