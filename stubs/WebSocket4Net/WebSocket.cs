@@ -86,7 +86,8 @@ public class WebSocket
             var proxy = (Proxy as ProxyConnectorBase)?.ProxyEndPoint ?? _httpConnectProxy;
             if (proxy != null) handler.Proxy = proxy is DnsEndPoint dns ? new WebProxy(dns.Host, dns.Port) : new WebProxy(proxy.ToString());
             if (_sslProtocols != SslProtocols.None) handler.SslOptions.EnabledSslProtocols = _sslProtocols;
-            await _socket.ConnectAsync(_uri, new HttpMessageInvoker(handler), _cancel.Token);
+            using var invoker = new HttpMessageInvoker(handler);
+            await _socket.ConnectAsync(_uri, invoker, _cancel.Token);
             Opened?.Invoke(this, EventArgs.Empty);
 
             var buffer = new byte[16 * 1024];
@@ -110,6 +111,7 @@ public class WebSocket
             if (!_cancel.IsCancellationRequested) Error?.Invoke(this, new ErrorEventArgs(e));
         }
 
+        _socket.Dispose();
         Closed?.Invoke(this, EventArgs.Empty);
     }
 }
