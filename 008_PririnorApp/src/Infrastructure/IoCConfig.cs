@@ -47,6 +47,7 @@ public static class IoCConfig
         builder.RegisterType<MigrationExecutor>().As<IMigrationExecutor>();
         builder.RegisterType<MigrationProvider>().As<IMigrationProvider>();
         builder.RegisterType<PortConfig>().As<IPortConfig>();
+        builder.RegisterType<TempFolder>().As<ITempFolder>();
         // One instance holds the user's tokens for every caller.
         builder.RegisterType<OAuthService>().As<IOAuthService>().As<IOAuthAccessTokenHandler>().SingleInstance();
         builder.RegisterType<FenbeNixUserSpaceService>().As<IUserSpaceService>().SingleInstance();
