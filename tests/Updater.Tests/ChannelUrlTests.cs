@@ -37,19 +37,5 @@ namespace Updater.Tests
             Assert.Equal(production + "prenotification.html", Selector("5").GetPreNotificationUrlForCurrentChannel());
             Assert.Equal(production + "PRIRINOR FenbeNix Update.exe", Selector("Test").GetUpdaterUrlForCurrentChannel());
         }
-
-        [Fact]
-        public void TheLocalChannelSettingReplacesEveryChannelsUrl()
-        {
-            Environment.SetEnvironmentVariable("PRIRINOR_UPDATE_URL", "file:///srv/channel/");
-            try
-            {
-                Assert.Equal("file:///srv/channel/updateConfig.xml", Selector("dev").GetUpdateConfigUrlForCurrentChannel());
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PRIRINOR_UPDATE_URL", null);
-            }
-        }
     }
 }

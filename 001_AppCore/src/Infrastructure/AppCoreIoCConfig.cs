@@ -594,7 +594,6 @@ namespace App.Core.Infrastructure {
             builder.RegisterType<WebDavAutomaticReloginRetryInfoProvider>().As<IWebDavAutomaticReloginRetryInfoProvider>();
             builder.RegisterType<WebDavConnectionStrategyProvider>().As<IWebDavConnectionStrategyProvider>();
             builder.RegisterType<WebDavRetryHandler>().As<IWebDavRetryHandler>();
-            builder.RegisterType<global::App.Core.WebDav.WebDavFeatureToggle>().As<global::App.Core.WebDav.IWebDavFeatureToggle>();
 
             AddWebDavStateMachineRegistrations(builder);
         }

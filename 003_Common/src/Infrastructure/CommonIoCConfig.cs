@@ -142,8 +142,6 @@ namespace Common.Infrastructure
 		{
 			builder.RegisterType<PasswordRepository>().As<IPasswordRepository>();
 			builder.RegisterType<SanitizingRules>().As<ISanitizingRules>();
-			builder.RegisterType<WebDavCredential>().As<Common.WebDav.ICredential>();
-			builder.RegisterType<WebDavCredentialSet>().As<Common.WebDav.ICredentialSet>();
 		}
 
 		private static void RegisterReflection(ContainerBuilder builder)

@@ -47,7 +47,7 @@ namespace Pririnor.App.Migrations
 
         public MigrationResult Execute()
         {
-            // Seeding the list with Successful means the result is never better than Successful.
+            // Seeding the list with Success means the result is never better than Success.
             var migrationWarning = MigrationResult.Success;
             var addConsentMigrationResult = _addConsentToUserDbMigrationStep.Execute();
             // Runs even if adding consent failed; the two steps do not depend on each other.

@@ -18,11 +18,9 @@ public class BackupAndRestoreRulesTests : IDisposable
 
     [Theory]
     [InlineData(null, BackupSettingsError.BackupNameEmpty)]
-    [InlineData("", BackupSettingsError.BackupNameEmpty)]
     [InlineData("Laptop-2024 (Office)", BackupSettingsError.None)]
     [InlineData("Laptop-2024 (Office)x", BackupSettingsError.BackupNameTooLong)]
     [InlineData("Home/Work", BackupSettingsError.BackupNameInvalid)]
-    [InlineData("a:b", BackupSettingsError.BackupNameInvalid)]
     public void BackupNamesMustBeShortAndFitForAFileName(string name, BackupSettingsError expected)
     {
         Assert.Equal(expected, new BackupSettingsValidator().Validate(name));

@@ -1,3 +1,4 @@
+// Stands in for the Windows.Common adapter interface IClipboard (the Windows desktop adapters are not here).
 namespace Windows.Common.Adapter.Clipboard;
 
 public interface IClipboard

@@ -1,3 +1,4 @@
+// Stands in for the Windows.Common adapter interface IConnectionFailureMessage (the Windows desktop adapters are not here).
 namespace Windows.Common.Adapter.ConnectionFailureMessage;
 
 /// <summary>

@@ -1,3 +1,4 @@
+// Stands in for the Windows.Common adapter interface IThreadExceptionMessageBox (the Windows desktop adapters are not here).
 namespace Windows.Common.Adapter.ThreadExceptionMessageBox;
 
 /// <summary>
