@@ -56,7 +56,7 @@ public static class IoCConfig
         builder.RegisterType<ResourcesProvider>().As<IResourcesProvider>();
         builder.RegisterType<UrlProvider>().As<WCFClient.IUrlProvider>();
         builder.RegisterType<ShellExtHost>().As<IShellExtHost>();
-        builder.RegisterType<WebDav.WebDavFeatureToggle>().As<IWebDavFeatureToggle>();
+        builder.RegisterType<WebDavFeatureToggle>().As<IWebDavFeatureToggle>();
         builder.RegisterType<CredentialAdapter>().As<Common.WebDav.ICredential>();
         builder.RegisterType<CredentialSetAdapter>().As<Common.WebDav.ICredentialSet>();
         builder.RegisterType<PririnorShareServiceConfiguration>().As<IShareServiceConfiguration>();
