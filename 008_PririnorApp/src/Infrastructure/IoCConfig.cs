@@ -13,6 +13,7 @@ using Core.API;
 using Core.BackupAndRestore;
 using Core.Infrastructure;
 using Core.OAuth;
+using Core.Services;
 using Core.OAuth.TokenRevokers;
 using Hub.Infrastructure;
 using MultifolderFeature.Infrastructure;
@@ -47,6 +48,7 @@ public static class IoCConfig
         builder.RegisterType<MigrationExecutor>().As<IMigrationExecutor>();
         builder.RegisterType<MigrationProvider>().As<IMigrationProvider>();
         builder.RegisterType<PortConfig>().As<IPortConfig>();
+        builder.RegisterType<UnlimitedUploadRequestSizeService>().As<IUploadRequestSizeService>();
         builder.RegisterType<TempFolder>().As<ITempFolder>();
         // One instance holds the user's tokens for every caller.
         builder.RegisterType<OAuthService>().As<IOAuthService>().As<IOAuthAccessTokenHandler>().SingleInstance();

@@ -1,6 +1,4 @@
-using Core.Services;
-
-namespace Pririnor.Sync;
+namespace Core.Services;
 
 /// <summary>
 /// Uploads without a rate limit: every request carries one transfer chunk and never pauses.

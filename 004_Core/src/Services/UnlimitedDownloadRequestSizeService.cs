@@ -1,6 +1,4 @@
-using Core.Services;
-
-namespace Pririnor.Sync;
+namespace Core.Services;
 
 /// <summary>
 /// Downloads without a rate limit: every request asks for one transfer chunk and never pauses.
