@@ -1,7 +1,8 @@
 // Stands in for the CredentialManagement library (a wrapper around the Windows Credential
 // Manager's CredRead/CredWrite/CredDelete/CredEnumerate), which the package registry does not
 // serve. Only the members 008's WebDav adapters call, kept in the Windows Credential Manager
-// through Meziantou.Framework.Win32.CredentialManager (Windows only; elsewhere the calls throw).
+// through Meziantou.Framework.Win32.CredentialManager on Windows, elsewhere through the Windows
+// host stand-in (stubs/WindowsHost).
 using System.Security;
 using Meziantou.Framework.Win32;
 
@@ -22,7 +23,9 @@ public class Credential : IDisposable
     /// <summary>False when the store holds no entry for Target.</summary>
     public bool Load()
     {
-        var credential = CredentialManager.ReadCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type);
+        var credential = OperatingSystem.IsWindows()
+            ? CredentialManager.ReadCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type)
+            : WindowsHost.CredentialManager.ReadCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type);
         if (credential == null)
         {
             return false;
@@ -35,11 +38,20 @@ public class Credential : IDisposable
     public bool Save()
     {
         var password = SecurePassword == null ? string.Empty : new System.Net.NetworkCredential(string.Empty, SecurePassword).Password;
-        CredentialManager.WriteCredential(Target, Username, password, (CredentialPersistence)PersistanceType, (Meziantou.Framework.Win32.CredentialType)Type);
+        if (OperatingSystem.IsWindows())
+        {
+            CredentialManager.WriteCredential(Target, Username, password, (CredentialPersistence)PersistanceType, (Meziantou.Framework.Win32.CredentialType)Type);
+        }
+        else
+        {
+            WindowsHost.CredentialManager.WriteCredential(Target, Username, password, (CredentialPersistence)PersistanceType, (Meziantou.Framework.Win32.CredentialType)Type);
+        }
         return true;
     }
 
-    public bool Delete() => CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type);
+    public bool Delete() => OperatingSystem.IsWindows()
+        ? CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type)
+        : WindowsHost.CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type);
 
     public void Dispose() => SecurePassword?.Dispose();
 }
@@ -53,7 +65,7 @@ public class CredentialSet : List<Credential>, IDisposable
 
     public CredentialSet Load()
     {
-        AddRange(CredentialManager.EnumerateCredentials(Target).Select(c => new Credential
+        AddRange((OperatingSystem.IsWindows() ? CredentialManager.EnumerateCredentials(Target) : WindowsHost.CredentialManager.EnumerateCredentials(Target)).Select(c => new Credential
         {
             Target = c.ApplicationName,
             Username = c.UserName,

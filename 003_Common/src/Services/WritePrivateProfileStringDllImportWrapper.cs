@@ -33,7 +33,9 @@ namespace Common.Services
 
         private static void Write(string section, string key, string value, string filePath)
         {
-            if (!WritePrivateProfileString(section, key, value, filePath))
+            if (!(OperatingSystem.IsWindows()
+                    ? WritePrivateProfileString(section, key, value, filePath)
+                    : WindowsHost.PrivateProfile.WritePrivateProfileString(section, key, value, filePath)))
             {
                 throw new Win32Exception(Marshal.GetLastWin32Error());
             }

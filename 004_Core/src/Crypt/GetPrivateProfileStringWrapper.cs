@@ -5,8 +5,9 @@ namespace Core.Crypt
 {
     public class GetPrivateProfileStringWrapper : IGetPrivateProfileString
     {
-        [System.Runtime.InteropServices.DllImport("kernel32", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
-        private static extern int GetPrivateProfileString(string section, string key, string @default, StringBuilder retVal, int size, string filePath);
+        [System.Runtime.InteropServices.DllImport("kernel32", EntryPoint = "GetPrivateProfileString", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        private static extern int NativeGetPrivateProfileString(string section, string key, string @default, StringBuilder retVal, int size, string filePath);
+        private static int GetPrivateProfileString(string section, string key, string @default, StringBuilder retVal, int size, string filePath) => System.OperatingSystem.IsWindows() ? NativeGetPrivateProfileString(section, key, @default, retVal, size, filePath) : WindowsHost.PrivateProfile.GetPrivateProfileString(section, key, @default, retVal, size, filePath);
 
         /// <summary>
         /// Default returned by the reads below when the key is missing from the file.

@@ -50,7 +50,7 @@ namespace Core.Services
         {
             // Only reports whether the OS thinks a connection exists, not that the API is
             // reachable.
-            bool result = InternetGetConnectedState(out _, 0);
+            bool result = OperatingSystem.IsWindows() ? InternetGetConnectedState(out _, 0) : WindowsHost.WinInet.InternetGetConnectedState(out _, 0);
 
             if (!result)
             {

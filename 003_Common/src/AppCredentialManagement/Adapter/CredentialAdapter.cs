@@ -7,7 +7,8 @@ namespace Common.AppCredentialManagement.Adapter
 {
     /// <summary>
     /// One entry of the Windows Credential Manager, read and written through
-    /// Meziantou.Framework.Win32.CredentialManager (Windows only). Failures are reported through
+    /// Meziantou.Framework.Win32.CredentialManager on Windows, elsewhere through the Windows host
+    /// stand-in (stubs/WindowsHost). Failures are reported through
     /// the return values and LastError.
     /// </summary>
     public class CredentialAdapter : ICredential
@@ -38,7 +39,9 @@ namespace Common.AppCredentialManagement.Adapter
         {
             return Run(() =>
             {
-                var credential = CredentialManager.ReadCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type);
+                var credential = OperatingSystem.IsWindows()
+                    ? CredentialManager.ReadCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type)
+                    : WindowsHost.CredentialManager.ReadCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type);
                 if (credential == null)
                 {
                     Username = string.Empty;
@@ -52,14 +55,24 @@ namespace Common.AppCredentialManagement.Adapter
             });
         }
 
-        public bool Delete() => Run(() => CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type));
+        public bool Delete() => Run(() => OperatingSystem.IsWindows()
+            ? CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type)
+            : WindowsHost.CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type));
 
         public bool Save()
         {
             return Run(() =>
             {
-                CredentialManager.WriteCredential(Target, Username, Password ?? string.Empty,
-                    (CredentialPersistence)PersistenceType, (Meziantou.Framework.Win32.CredentialType)Type);
+                if (OperatingSystem.IsWindows())
+                {
+                    CredentialManager.WriteCredential(Target, Username, Password ?? string.Empty,
+                        (CredentialPersistence)PersistenceType, (Meziantou.Framework.Win32.CredentialType)Type);
+                }
+                else
+                {
+                    WindowsHost.CredentialManager.WriteCredential(Target, Username, Password ?? string.Empty,
+                        (CredentialPersistence)PersistenceType, (Meziantou.Framework.Win32.CredentialType)Type);
+                }
                 return true;
             });
         }

@@ -28,7 +28,7 @@ namespace Common.AppCredentialManagement.Adapter
         public ICredentialSet Load()
         {
             _credentials.Clear();
-            _credentials.AddRange(CredentialManager.EnumerateCredentials(_target)
+            _credentials.AddRange((OperatingSystem.IsWindows() ? CredentialManager.EnumerateCredentials(_target) : WindowsHost.CredentialManager.EnumerateCredentials(_target))
                 .Where(c => c.CredentialType == Meziantou.Framework.Win32.CredentialType.Generic)
                 .Select(c => new CredentialAdapter { Target = c.ApplicationName, Username = c.UserName, Password = c.Password }));
             return this;

@@ -6,7 +6,7 @@ namespace Common.Services.RegistryService
 {
     /// <summary>
     /// Registry access through IRegistryKey; the root keys are the 64-bit views of the Windows
-    /// registry (Windows only).
+    /// registry, elsewhere the hives of the Windows host stand-in (stubs/WindowsHost).
     /// </summary>
     public class RegistryService : IRegistryService
     {
@@ -14,7 +14,9 @@ namespace Common.Services.RegistryService
         private const string ClassesPath = @"Software\Classes";
         private const string ProfileListPath = @"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList";
 
-        private static IRegistryKey OpenBase(RegistryHive hive) => RegistryKeyAdapter.Wrap(RegistryKey.OpenBaseKey(hive, RegistryView.Registry64));
+        private static IRegistryKey OpenBase(RegistryHive hive) => OperatingSystem.IsWindows()
+            ? RegistryKeyAdapter.Wrap(RegistryKey.OpenBaseKey(hive, RegistryView.Registry64))
+            : HostRegistryKeyAdapter.Wrap(WindowsHost.RegistryKey.OpenBaseKey(hive, RegistryView.Registry64));
 
         /// <summary>
         /// Copies the key with its values and sub keys to the new name, then deletes the old key.

@@ -8,7 +8,8 @@ namespace Common.Services.ShortcutService.FavouriteShortcut
 {
     /// <summary>
     /// Before Windows 10: the folders appear as shell links in the user's Links (Favourites)
-    /// folder, written through the WScript.Shell COM object (Windows only).
+    /// folder, written through the WScript.Shell COM object (elsewhere through the Windows host
+    /// stand-in, stubs/WindowsHost).
     /// </summary>
     public class FavoritesShortcutService : IShortcutService
     {
@@ -23,8 +24,9 @@ namespace Common.Services.ShortcutService.FavouriteShortcut
 
         public void Create(List<ShortcutCreationInformation> shortcutCreationInformation)
         {
-            var shellType = Type.GetTypeFromProgID("WScript.Shell") ?? throw new PlatformNotSupportedException("WScript.Shell is not available.");
-            dynamic shell = Activator.CreateInstance(shellType);
+            dynamic shell = OperatingSystem.IsWindows()
+                ? Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell") ?? throw new PlatformNotSupportedException("WScript.Shell is not available."))
+                : new WindowsHost.WshShell();
             foreach (var info in shortcutCreationInformation)
             {
                 dynamic link = shell.CreateShortcut(LinkPath(info.LinkName));
