@@ -208,10 +208,11 @@ On("GET", "/app", _ =>
     Directory.CreateDirectory(store.Disk(folder));
     return Results.Json(new { private_folder = folder });
 });
+// One zone: the client takes a single zone as the "root" zone (FenbeNixUserSpaceService).
 On("GET", "/zone", _ =>
 {
     var used = Used();
-    return Results.Json(new[] { new { available = quota - used, quota, used, usedbysnapshots = 0L, sched = (string)null, parent = (string)null, name = UserName } });
+    return Results.Json(new[] { new { available = quota - used, quota, used, usedbysnapshots = 0L, sched = (string)null, parent = (string)null, name = "root" } });
 });
 On("GET", "/permission", r =>
 {

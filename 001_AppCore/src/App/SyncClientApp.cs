@@ -1,6 +1,8 @@
 using App.Core.Adapter.SetCurrentProcessExplicitAppUserModelID;
 using App.Core.CameraUpload;
 using App.Core.CrossAppIPC;
+using App.Core.Services;
+using Common.Adapter;
 using Common.Logging;
 using Common.Services.AppService;
 using Windows.Common;
@@ -32,6 +34,8 @@ public class SyncClientApp : ISyncClientApp
     private readonly ISyncClientAppMutex _mutex;
     private readonly Lazy<ISyncClientAppSession> _session;
     private readonly IThreadExceptionMessageBox _threadExceptionMessageBox;
+    private readonly IUiContext _uiContext;
+    private readonly ISynchronizationContextFactory _synchronizationContextFactory;
 
     // The session and its listener are built only in the first instance: a second one hands over
     // without creating anything that touches the shared state.
@@ -39,7 +43,8 @@ public class SyncClientApp : ISyncClientApp
         IAppHelperService appHelperService, ICrossAppCommunicationClient crossAppCommunicationClient,
         ICameraUploadPreflightChecker cameraUploadPreflightChecker, ISetCurrentProcessExplicitAppUserModelID appUserModelId,
         IAppService appService, IApplication application, IApplicationContext applicationContext, IMessageBox messageBox,
-        IThreadExceptionMessageBox threadExceptionMessageBox, ISyncClientAppConfig config, ILogger logger)
+        IThreadExceptionMessageBox threadExceptionMessageBox, ISyncClientAppConfig config, ILogger logger,
+        IUiContext uiContext, ISynchronizationContextFactory synchronizationContextFactory)
     {
         _mutex = mutex;
         _session = session;
@@ -55,6 +60,8 @@ public class SyncClientApp : ISyncClientApp
         _threadExceptionMessageBox = threadExceptionMessageBox;
         _config = config;
         _logger = logger;
+        _uiContext = uiContext;
+        _synchronizationContextFactory = synchronizationContextFactory;
     }
 
     public void Run(string[] args)
@@ -72,6 +79,8 @@ public class SyncClientApp : ISyncClientApp
         try
         {
             _appUserModelId.SetCurrentProcessExplicitAppUserModelID(_appService.AppUserModelId);
+            // The message loop's context: work the session hands to the UI thread is posted there.
+            _uiContext.Context = _synchronizationContextFactory.Current;
             _eventListener.Value.SubscribeToEvents();
             _session.Value.Start(args);
             _application.Run(_applicationContext);

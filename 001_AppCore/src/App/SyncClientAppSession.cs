@@ -2,6 +2,7 @@ using App.Core.CameraUpload;
 using App.Core.CrossAppIPC;
 using App.Core.HubCommunication.LifetimeManagement;
 using App.Core.Migrations;
+using App.Core.WebDav.StateMachine;
 using Common.Logging;
 using Common.Services;
 using Common.Services.SettingsService;
@@ -24,10 +25,12 @@ public class SyncClientAppSession : ISyncClientAppSession
     private readonly IMigrationExecutor _migrationExecutor;
     private readonly ISettingsService _settingsService;
     private readonly IUxConnectionsCoordinator _uxConnectionsCoordinator;
+    private readonly IWebDavStateContext _webDavStateContext;
 
     public SyncClientAppSession(IApiConfigurationProvider apiConfigurationProvider, IHttpConfigurator httpConfigurator,
         IMigrationExecutor migrationExecutor, ISettingsService settingsService, ICameraUploadStateHolder cameraUploadStateHolder,
-        ICrossAppCommunicationServer crossAppCommunicationServer, IUxConnectionsCoordinator uxConnectionsCoordinator, ILogger logger)
+        ICrossAppCommunicationServer crossAppCommunicationServer, IUxConnectionsCoordinator uxConnectionsCoordinator, ILogger logger,
+        IWebDavStateContext webDavStateContext)
     {
         _apiConfigurationProvider = apiConfigurationProvider;
         _httpConfigurator = httpConfigurator;
@@ -37,6 +40,7 @@ public class SyncClientAppSession : ISyncClientAppSession
         _crossAppCommunicationServer = crossAppCommunicationServer;
         _uxConnectionsCoordinator = uxConnectionsCoordinator;
         _logger = logger;
+        _webDavStateContext = webDavStateContext;
     }
 
     public void Start(string[] args)
@@ -48,6 +52,8 @@ public class SyncClientAppSession : ISyncClientAppSession
         _settingsService.Load();
         // An autoplay start ("/autoplay <drive>") is taken up once the session has initialized.
         _cameraUploadStateHolder.ApplicationArgs = args;
+        // The network-drive state machine starts in FeatureNotAvailable; sign-in enables it.
+        _webDavStateContext.Initialize();
         _crossAppCommunicationServer.CreateCrossAppHost();
         // Not awaited: it runs on while the message loop runs, and ends the app itself on failure.
         _ = _uxConnectionsCoordinator.StartUpAsync();

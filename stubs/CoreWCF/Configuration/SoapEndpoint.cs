@@ -35,7 +35,7 @@ internal sealed class SoapEndpoint
     {
         _serviceType = serviceType;
         _binding = binding;
-        Path = (address.IsAbsoluteUri ? address.AbsolutePath : "/" + address.OriginalString.TrimStart('/')).TrimEnd('/');
+        Path = (address.IsAbsoluteUri ? Uri.UnescapeDataString(address.AbsolutePath) : "/" + address.OriginalString.TrimStart('/')).TrimEnd('/');
         _includeExceptionDetail = serviceType.GetCustomAttribute<ServiceBehaviorAttribute>()?.IncludeExceptionDetailInFaults == true;
 
         var contract = contractType.GetCustomAttribute<SM.ServiceContractAttribute>()

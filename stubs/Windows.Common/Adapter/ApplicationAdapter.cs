@@ -1,6 +1,8 @@
 // Stands in for the WinForms Application class: the process has one message loop (a
 // SynchronizationContext that runs posted work on the thread that called Run), and Exit and
 // Restart end it; Restart first starts a new instance of this executable with the same arguments.
+// As WinForms installs its context on the thread that makes the app's first window, the thread
+// that makes the application (the app's main thread) gets the loop as its context.
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Reflection;
@@ -16,6 +18,14 @@ public class ApplicationAdapter : IApplication
     {
         add => Loop.ThreadException += value;
         remove => Loop.ThreadException -= value;
+    }
+
+    public ApplicationAdapter()
+    {
+        if (SynchronizationContext.Current == null && !Thread.CurrentThread.IsThreadPoolThread)
+        {
+            SynchronizationContext.SetSynchronizationContext(Loop);
+        }
     }
 
     public string ExecutablePath => Environment.ProcessPath;

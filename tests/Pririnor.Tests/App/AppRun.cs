@@ -1,0 +1,149 @@
+using System.Diagnostics;
+using System.Net;
+using Xunit;
+
+namespace Pririnor.Tests.App;
+
+/// <summary>
+/// The app (008) started as the README starts it: "dotnet Pririnor.App.dll" from its build output
+/// folder, with the UI stand-in as "UI/Pririnor UI.exe", the sync program as "Pririnor.Sync.exe"
+/// and the updater in "Updater", against the storage server stand-in that PRIRINOR_SERVER names.
+/// The run has a home of its own (its data, logs and Windows host stand-in data); the hub calls
+/// go through the UI stand-in's calls file and its output is read back.
+/// </summary>
+public sealed class AppRun : IDisposable
+{
+    public static readonly string Server = Environment.GetEnvironmentVariable("PRIRINOR_SERVER") ?? "http://127.0.0.1:5080";
+    private static readonly string Repository = FindRepository();
+    private static readonly string AppFolder = Path.Combine(Repository, "008_PririnorApp", "bin", "Debug", "net10.0");
+
+    private readonly string _root = Directory.CreateTempSubdirectory("pririnor-app-").FullName;
+    private Process _app;
+
+    public string Home => Path.Combine(_root, "home");
+    public string DataFolder => Path.Combine(Home, ".local", "share", "PRIRINOR FenbeNix", "Data");
+    private string CallsFile => Path.Combine(_root, "calls");
+    private string OutFile => Path.Combine(_root, "ui-out.txt");
+
+    public AppRun()
+    {
+        Directory.CreateDirectory(DataFolder);
+        Directory.CreateDirectory(Path.Combine(_root, "tmp"));
+        Link(Path.Combine(Repository, "stubs", "UiStandIn", "bin", "Debug", "net10.0", "UiStandIn"), Path.Combine(AppFolder, "UI", "Pririnor UI.exe"));
+        Link(Path.Combine(Repository, "012_PririnorSync", "bin", "Debug", "net10.0", "Pririnor.Sync"), Path.Combine(AppFolder, "Pririnor.Sync.exe"));
+        var updater = Path.Combine(AppFolder, "Updater", "PRIRINOR FenbeNix Update.exe");
+        Directory.CreateDirectory(Path.GetDirectoryName(updater)!);
+        foreach (var file in Directory.GetFiles(Path.Combine(Repository, "007_Updater", "bin", "Debug", "net48")))
+        {
+            File.Copy(file, Path.Combine(AppFolder, "Updater", Path.GetFileName(file)), true);
+        }
+        File.WriteAllText(updater, "#!/bin/sh\nexec xvfb-run -a mono \"$(dirname \"$0\")/Updater.App.exe\" \"$@\"\n");
+        File.SetUnixFileMode(updater, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+        File.WriteAllText(CallsFile, "");
+    }
+
+    /// <summary>Starts the app and waits until the UI stand-in is connected.</summary>
+    public void Start()
+    {
+        var lines = Lines().Length;
+        var start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppFolder, RedirectStandardOutput = true, RedirectStandardError = true };
+        start.ArgumentList.Add("Pririnor.App.dll");
+        start.Environment["HOME"] = Home;
+        start.Environment["TMPDIR"] = Path.Combine(_root, "tmp");
+        start.Environment.Remove("XDG_DATA_HOME");
+        start.Environment["PRIRINOR_SERVER"] = Server;
+        start.Environment["PRIRINOR_UI_CALLS"] = CallsFile;
+        start.Environment["PRIRINOR_UI_OUT"] = OutFile;
+        _app = Process.Start(start)!;
+        _app.OutputDataReceived += (_, _) => { };
+        _app.ErrorDataReceived += (_, _) => { };
+        _app.BeginOutputReadLine();
+        _app.BeginErrorReadLine();
+        WaitFor("-> ConnectCommunicationWindow done", lines);
+    }
+
+    /// <summary>Ends the app as the system does at shutdown (SIGTERM) and waits for it.</summary>
+    public void Stop()
+    {
+        Process.Start("kill", ["-TERM", _app.Id.ToString()])!.WaitForExit();
+        if (!_app.WaitForExit(30000))
+        {
+            _app.Kill(true);
+        }
+        _app = null;
+    }
+
+    /// <summary>
+    /// Sends one hub call ("Name" or "Name {json}") and returns the first message line starting
+    /// with the given text ("&lt;- Name") that the app sends after it.
+    /// </summary>
+    public string Call(string call, string answer)
+    {
+        var lines = Lines().Length;
+        File.AppendAllText(CallsFile, call + "\n");
+        return WaitFor(answer, lines);
+    }
+
+    public string WaitFor(string start, int fromLine = 0, int seconds = 90)
+    {
+        var until = DateTime.UtcNow.AddSeconds(seconds);
+        while (DateTime.UtcNow < until)
+        {
+            var line = Lines().Skip(fromLine).FirstOrDefault(l => l.StartsWith("[ui] " + start));
+            if (line != null)
+            {
+                return line;
+            }
+            Thread.Sleep(200);
+        }
+        throw new TimeoutException($"No \"{start}\" from the app; the UI stand-in printed:\n{string.Join("\n", Lines())}");
+    }
+
+    public bool SyncProcessRuns() =>
+        Process.GetProcesses().Any(p => { try { return p.MainModule?.FileName?.EndsWith("Pririnor.Sync") == true && File.ReadAllText($"/proc/{p.Id}/environ").Contains(Home); } catch (Exception) { return false; } });
+
+    /// <summary>A sign-in code for alice, as the storage stand-in's login form redirects with it.</summary>
+    public static string LoginCode()
+    {
+        using var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+        var response = client.PostAsync(Server + "/client/authorize",
+            new FormUrlEncodedContent(new Dictionary<string, string> { ["username"] = "alice", ["password"] = "wonderland" })).Result;
+        Assert.Equal(HttpStatusCode.Redirect, response.StatusCode);
+        return response.Headers.Location!.Query.Split("code=")[1];
+    }
+
+    private string[] Lines()
+    {
+        using var stream = new FileStream(OutFile, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite);
+        return new StreamReader(stream).ReadToEnd().Split('\n');
+    }
+
+    private static void Link(string target, string link)
+    {
+        Directory.CreateDirectory(Path.GetDirectoryName(link)!);
+        File.Delete(link);
+        File.CreateSymbolicLink(link, target);
+    }
+
+    private static string FindRepository()
+    {
+        var folder = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(folder, "Pririnor.sln")))
+        {
+            folder = Path.GetDirectoryName(folder.TrimEnd('/'))!;
+        }
+        return folder;
+    }
+
+    public void Dispose()
+    {
+        try
+        {
+            _app?.Kill(true);
+        }
+        catch (InvalidOperationException)
+        {
+        }
+        Directory.Delete(_root, true);
+    }
+}
