@@ -16,6 +16,9 @@ namespace SQLite.DatabaseAdapter
         protected SQLiteNetDatabaseConnection(SQLiteConnection sqLiteConnection)
         {
             _sqLiteConnection = sqLiteConnection;
+            // SQLite's default, which the served e_sqlite3 build turns off (SQLITE_DBCONFIG_DQS_DML):
+            // a double-quoted word that names no column reads as a string.
+            SQLitePCL.raw.sqlite3_db_config(sqLiteConnection.Handle, 1013, 1, out _);
             IsOpen = true;
         }
 

@@ -12,7 +12,7 @@ public class DriveInfoAdapter : IDriveInfo
         _driveInfo = driveInfo;
     }
 
-    public string DriveFormat => _driveInfo.DriveFormat;
+    public string DriveFormat => OperatingSystem.IsWindows() ? _driveInfo.DriveFormat : WindowsHost.Volume.DriveFormat(_driveInfo.DriveFormat);
 
     /// <summary>
     /// Bytes free for the current user; quotas can make this lower than the total free space.

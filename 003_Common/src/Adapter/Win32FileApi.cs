@@ -5,7 +5,7 @@ using Microsoft.Win32.SafeHandles;
 
 namespace Common.Adapter;
 
-// Calls kernel32.dll, which exists only on Windows.
+// Calls kernel32.dll on Windows, elsewhere the Windows host stand-in (stubs/WindowsHost).
 public class Win32FileApi : IWin32FileApi
 {
     private const uint FsctlSetSparse = 0x000900C4;
@@ -38,6 +38,12 @@ public class Win32FileApi : IWin32FileApi
     /// </summary>
     public IWin32FileInformation GetFileInformationByPath(string path)
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            var (index, links) = WindowsHost.FileInformation.GetFileInformationByPath(path);
+            return new Win32FileInformation(path, links, (uint)(index >> 32), (uint)index);
+        }
+
         using var handle = File.OpenHandle(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete);
         if (!GetFileInformationByHandle(handle, out var info))
         {
@@ -49,6 +55,12 @@ public class Win32FileApi : IWin32FileApi
 
     public void ConvertToSparseFile(string path)
     {
+        if (!OperatingSystem.IsWindows())
+        {
+            WindowsHost.FileInformation.ConvertToSparseFile(path);
+            return;
+        }
+
         using var handle = File.OpenHandle(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete);
         if (!DeviceIoControl(handle, FsctlSetSparse, System.IntPtr.Zero, 0, System.IntPtr.Zero, 0, out _, System.IntPtr.Zero))
         {

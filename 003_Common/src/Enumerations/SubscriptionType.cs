@@ -9,8 +9,9 @@ namespace Common.Enumerations
         Unchecked = 0,
         Checked = 1,
         Mixed = 2,
-        Enabled = 3,
-        OnDemand = 4,
+        // A node that is synced as a whole, and one whose children each keep their own subscription.
+        Enabled = Checked,
+        OnDemand = Mixed,
         RemoteFolder = 5,
         RemoteDirectory = 6
     }

@@ -48,6 +48,7 @@ public class HardDriveManager : IHardDriveManager
     /// </summary>
     public bool IsUsbHarddrive(string targetFolder)
     {
+        if (!System.OperatingSystem.IsWindows()) return WindowsHost.Volume.IsOnUsbDisk(targetFolder);
         const string @namespace = @"root\CIMV2";
         const string query = "SELECT * FROM Win32_DiskDrive";
 

@@ -27,6 +27,8 @@ namespace Common.Services.ShortcutService.FavouriteShortcut
             dynamic shell = OperatingSystem.IsWindows()
                 ? Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell") ?? throw new PlatformNotSupportedException("WScript.Shell is not available."))
                 : new WindowsHost.WshShell();
+            // Every Windows profile has its Links folder; a home elsewhere may lack it.
+            Directory.CreateDirectory(LinksFolder);
             foreach (var info in shortcutCreationInformation)
             {
                 dynamic link = shell.CreateShortcut(LinkPath(info.LinkName));
