@@ -91,7 +91,9 @@ namespace Sync.Services
         private FileSystemInfoConverterResult GetRootInfo(string startPath)
         {
             var fileSystemInfo = _safeFileIoService.GetFileSystemInfo(startPath);
-            return _fileSystemInfoConverter.ToFileSystemEntry(fileSystemInfo);
+            var rootInfo = _fileSystemInfoConverter.ToFileSystemEntry(fileSystemInfo);
+            rootInfo.Result.ParentLuid = null;
+            return rootInfo;
         }
 
         private IEnumerable<FileSystemInfoConverterResult> GetChildrenRecursiveInfo(string startPath,

@@ -48,7 +48,7 @@ namespace Sync.SyncEngine
                             $"FastChangeSet contains invalid entry with DbAction = {change.DbAction}");
                 }
 
-            var syncPreparationData = new SyncPreparationData(membersToChangeParent, membersToCreate, membersToDelete);
+            var syncPreparationData = new SyncPreparationData(membersToDelete, membersToChangeParent, membersToCreate);
             return syncPreparationData;
         }
     }
