@@ -34,21 +34,21 @@ namespace App.Core.BackupAndRestore
         public DateTime ModificationDate { get; set; }
 
         [JsonProperty("filesMetaData")]
-        public MediaMetaData FilesMetaData { get; set; }
+        public MediaMetaData FilesMetaData { get; set; } = new MediaMetaData();
 
         [JsonProperty("imagesMetaData")]
-        public MediaMetaData ImagesMetaData { get; set; }
+        public MediaMetaData ImagesMetaData { get; set; } = new MediaMetaData();
 
         [JsonProperty("videosMetaData")]
-        public MediaMetaData VideosMetaData { get; set; }
+        public MediaMetaData VideosMetaData { get; set; } = new MediaMetaData();
 
         [JsonProperty("audiosMetaData")]
-        public MediaMetaData AudiosMetaData { get; set; }
+        public MediaMetaData AudiosMetaData { get; set; } = new MediaMetaData();
 
         [JsonProperty("calendarsMetaData")]
-        public MediaMetaData CalendarsMetaData { get; set; }
+        public MediaMetaData CalendarsMetaData { get; set; } = new MediaMetaData();
 
         [JsonProperty("contactsMetaData")]
-        public MediaMetaData ContactsMetaData { get; set; }
+        public MediaMetaData ContactsMetaData { get; set; } = new MediaMetaData();
     }
 }

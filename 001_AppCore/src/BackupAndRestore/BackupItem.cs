@@ -27,5 +27,10 @@ namespace App.Core.BackupAndRestore
 
         [JsonIgnore]
         public bool HasLocalErrors { get; set; }
+
+        // One item per local path, as the snapshot's duplicate check (List.Contains) expects.
+        public override bool Equals(object obj) => obj is BackupItem other && string.Equals(LocalPath, other.LocalPath, StringComparison.Ordinal);
+
+        public override int GetHashCode() => LocalPath?.GetHashCode() ?? 0;
     }
 }

@@ -10,6 +10,8 @@ public partial class DefaultRemoteCreator
     /// </summary>
     public async Task CreateDir(string localPath)
     {
+        // Outside Windows the root "/" stands where a drive does, and maps to the files folder itself.
+        if (localPath == "/") return;
         var remotePath = _pathMapper.LocalAbsoluteToRemoteRelative(localPath);
         await _backupApiService.ExecuteWithAccessTokenAsync(new CreateDirByPath(remotePath));
     }

@@ -2,12 +2,14 @@ using System.Text;
 using Common.Adapter;
 using Core.API;
 using Core.BackupAndRestore;
+using Core.Services;
 
 namespace App.Core.BackupAndRestore
 {
     /// <summary>
     /// Uploads the documents whole into the device's backup folder, serialized as the patching
-    /// helper expects; a patch writes its bytes into files.json at the patch's offset.
+    /// helper expects; a patch writes its bytes into files.json at the patch's offset (not counted
+    /// in the backup's upload progress).
     /// </summary>
     public class JsonUploader : IJsonUploader
     {
@@ -16,17 +18,15 @@ namespace App.Core.BackupAndRestore
         private readonly IBackupApiService _backupApiService;
         private readonly IBackupRemotePathProvider _backupRemotePathProvider;
         private readonly IJsonConvert _jsonConvert;
-        private readonly IBackupUploadService _backupUploadService;
         // The id of files.json, known once uploaded or looked up.
         private string _filesJsonPid;
 
         public JsonUploader(IBackupApiService backupApiService, IBackupRemotePathProvider backupRemotePathProvider,
-            IJsonConvert jsonConvert, IBackupUploadService backupUploadService)
+            IJsonConvert jsonConvert)
         {
             _backupApiService = backupApiService;
             _backupRemotePathProvider = backupRemotePathProvider;
             _jsonConvert = jsonConvert;
-            _backupUploadService = backupUploadService;
         }
 
         public async Task Upload(Files files)
@@ -43,7 +43,8 @@ namespace App.Core.BackupAndRestore
         {
             _filesJsonPid ??= (await _backupApiService.ExecuteWithAccessTokenAsync(
                 new GetMetadata(string.Empty, _backupRemotePathProvider.GetFilesJsonPath()))).Id;
-            await _backupUploadService.UploadRange(CancellationToken.None, _filesJsonPid, patchingData.Offset, patchingData.Data);
+            await _backupApiService.ExecuteWithAccessTokenAsync(
+                new BaseUploadService.PatchFileRange(_filesJsonPid, patchingData.Offset, patchingData.Data, 0));
         }
 
         private Task<FileResponse> Put<TDocument>(string fileName, TDocument document)

@@ -56,7 +56,7 @@ namespace Core.Services
         /// PATCH /file: writes the body into the file with the given pid at the given offset; an
         /// mtime of 0 leaves the file's time as the server sets it.
         /// </summary>
-        private class PatchFileRange : BaseMethod<FileResponse>
+        public class PatchFileRange : BaseMethod<FileResponse>
         {
             private readonly string _pid;
             private readonly long _offset;
