@@ -34,8 +34,8 @@ namespace App.Core.BackupAndRestore
         private static string FormerLocalPathToRelativeRestorePath(string formerLocalPath)
         {
             // Removing the drive colon makes a rooted path relative, e.g. "C:\Docs\a.txt" becomes
-            // "C\Docs\a.txt", so it nests under the restore folder.
-            return formerLocalPath.Replace(":", string.Empty);
+            // "C\Docs\a.txt", so it nests under the restore folder; outside Windows the leading "/" goes.
+            return formerLocalPath.Replace(":", string.Empty).TrimStart('/');
         }
     }
 }

@@ -49,6 +49,7 @@ public static class IoCConfig
         builder.RegisterType<MigrationProvider>().As<IMigrationProvider>();
         builder.RegisterType<PortConfig>().As<IPortConfig>();
         builder.RegisterType<UnlimitedUploadRequestSizeService>().As<IUploadRequestSizeService>();
+        builder.RegisterType<UnlimitedDownloadRequestSizeService>().As<IDownloadRequestSizeService>();
         builder.RegisterType<TempFolder>().As<ITempFolder>();
         // One instance holds the user's tokens for every caller.
         builder.RegisterType<OAuthService>().As<IOAuthService>().As<IOAuthAccessTokenHandler>().SingleInstance();
