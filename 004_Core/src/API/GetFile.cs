@@ -32,13 +32,21 @@ public abstract class GetFile : BaseMethod<byte[]>
             request.AddRange(From, To);
         }
 
-        // Aborting the request ends a pending download when the caller cancels.
+        // Aborting the request ends a pending download when the caller cancels; the caller then
+        // sees the cancellation, not the aborted request.
         using var registration = _ct.Register(request.Abort);
-        using var response = await request.GetResponseAsync().ConfigureAwait(false);
-        using var stream = response.GetResponseStream();
-        using var buffer = new MemoryStream();
-        await stream.CopyToAsync(buffer, _ct).ConfigureAwait(false);
-        return buffer.ToArray();
+        try
+        {
+            using var response = await request.GetResponseAsync().ConfigureAwait(false);
+            using var stream = response.GetResponseStream();
+            using var buffer = new MemoryStream();
+            await stream.CopyToAsync(buffer, _ct).ConfigureAwait(false);
+            return buffer.ToArray();
+        }
+        catch (WebException) when (_ct.IsCancellationRequested)
+        {
+            throw new OperationCanceledException(_ct);
+        }
     }
 
     public override HttpMethod HttpMethod => HttpMethod.Get;
