@@ -11,7 +11,7 @@ namespace App.Core.BackupAndRestore.ICal.Unparser
         private const string Period = ".";
         private const string Colon = ":";
         private const string Begin = "BEGIN";
-        private const string End = "End";
+        private const string End = "END";
         private const string VCalendar = "VCALENDAR";
         private const string Version = "VERSION";
 
