@@ -29,6 +29,21 @@ var tokenSeconds = long.Parse(config["token-lifetime"] ?? "3600");
 var quota = long.Parse(config["quota"] ?? (10L << 30).ToString());
 var redirectUri = config["redirect-uri"] ?? "http://localhost:12345/";
 var store = new Storage(config["data"] ?? "storage-data");
+if (!store.IsFolder(Home))
+{
+    // A new account holds a backup of alice's phone, as the phone app lays it out in the app folder
+    // (backup.json, contacts.json, calendars.json, images.json and videos.json, the media under
+    // their fingerprints): the mobile backup the app restores.
+    var phone = Path.Combine(AppContext.BaseDirectory, "MobileBackup");
+    var id = JsonDocument.Parse(File.ReadAllText(Path.Combine(phone, "backup.json"))).RootElement.GetProperty("id").GetString();
+    foreach (var file in Directory.GetFiles(phone, "*", SearchOption.AllDirectories))
+    {
+        var target = Path.Combine(store.Disk($"{Home}/.app/{id}"), Path.GetRelativePath(phone, file));
+        Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+        File.Copy(file, target);
+    }
+}
+
 Directory.CreateDirectory(store.Disk(Home));
 
 var app = builder.Build();
