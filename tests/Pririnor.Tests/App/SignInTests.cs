@@ -2,6 +2,7 @@ using Xunit;
 
 namespace Pririnor.Tests.App;
 
+[Collection("AppRun")]
 public class SignInTests
 {
     /// <summary>

@@ -102,4 +102,13 @@ public class ApiTests
         Assert.Equal((state, status), (apiException.ApiError, apiException.HttpStatusCode));
         Assert.Equal(error, apiException.ApiError.ToOperationExecutionError());
     }
+
+    /// <summary>A download the caller cancels ends as cancelled (the restore tree's cancel), not as a failed request.</summary>
+    [Fact]
+    public async Task A_cancelled_download_ends_in_OperationCanceledException()
+    {
+        using var api = new LocalApi();
+        api.Reply = _ => (200, "abc");
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => Run(new GetFileByPath(new CancellationToken(true), "/a.txt")));
+    }
 }
