@@ -1,4 +1,4 @@
-using System.Globalization;
+using Common.Enumerations;
 
 namespace Common.Services.SettingsService
 {
@@ -12,7 +12,7 @@ namespace Common.Services.SettingsService
         }
 
         /// <summary>
-        /// The running version, the system's UI culture, the system proxy and the shell extensions
+        /// The running version, the system's language, the system proxy and the shell extensions
         /// on.
         /// </summary>
         public Settings GetDefaultSettings()
@@ -20,7 +20,7 @@ namespace Common.Services.SettingsService
             return new Settings
             {
                 AssemblyVersion = _appVersionService.GetVersion(),
-                Culture = CultureInfo.CurrentUICulture.LCID,
+                Culture = (int)AvailableAppLanguages.System,
                 UseAutoProxy = true,
                 UseShellExtensions = true
             };
