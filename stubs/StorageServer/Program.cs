@@ -1,7 +1,8 @@
 // Stands in for the provider's storage server, which can't be had here: the API 2.1 that
 // 004_Core/src/API, 008's OAuth calls and 020's upload and download services call, its OAuth
-// sign-in (one user, see README), and the web socket on which the sync hears remote changes. It
-// answers the requests as those classes send them and does the work on a folder on disk (Storage).
+// sign-in (one user, see README), the web socket on which the sync hears remote changes, and the
+// marketing message config the app reads. It answers the requests as those classes send them and
+// does the work on a folder on disk (Storage).
 // Start: dotnet run --project stubs/StorageServer -- --urls http://127.0.0.1:5080 --data DIR
 using System.Collections.Concurrent;
 using System.Net.WebSockets;
@@ -467,6 +468,22 @@ On("DELETE", "/syncedfolder", r =>
     store.Save();
     return Results.Ok();
 });
+
+// ---- the provider's marketing messages (the production channel's MarketingMessageUrl): a config
+// naming two message pages of this host, which the app accepts as they lie below its base address ----
+
+app.MapGet("/pririnor/windows/00016/config.xml", (HttpRequest request) =>
+{
+    var pages = $"{request.Scheme}://{request.Host}/pririnor/windows/00016/";
+    return Results.Content($"""
+        <configuration><messages>
+        <message id="1" uri="{pages}welcome.html" width="600" height="400"/>
+        <message id="2" uri="{pages}news.html" width="600" height="400"/>
+        </messages></configuration>
+        """, "application/xml");
+});
+app.MapGet("/pririnor/windows/00016/{page:regex(^(welcome|news)\\.html$)}", (string page) =>
+    Results.Content($"<!DOCTYPE html><html><body><p>{page[..^5]}</p></body></html>", "text/html"));
 
 // ---- web socket: {"type":"subscribe","pids":[...]} in, a doorbell out when something below a
 // subscribed folder changed (on disk, by the API or by hand), with that folder's chash and mhash ----
