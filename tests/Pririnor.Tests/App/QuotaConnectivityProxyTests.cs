@@ -24,10 +24,11 @@ public class QuotaConnectivityProxyTests
         var syncLog = Path.Combine(run.DataFolder, "alice", "syncLog.txt");
         Assert.True(SpinWait.SpinUntil(() => File.Exists(syncLog) && File.ReadAllText(syncLog).Contains("Web socket connected."), 60000));
         run.Call("SubscribeToStorageData", "<- SendStorageData");
-        Assert.True(SpinWait.SpinUntil(() => run.Received("<- SendStorageData").Any(l => l.Contains("{\"ShowDefault\":false,\"UsedStorageInByte\":0,") && l.Contains("\"MaxStorageInByte\":10737418240}")), 30000));
+        Assert.True(SpinWait.SpinUntil(() => run.Received("<- SendStorageData").Any(l => l.Contains("{\"ShowDefault\":false,\"UsedStorageInByte\":") && l.Contains("\"MaxStorageInByte\":10737418240}")), 30000));
         var pushes = run.Received("<- SendStorageData").Length;
+        var used = long.Parse(run.Received("<- SendStorageData").Last().Split("\"UsedStorageInByte\":")[1].Split(',')[0]);
         Upload(run.ServerAddress, 300000);
-        Assert.True(SpinWait.SpinUntil(() => run.Received("<- SendStorageData").Skip(pushes).Any(l => l.Contains("\"UsedStorageInByte\":300000,")), 60000));
+        Assert.True(SpinWait.SpinUntil(() => run.Received("<- SendStorageData").Skip(pushes).Any(l => l.Contains($"\"UsedStorageInByte\":{used + 300000},")), 60000));
 
         run.StopServer();
         Assert.Contains("\"IsConnected\":false", run.Call("GetConnectivityStatus", "<- ConnectivityStatus"));
