@@ -160,9 +160,13 @@ public class Storage
         Save();
     }
 
-    /// <summary>Sets the mtime (Unix seconds); 0 or less leaves it.</summary>
+    /// <summary>
+    /// Sets the mtime (Unix seconds); 0 or less leaves it. Every write ends here, so a file's cached
+    /// chash is dropped: a write at an offset keeps the size, and the mtime may be set back.
+    /// </summary>
     public void SetMtime(string path, long mtime)
     {
+        foreach (var key in _chashes.Keys.Where(k => k.Item1 == path).ToList()) _chashes.Remove(key);
         if (mtime <= 0 || path == null) return;
         var time = DateTimeOffset.FromUnixTimeSeconds(mtime).UtcDateTime;
         if (IsFolder(path)) Directory.SetLastWriteTimeUtc(Disk(path), time);

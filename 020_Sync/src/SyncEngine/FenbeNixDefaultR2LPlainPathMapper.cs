@@ -58,6 +58,6 @@ public class FenbeNixDefaultR2LPlainPathMapper : IR2LPlainPathMapper
         // Cuts off home and the slash after it, for example home "/a" and "/a/b/c" give "b\c".
         // This assumes serverPath starts with home followed by "/".
         int rootDirLength = (home + "/").Length;
-        return path.Substring(rootDirLength, path.Length - rootDirLength).Replace('/', '\\');
+        return path.Substring(rootDirLength, path.Length - rootDirLength).Replace('/', Path.DirectorySeparatorChar);
     }
 }
