@@ -29,9 +29,9 @@ public abstract class FileSystemInfoAdapter : IFileSystemInfo
 
     public FileAttributes Attributes
     {
-        get => FileSystemInfo.Attributes;
+        get => OperatingSystem.IsWindows() ? FileSystemInfo.Attributes : WindowsHost.FileAttributes.Get(FileSystemInfo);
         // Setting writes to disk immediately.
-        set => FileSystemInfo.Attributes = value;
+        set { if (OperatingSystem.IsWindows()) FileSystemInfo.Attributes = value; else WindowsHost.FileAttributes.Set(FileSystemInfo, value); }
     }
 
     public DateTime CreationTimeUtc => FileSystemInfo.CreationTimeUtc;

@@ -81,7 +81,7 @@ public class SafeIoService : ISafeIoService
         () => new DirectoryInfo(folderName).EnumerateFiles("*", SearchOption.AllDirectories).Sum(f => f.Length), 0L);
 
     public void SetDirectoryAttributes(string fullPath, FileAttributes directoryAttributes) =>
-        Try($"Set attributes of {fullPath}", () => new DirectoryInfo(fullPath).Attributes = directoryAttributes);
+        Try($"Set attributes of {fullPath}", () => ToAdapter(new DirectoryInfo(fullPath)).Attributes = directoryAttributes);
 
     public bool MoveFolder(string oldPath, string newPath) => Try($"Move folder {oldPath}", () => Directory.Move(oldPath, newPath));
 
@@ -104,7 +104,7 @@ public class SafeIoService : ISafeIoService
     public bool IsPathTooLong(string path) => !ValidatePathLength(path);
 
     public void SetFileAttributes(string localFilePath, FileAttributes attributes) =>
-        Try($"Set attributes of {localFilePath}", () => File.SetAttributes(localFilePath, attributes));
+        Try($"Set attributes of {localFilePath}", () => ToAdapter(new FileInfo(localFilePath)).Attributes = attributes);
 
     public bool FileExists(string path) => Try($"Look for file {path}", () => File.Exists(path), false);
 

@@ -20,6 +20,7 @@ namespace Common.Services.NativeMethodsService
 
         public void MoveToRecycleBin(string filePath)
         {
+            if (!OperatingSystem.IsWindows()) { WindowsHost.RecycleBin.MoveToRecycleBin(filePath); return; }
             var operation = new FileOperation
             {
                 wFunc = FoDelete,
