@@ -127,6 +127,20 @@ namespace App.Core
                 case SyncState.SyncDisabledWarning:
                     CurrentSessionStateValue = SessionStateValue.Warning;
                     break;
+                case SyncState.ApiNotAvailable:
+                    CurrentSessionStateValue = SessionStateValue.ApiNotAvailable;
+                    break;
+                case SyncState.Reconnecting:
+                case SyncState.WaitForCancellation:
+                case SyncState.WaitForPause:
+                case SyncState.WaitForSuspended:
+                case SyncState.WaitForDisabled:
+                case SyncState.WaitForOffline:
+                case SyncState.WaitForInsufficientStorage:
+                case SyncState.WaitForReconnecting:
+                case SyncState.WaitForApiNotAvailable:
+                    // Passing states: the session state stays until the state they lead to comes.
+                    break;
                 default:
                     throw new ArgumentOutOfRangeException(syncState.ToString());
             }

@@ -5,8 +5,8 @@ using Core.Sync;
 namespace Sync.SyncEngine;
 
 /// <summary>
-/// Holds its dependencies only. Every trigger falls through to the BaseState behaviour while the
-/// timed API check is running.
+/// Waits for the services to stop, then starts the timed API check and enters ApiNotAvailable;
+/// every other trigger falls through to the BaseState behaviour.
 /// </summary>
 public class WaitForApiNotAvailable : BaseState
 {
@@ -19,5 +19,11 @@ public class WaitForApiNotAvailable : BaseState
         _task = task;
 
         SelfState = SyncState.WaitForApiNotAvailable;
+    }
+
+    public override SyncState OnServicesStopped()
+    {
+        _task.Run(_timedApiAvailableCheck.StartTestingTimer);
+        return SyncState.ApiNotAvailable;
     }
 }

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 namespace App.Core.HubCommunication.SyncProgress
 {
     /// <summary>
-    /// Answers transfer-progress queries only while the session is in OkSignal or CuReadySignal.
+    /// Answers transfer-progress queries only while files are uploaded or downloaded.
     /// </summary>
     public class GetSyncTransferInfoAction : IHubAction
     {
@@ -36,8 +36,8 @@ namespace App.Core.HubCommunication.SyncProgress
             // In any other state no reply is sent at all, so the interface must not wait for one.
             switch (_session.CurrentSessionState)
             {
-                case SessionStateValue.OkSignal:
-                case SessionStateValue.CuReadySignal:
+                case SessionStateValue.UpSyncInProgress:
+                case SessionStateValue.DownSyncInProgress:
                     var syncInfo = _appToSyncCommunicator.GetSyncTransferInfo();
                     var data = new SyncTransferInfoData
                     {
