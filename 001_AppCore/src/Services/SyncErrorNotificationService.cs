@@ -64,7 +64,7 @@ public class SyncErrorNotificationService : ISyncErrorNotificationService
             return "";
         }
 
-        var splittedPath = localFullPath.Split('\\');
+        var splittedPath = localFullPath.Split(System.IO.Path.DirectorySeparatorChar);
 
         return splittedPath[^1];
     }
@@ -76,9 +76,9 @@ public class SyncErrorNotificationService : ISyncErrorNotificationService
             return null;
         }
 
-        // Trailing backslashes are removed first so a folder path such as "C:\x\y\" yields the
+        // Trailing separators are removed first so a folder path such as "C:\x\y\" yields the
         // name "y" rather than an empty name.
-        var trimmedLocalPath = localPath.TrimEnd('\\');
+        var trimmedLocalPath = localPath.TrimEnd(System.IO.Path.DirectorySeparatorChar);
         var fileOrFolderName = GetFileOrFolderName(trimmedLocalPath);
         var parentFolderPath = GetParentFolderPath(trimmedLocalPath, fileOrFolderName.Length);
         return new FilesystemEntryInfo
@@ -96,7 +96,7 @@ public class SyncErrorNotificationService : ISyncErrorNotificationService
         }
 
         // The parent keeps its trailing separator: "C:\x\y" with name "y" (length 1) gives
-        // "C:\x\". A path with no backslash gives an empty parent.
+        // "C:\x\". A path with no separator gives an empty parent.
         return localFullPath.Remove(localFullPath.Length - fileNameLength, fileNameLength);
     }
 }
