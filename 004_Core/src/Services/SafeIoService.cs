@@ -65,11 +65,14 @@ public class SafeIoService : ISafeIoService
     public void DeleteFolder(string folder, bool recursively = true) => Try($"Delete folder {folder}", () => Directory.Delete(folder, recursively));
 
     /// <summary>
-    /// Writable when a probe file can be created and removed in the folder.
+    /// Writable when a probe file can be created and removed in the folder; a folder not made yet
+    /// is probed in its nearest existing parent, where it would be made.
     /// </summary>
     public bool IsFolderWritable(string path)
     {
-        var probe = Path.Combine(path, Path.GetRandomFileName());
+        var folder = path;
+        while (!Directory.Exists(folder) && Path.GetDirectoryName(folder) is { } parent) folder = parent;
+        var probe = Path.Combine(folder, Path.GetRandomFileName());
         return Try($"Write probe in {path}", () =>
         {
             File.WriteAllBytes(probe, []);
