@@ -91,11 +91,6 @@ public class SubscriptionUpdater : ISubscriptionUpdater
             .ToList();
 
         var notSubscribedSubs = _mapper.Map<List<SubscriptionInfo>, List<Subscription>>(notSubscribedSubscriptionInfos);
-        // Selected entries that are Unchecked in both fields are marked Unchecked below
-        // instead of asking the sync engine for their state.
-        var notSubscribedOldSubs =
-            notSubscribedSubs.Where(x => x.SubType == SubscriptionType.Unchecked && x.NewSubType == SubscriptionType.Unchecked)
-                .ToList();
         if (!notSubscribedSubs.Any())
         {
             return;
@@ -104,11 +99,10 @@ public class SubscriptionUpdater : ISubscriptionUpdater
         foreach (var sub in notSubscribedSubs)
         {
             // The chosen type becomes the pending NewSubType, and SubType records the current
-            // state: Unchecked, or what the sync engine reports for the Pid.
+            // state, as the sync engine reports it for the Pid: a synced folder unchecked without a
+            // subscription of its own is Checked there, so its change is pending.
             sub.NewSubType = sub.SubType;
-            sub.SubType = notSubscribedOldSubs.Contains(sub)
-                ? SubscriptionType.Unchecked
-                : _appToSyncCommunicator.FindLocalMemberSubscriptionByPid(sub.Pid);
+            sub.SubType = _appToSyncCommunicator.FindLocalMemberSubscriptionByPid(sub.Pid);
         }
 
         foreach (var sub in notSubscribedSubs.Where(n => n.NewSubType == SubscriptionType.Mixed).ToList())

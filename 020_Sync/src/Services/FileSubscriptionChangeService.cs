@@ -10,7 +10,8 @@ namespace Sync.Services;
 
 /// <summary>
 /// Brings a file's subscription in line with its folder's. A file that becomes unchecked leaves the
-/// sync folder: it is moved to the safety copy when there is one, else deleted, and loses its luid.
+/// sync folder: one changed since its last sync is moved to the safety copy when there is one, any
+/// other is deleted, and it loses its luid.
 /// A file that becomes checked is only marked; the next pass downloads it.
 /// </summary>
 public class FileSubscriptionChangeService : IFileSubscriptionChangeService
@@ -41,7 +42,7 @@ public class FileSubscriptionChangeService : IFileSubscriptionChangeService
 
         if (newSubType == SubscriptionType.Unchecked && _safeIoService.FileExists(filePath))
         {
-            if (safetyFolderPath != null && _safeIoService.EnsureDirectory(Path.GetDirectoryName(safetyFolderPath)))
+            if (safetyFolderPath != null && ChangedSinceSync(file) && _safeIoService.EnsureDirectory(Path.GetDirectoryName(safetyFolderPath)))
             {
                 _safeIoService.MoveFile(filePath, safetyFolderPath);
             }
@@ -57,4 +58,7 @@ public class FileSubscriptionChangeService : IFileSubscriptionChangeService
         file.SubscriptionType = newSubType;
         _syncDataStore.Update(file);
     }
+
+    private bool ChangedSinceSync(IReadonlyLocalMember file) =>
+        _syncDataStore.FindCloudByPid(file.Pid) is not { } cloudMember || cloudMember.Chash != file.Chash;
 }
