@@ -23,9 +23,6 @@ public sealed class AppRun : IDisposable
     private static readonly string Repository = FindRepository();
     private static readonly string AppFolder = Path.Combine(Repository, "008_PririnorApp", "bin", "Debug", "net10.0");
 
-    /// <summary>One app a machine (its cross-app and shell-extension hosts have fixed ports), so runs take turns.</summary>
-    private static readonly SemaphoreSlim OneAtATime = new(1, 1);
-
     private readonly string _root = Directory.CreateTempSubdirectory("pririnor-app-").FullName;
     private Process _app;
     private Process _storage;
@@ -43,7 +40,6 @@ public sealed class AppRun : IDisposable
 
     public AppRun(bool ownServer = false)
     {
-        OneAtATime.Wait();
         Directory.CreateDirectory(DataFolder);
         Directory.CreateDirectory(Path.Combine(_root, "tmp"));
         Link(Path.Combine(Repository, "stubs", "UiStandIn", "bin", "Debug", "net10.0", "UiStandIn"), Path.Combine(AppFolder, "UI", "Pririnor UI.exe"));
@@ -225,7 +221,6 @@ public sealed class AppRun : IDisposable
             {
             }
         }
-        OneAtATime.Release();
         Directory.Delete(_root, true);
     }
 }

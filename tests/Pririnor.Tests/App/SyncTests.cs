@@ -10,6 +10,7 @@ namespace Pririnor.Tests.App;
 /// (these tests, with a token of their own) reads and changes through the API. Names carry a
 /// run id, so runs that share alice's storage don't meet.
 /// </summary>
+[Collection("AppRun")]
 public class SyncTests
 {
     private readonly string _id = Guid.NewGuid().ToString("N")[..8];
