@@ -33,7 +33,11 @@ public class LocalCryptExportPath : ILocalCryptExportPath
     public string Combine(params string[] localPaths)
     {
         var tokens = ParseTokens(localPaths);
-        return JoinTokens(tokens);
+        // A path from the root ("/home/...") keeps the root, which has no token of its own.
+        var root = !OperatingSystem.IsWindows() && localPaths.FirstOrDefault()?.StartsWith(_path.DirectorySeparatorChar) == true
+            ? _path.DirectorySeparatorChar.ToString()
+            : "";
+        return root + JoinTokens(tokens);
     }
 
     /// <summary>
