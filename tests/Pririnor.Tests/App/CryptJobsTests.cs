@@ -101,6 +101,40 @@ public class CryptJobsTests
         Assert.False(Directory.Exists(Path.Combine(sync, "Vault")));
     }
 
+    /// <summary>
+    /// J3's encrypted half on a second device: with the key imported before the sync is set up, a
+    /// container's file in a sub-folder comes down plain.
+    /// </summary>
+    [Fact]
+    public void Another_device_with_the_key_gets_a_containers_files_plain()
+    {
+        using var first = new AppRun(ownServer: true);
+        first.Start();
+        first.SignInAndSetUpSync();
+        first.Call($"CreateKey {{\"Password\":\"one\",\"PasswordRepeat\":\"one\",\"BackupDirectory\":\"{first.Root}\"}}", "<- CreateKeyResponse");
+        first.Call("CreateContainer {\"Name\":\"Vault\",\"Folder\":\"\",\"OpenExplorer\":false}", "<- CreateContainerResponse");
+        var ini = Path.Combine(first.Root, "sync", "Vault", "desktop.ini");
+        var container = "/users/alice/" + Until(() => File.Exists(ini) ? File.ReadAllLines(ini).SingleOrDefault(l => l.StartsWith("CryptId="))?[8..] : null);
+        Directory.CreateDirectory(Path.Combine(first.Root, "sync", "Vault", "Sub"));
+        File.WriteAllText(Path.Combine(first.Root, "sync", "Vault", "Sub", "deep.txt"), "deep secret");
+        using var api = Api(first.ServerAddress);
+        Until(() => Folders(api, container).Any(sub => Files(api, container + "/" + sub)?.Keys.Any(k => k.EndsWith(".0.d")) == true));
+        first.Stop();
+
+        using var second = new AppRun();
+        second.Settings["PRIRINOR_SERVER"] = first.ServerAddress;
+        second.Start();
+        second.Call($"LoginRequest {{\"LoginCode\":\"{AppRun.LoginCode(first.ServerAddress)}\"}}", "<- LoginResponse");
+        Until(() => second.Call($"ImportCryptKey {{\"KeyFilePath\":\"{first.Root}/userkey.k\",\"Password\":\"one\"}}", "<- ImportKeyResponse").Contains("\"Success\":true"));
+        var tree = second.Call("GetInitialOnBoardingTreeViewData", "<- INITIAL_SYNC_TREE_VIEW_DATA");
+        var sync = Directory.CreateDirectory(Path.Combine(second.Root, "sync")).FullName;
+        second.Call($"SetUpInitialSyncRequest {{\"SyncFolderPath\":\"{sync}\",\"IsActive\":true,\"Nodes\":{tree[(tree.IndexOf("\"Nodes\":") + 8)..^2]},\"IsResync\":false}}",
+            "<- INITIAL_SYNC_SETUP_RESPONSE");
+        second.Call("SetConsent {\"SendUserStatistics\":false,\"SendMarketingMessages\":false}", "-> SetConsent done");
+        var deep = Path.Combine(sync, "Vault", "Sub", "deep.txt");
+        Until(() => File.Exists(deep) && File.ReadAllText(deep) == "deep secret");
+    }
+
     /// <summary>The storage stand-in's API as another client of alice's uses it.</summary>
     private static HttpClient Api(string server)
     {
@@ -125,6 +159,13 @@ public class CryptJobsTests
             .Where(m => m.GetProperty("type").GetString() == "file")
             .ToDictionary(m => m.GetProperty("name").GetString(),
                 m => api.GetByteArrayAsync("/2.1/file?path=" + Uri.EscapeDataString(m.GetProperty("path").GetString())).Result);
+    }
+
+    private static IEnumerable<string> Folders(HttpClient api, string folder)
+    {
+        var response = api.GetAsync("/2.1/dir?path=" + Uri.EscapeDataString(folder)).Result;
+        return !response.IsSuccessStatusCode ? [] : JsonDocument.Parse(response.Content.ReadAsStringAsync().Result).RootElement.GetProperty("members")
+            .EnumerateArray().Where(m => m.GetProperty("type").GetString() == "dir").Select(m => m.GetProperty("name").GetString()).ToList();
     }
 
     private static void Put(HttpClient api, string folder, string name, byte[] bytes)

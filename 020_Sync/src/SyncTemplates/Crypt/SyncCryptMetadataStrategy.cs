@@ -3,6 +3,7 @@ using Common.DB.Models;
 using Common.Logging;
 using Sync.Crypt;
 using Sync.Persistence;
+using Sync.SyncEngine;
 using Sync.Synchronization;
 
 namespace Sync.SyncTemplates.Crypt;
@@ -14,17 +15,19 @@ namespace Sync.SyncTemplates.Crypt;
 public class SyncCryptMetadataStrategy : ISyncMetadataStrategy
 {
     private readonly ILogger _logger;
+    private readonly IMemberHashesInvalidator _memberHashesInvalidator;
     private readonly IMetadataCollector _metadataCollector;
     private readonly ISyncCryptMetadataStrategyHelper _syncCryptMetadataStrategyHelper;
     private readonly ISyncDataStore _syncDataStore;
 
     public SyncCryptMetadataStrategy(ISyncCryptMetadataStrategyHelper syncCryptMetadataStrategyHelper, ISyncDataStore syncDataStore,
-        IMetadataCollector metadataCollector, ILogger logger)
+        IMetadataCollector metadataCollector, ILogger logger, IMemberHashesInvalidator memberHashesInvalidator)
     {
         _syncCryptMetadataStrategyHelper = syncCryptMetadataStrategyHelper;
         _syncDataStore = syncDataStore;
         _metadataCollector = metadataCollector;
         _logger = logger;
+        _memberHashesInvalidator = memberHashesInvalidator;
     }
 
     public async Task SyncMetadata(SyncPassWorkItem item)
@@ -57,9 +60,14 @@ public class SyncCryptMetadataStrategy : ISyncMetadataStrategy
         _syncDataStore.PersistCryptMetadata(metadata);
     }
 
+    /// <summary>
+    /// A new folder is stored with its hashes cleared, as a plain one is, so its children are
+    /// visited and added before it counts as in sync.
+    /// </summary>
     public async Task SyncMetadataForR2LCreate(LocalMember existingLocalMember, CloudMember existingCloudMember, ApiMember apiMember, long parentLocalId)
     {
         var metadata = await _syncCryptMetadataStrategyHelper.CollectMetadataForUpdate(existingLocalMember, existingCloudMember, apiMember, parentLocalId);
+        if (apiMember.IsFolder) _memberHashesInvalidator.InvalidateBeforeAddingChildren(metadata.UpdatedLocalMember);
         _syncDataStore.PersistCryptMetadata(metadata);
     }
 
