@@ -16,7 +16,18 @@ public class Credential : IDisposable
 {
     public string Target { get; set; }
     public string Username { get; set; }
-    public SecureString SecurePassword { get; set; }
+    private SecureString _password = new();
+
+    /// <summary>As the library's: a copy is handed out and a copy kept, so disposing either side leaves the other.</summary>
+    public SecureString SecurePassword
+    {
+        get => _password.Copy();
+        set
+        {
+            _password.Dispose();
+            _password = value == null ? new SecureString() : value.Copy();
+        }
+    }
     public CredentialType Type { get; set; } = CredentialType.Generic;
     public PersistanceType PersistanceType { get; set; } = PersistanceType.Session;
 
@@ -53,7 +64,7 @@ public class Credential : IDisposable
         ? CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type)
         : WindowsHost.CredentialManager.TryDeleteCredential(Target, (Meziantou.Framework.Win32.CredentialType)Type);
 
-    public void Dispose() => SecurePassword?.Dispose();
+    public void Dispose() => _password.Dispose();
 }
 
 /// <summary>The stored credentials whose target matches the filter (wildcards allowed).</summary>

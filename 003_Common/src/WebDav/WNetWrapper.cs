@@ -24,8 +24,8 @@ namespace Common.WebDav
         /// </summary>
         private const int ConnectUpdateProfile = 1; // CONNECT_UPDATE_PROFILE
 
-        [DllImport("Mpr.dll")]
-        private static extern WNetError WNetOpenEnum(
+        [DllImport("Mpr.dll", EntryPoint = "WNetOpenEnum")]
+        private static extern WNetError NativeWNetOpenEnum(
             ResourceScope dwScope,   // Context of the operation (global, context-sensitive, or remembered).
             ResourceType dwType,     // Desired resource type.
             ResourceUsage dwUsage,   // Requested resource usage.
@@ -33,21 +33,21 @@ namespace Common.WebDav
             out IntPtr lphEnum       // Handle to the enumeration to be used in subsequent calls.
         );
 
-        [DllImport("Mpr.dll")]
-        private static extern WNetError WNetCloseEnum(
+        [DllImport("Mpr.dll", EntryPoint = "WNetCloseEnum")]
+        private static extern WNetError NativeWNetCloseEnum(
             IntPtr hEnum    // A handle to the enumeration to be closed.
         );
 
-        [DllImport("Mpr.dll")]
-        private static extern WNetError WNetEnumResource(
+        [DllImport("Mpr.dll", EntryPoint = "WNetEnumResource")]
+        private static extern WNetError NativeWNetEnumResource(
             IntPtr hEnum,           // Handle to an enumeration obtained by using the WNetOpenEnum function.
             ref uint lpcCount,      // Pointer to a value that specifies the number of entries requested.
             IntPtr buffer,          // Pointer to a buffer in which the data describing the enumerated network resources is returned.
             ref uint lpBufferSize   // Pointer to the size, in bytes, of the buffer.
         );
 
-        [DllImport("mpr.dll")]
-        private static extern WNetError WNetCancelConnection2(
+        [DllImport("mpr.dll", EntryPoint = "WNetCancelConnection2")]
+        private static extern WNetError NativeWNetCancelConnection2(
             String lpName,  // Points to a constant null-terminated string that specifies the name of either the redirected local device or the remote network resource to disconnect from.
             Int32 dwFlags,  // Specifies connection type. The flag must be set to CONNECT_UPDATE_PROFILE if the user's profile is to be updated with the connection.
             Boolean fForce  // Specifies whether the disconnection should occur if there are open files or jobs on the connection.
@@ -55,22 +55,28 @@ namespace Common.WebDav
                             // If this parameter is TRUE, the function should always succeed, even if there are open files; however, this may result in severe application errors depending on the network type.
         );
 
-        [DllImport("mpr.dll")]
-        private static extern WNetError WNetAddConnection2(
+        [DllImport("mpr.dll", EntryPoint = "WNetAddConnection2")]
+        private static extern WNetError NativeWNetAddConnection2(
                 NetResource netResource,    // Pointer to a structure that contains the details of the proposed connection.
                 String password,            // Points to a constant null-terminated string that specifies a password to be used in making the network connection.
                 String username,            // Points to a constant null-terminated string that specifies the user name for making the connection.
                 UInt32 flags                // Specifies connection options.
         );
 
-        [DllImport("mpr.dll")]
-        private static extern int WNetGetLastError(
+        [DllImport("mpr.dll", EntryPoint = "WNetGetLastError")]
+        private static extern int NativeWNetGetLastError(
             ref int lpError,
             StringBuilder lpErrorBuf,
             int nErrorBufSize,
             StringBuilder lpNameBuf,
             int nNameBufSize
         );
+        private static WNetError WNetOpenEnum(ResourceScope dwScope, ResourceType dwType, ResourceUsage dwUsage, NetResource p, out IntPtr lphEnum) => OperatingSystem.IsWindows() ? NativeWNetOpenEnum(dwScope, dwType, dwUsage, p, out lphEnum) : (WNetError)WindowsHost.Mpr.WNetOpenEnum((int)dwScope, (int)dwType, (int)dwUsage, out lphEnum);
+        private static WNetError WNetCloseEnum(IntPtr hEnum) => OperatingSystem.IsWindows() ? NativeWNetCloseEnum(hEnum) : (WNetError)WindowsHost.Mpr.WNetCloseEnum(hEnum);
+        private static WNetError WNetEnumResource(IntPtr hEnum, ref uint lpcCount, IntPtr buffer, ref uint lpBufferSize) => OperatingSystem.IsWindows() ? NativeWNetEnumResource(hEnum, ref lpcCount, buffer, ref lpBufferSize) : (WNetError)WindowsHost.Mpr.WNetEnumResource(hEnum, ref lpcCount, buffer, ref lpBufferSize);
+        private static WNetError WNetCancelConnection2(String lpName, Int32 dwFlags, Boolean fForce) => OperatingSystem.IsWindows() ? NativeWNetCancelConnection2(lpName, dwFlags, fForce) : (WNetError)WindowsHost.Mpr.WNetCancelConnection2(lpName, dwFlags, fForce);
+        private static WNetError WNetAddConnection2(NetResource netResource, String password, String username, UInt32 flags) => OperatingSystem.IsWindows() ? NativeWNetAddConnection2(netResource, password, username, flags) : (WNetError)WindowsHost.Mpr.WNetAddConnection2(netResource.lpLocalName, netResource.lpRemoteName, password, username, flags);
+        private static int WNetGetLastError(ref int lpError, StringBuilder lpErrorBuf, int nErrorBufSize, StringBuilder lpNameBuf, int nNameBufSize) => OperatingSystem.IsWindows() ? NativeWNetGetLastError(ref lpError, lpErrorBuf, nErrorBufSize, lpNameBuf, nNameBufSize) : WindowsHost.Mpr.WNetGetLastError(ref lpError, lpErrorBuf, nErrorBufSize, lpNameBuf, nNameBufSize);
 
         // A structure containing information about a network resource.
         [StructLayout(LayoutKind.Sequential)]
