@@ -31,9 +31,9 @@ namespace App.Core.CameraUpload
 
         public bool ShouldSkipEntry(FileEntry deviceFile, string importFolderPath)
         {
-            // RelativePath starts with a backslash, which is trimmed off. Otherwise Combine would
+            // RelativePath starts with a directory separator, which is trimmed off. Otherwise Combine would
             // treat it as rooted and drop importFolderPath.
-            var localFullPath = _path.Combine(importFolderPath, deviceFile.RelativePath.TrimStart('\\'));
+            var localFullPath = _path.Combine(importFolderPath, deviceFile.RelativePath.TrimStart(System.IO.Path.DirectorySeparatorChar));
 
             if (!_file.Exists(localFullPath)) return false;
 

@@ -34,12 +34,12 @@ namespace App.Core.CameraUpload
         }
 
         /// <summary>
-        /// The leading backslash is trimmed because Combine would otherwise discard the import
+        /// The leading separator is trimmed because Combine would otherwise discard the import
         /// folder and return the relative path as rooted.
         /// </summary>
         public string GetFinalPath(string importFolderPath, FileEntry newItem)
         {
-            var relativePath = newItem.RelativePath.TrimStart('\\');
+            var relativePath = newItem.RelativePath.TrimStart(System.IO.Path.DirectorySeparatorChar);
             return _path.Combine(importFolderPath, relativePath);
         }
 

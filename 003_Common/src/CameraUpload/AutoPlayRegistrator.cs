@@ -5,7 +5,7 @@ namespace Common.CameraUpload
 {
     /// <summary>
     /// Writes the AutoPlay handlers of the Windows Explorer into the registry: a ProgId whose
-    /// import verb starts the app with the device path, a handler that names it, and the events
+    /// import verb starts the app with /autoplay and the device path, a handler that names it, and the events
     /// that offer the handler. The non-WPD handler serves volumes (memory cards, USB sticks), the
     /// WPD one phones and cameras.
     /// </summary>
@@ -34,7 +34,7 @@ namespace Common.CameraUpload
         public void AddHklmEntries(string classesHandlerName, string appFilePath)
         {
             using var command = Create(_registryService.GetHklmRegKey(), $@"{ClassesPath}\{classesHandlerName}\shell\{Verb}\command");
-            command.SetValue(string.Empty, $"\"{appFilePath}\" \"%1\"");
+            command.SetValue(string.Empty, $"\"{appFilePath}\" /autoplay \"%1\"");
         }
 
         public void RegisterWpdHandler(AutoPlayConfiguration configuration) =>
