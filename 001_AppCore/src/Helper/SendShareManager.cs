@@ -74,7 +74,7 @@ public class SendShareManager : ISendShareManager
             var staThread = new Thread(
                  () => _clipboard.SetText(share.Uri)
                 );
-            staThread.SetApartmentState(ApartmentState.STA);
+            if (OperatingSystem.IsWindows()) staThread.SetApartmentState(ApartmentState.STA);
             staThread.Start();
             staThread.Join();
         }
