@@ -55,7 +55,8 @@ public class FenbeNixDefaultR2LPlainPathMapper : IR2LPlainPathMapper
     private static string GetRelativeLocalPath(string serverPath, string home)
     {
         string path = serverPath;
-        // Cuts off home and the slash after it, for example home "/a" and "/a/b/c" give "b\c".
+        // Cuts off home and the slash after it, for example home "/a" and "/a/b/c" give "b\c" on
+        // Windows ("b/c" elsewhere).
         // This assumes serverPath starts with home followed by "/".
         int rootDirLength = (home + "/").Length;
         return path.Substring(rootDirLength, path.Length - rootDirLength).Replace('/', Path.DirectorySeparatorChar);
