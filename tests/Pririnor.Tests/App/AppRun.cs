@@ -91,9 +91,6 @@ public sealed class AppRun : IDisposable
         _storage.WaitForExit();
     }
 
-    /// <summary>Settings (environment variables) the app is started with, such as PORTABLE_DEVICES_DIR.</summary>
-    public Dictionary<string, string> Settings { get; } = new();
-
     /// <summary>Starts the app (with the given command-line arguments) and waits until the UI stand-in is connected.</summary>
     public void Start(params string[] arguments)
     {
@@ -101,7 +98,6 @@ public sealed class AppRun : IDisposable
         var start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppFolder, RedirectStandardOutput = true, RedirectStandardError = true };
         start.ArgumentList.Add("Pririnor.App.dll");
         foreach (var argument in arguments) start.ArgumentList.Add(argument);
-        foreach (var (name, value) in Settings) start.Environment[name] = value;
         start.Environment["HOME"] = Home;
         start.Environment["TMPDIR"] = Path.Combine(_root, "tmp");
         start.Environment.Remove("XDG_DATA_HOME");

@@ -7,31 +7,17 @@ using Xunit;
 namespace Pririnor.Tests.App;
 
 /// <summary>J12, J13 and J14 as the user runs them in the signed-in app.</summary>
+[Collection("AppRun")]
 public class DriveCameraShareTests
 {
-    private static void SignIn(AppRun run) =>
-        Assert.Contains("\"IsLoggedIn\":true", run.Call($"LoginRequest {{\"LoginCode\":\"{AppRun.LoginCode()}\"}}", "<- LoginResponse"));
-
-    /// <summary>The initial sync set-up as the UI makes it: the tree, the sync folder, the consent.</summary>
-    private static string Onboard(AppRun run)
-    {
-        var syncFolder = Path.Combine(run.Home, "FenbeNix");
-        Directory.CreateDirectory(syncFolder);
-        var nodes = Regex.Match(run.Call("GetInitialOnBoardingTreeViewData", "<- INITIAL_SYNC_TREE_VIEW_DATA"), @"\[\{""Nodes"":(.*)\}\]$").Groups[1].Value;
-        Assert.Contains("\"CanStartInitialSync\":true", run.Call(
-            $"SetUpInitialSyncRequest {{\"SyncFolderPath\":\"{syncFolder}\",\"IsActive\":true,\"Nodes\":{nodes},\"IsResync\":false}}", "<- INITIAL_SYNC_SETUP_RESPONSE"));
-        run.Call("SetConsent {\"SendUserStatistics\":false,\"SendMarketingMessages\":false}", "-> SetConsent done");
-        return syncFolder;
-    }
-
     /// <summary>Another client of alice's: the storage stand-in's API with a token of its own.</summary>
-    private static HttpClient Api()
+    private static HttpClient Api(AppRun run)
     {
         using var plain = new HttpClient();
-        var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "authorization_code", ["code"] = AppRun.LoginCode() });
-        var token = JsonDocument.Parse(plain.PostAsync(AppRun.Server + "/oauth2/token", form).Result.Content.ReadAsStringAsync().Result)
+        var form = new FormUrlEncodedContent(new Dictionary<string, string> { ["grant_type"] = "authorization_code", ["code"] = AppRun.LoginCode(run.ServerAddress) });
+        var token = JsonDocument.Parse(plain.PostAsync(run.ServerAddress + "/oauth2/token", form).Result.Content.ReadAsStringAsync().Result)
             .RootElement.GetProperty("access_token").GetString();
-        var api = new HttpClient { BaseAddress = new Uri(AppRun.Server + "/2.1/") };
+        var api = new HttpClient { BaseAddress = new Uri(run.ServerAddress + "/2.1/") };
         api.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
         return api;
     }
@@ -57,9 +43,9 @@ public class DriveCameraShareTests
     [Fact]
     public void A_WebDAV_drive_is_set_up_read_back_and_changed()
     {
-        using var run = new AppRun();
+        using var run = new AppRun(ownServer: true);
         run.Start();
-        SignIn(run);
+        Assert.Contains("\"IsLoggedIn\":true", run.Call($"LoginRequest {{\"LoginCode\":\"{AppRun.LoginCode(run.ServerAddress)}\"}}", "<- LoginResponse"));
         var hostData = Path.Combine(run.Home, ".local", "share", "WindowsHost");
 
         Assert.Contains("\"W\"", run.Call("GetAvailableDriveLetters", "<- GetAvailableDriveLettersResponse"));
@@ -91,10 +77,10 @@ public class DriveCameraShareTests
     [Fact]
     public void A_plugged_in_device_is_listed_its_media_uploaded_once_and_a_blacklisted_one_skipped()
     {
-        using var run = new AppRun();
+        using var run = new AppRun(ownServer: true);
         run.Start();
-        SignIn(run);
-        var syncFolder = Onboard(run);
+        run.SignInAndSetUpSync();
+        var syncFolder = Path.Combine(run.Root, "sync");
         // The camera-upload folder of an earlier upload (the app makes a first one once the sync has
         // read its tree, which a sync process just started has not).
         Directory.CreateDirectory(Path.Combine(syncFolder, "Camera Upload"));
@@ -118,7 +104,7 @@ public class DriveCameraShareTests
         Assert.Contains("\"ImportableItemsCount\":3,\"SuccessfullyImportedItemsCount\":3", finished);
         var importFolder = Regex.Match(finished, "\"ImportFolderPath\":\"([^\"]*)\"").Groups[1].Value;
         Assert.StartsWith(Path.Combine(syncFolder, "Camera Upload", "AlicePhone "), importFolder);
-        using (var api = Api())
+        using (var api = Api(run))
         {
             foreach (var name in media)
             {
@@ -143,16 +129,15 @@ public class DriveCameraShareTests
     [Fact]
     public void A_synced_file_and_folder_are_shared_and_their_settings_changed_and_read_back()
     {
-        using var run = new AppRun();
-        run.Start();
-        SignIn(run);
-        var folderName = "Shared " + Guid.NewGuid().ToString("N")[..8];
-        using (var api = Api())
+        using var run = new AppRun(ownServer: true);
+        using (var api = Api(run))
         {
-            Assert.True(api.PostAsync("dir?path=" + Uri.EscapeDataString("/users/alice/" + folderName), null).Result.IsSuccessStatusCode);
-            Assert.True(api.PostAsync($"file?dir={Uri.EscapeDataString("/users/alice/" + folderName)}&name=notes.txt", new ByteArrayContent("hello from alice"u8.ToArray())).Result.IsSuccessStatusCode);
+            Assert.True(api.PostAsync("dir?path=" + Uri.EscapeDataString("/users/alice/Shared"), null).Result.IsSuccessStatusCode);
+            Assert.True(api.PostAsync("file?dir=" + Uri.EscapeDataString("/users/alice/Shared") + "&name=notes.txt", new ByteArrayContent("hello from alice"u8.ToArray())).Result.IsSuccessStatusCode);
         }
-        var folder = Path.Combine(Onboard(run), folderName);
+        run.Start();
+        run.SignInAndSetUpSync();
+        var folder = Path.Combine(run.Root, "sync", "Shared");
         var file = Path.Combine(folder, "notes.txt");
         Assert.True(SpinWait.SpinUntil(() => File.Exists(file), 60000), "the initial sync did not bring " + file);
 
