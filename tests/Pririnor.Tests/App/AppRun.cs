@@ -20,7 +20,7 @@ public class AppRunCollection;
 public sealed class AppRun : IDisposable
 {
     public static readonly string Server = Environment.GetEnvironmentVariable("PRIRINOR_SERVER") ?? "http://127.0.0.1:5080";
-    private static readonly string Repository = FindRepository();
+    public static readonly string Repository = FindRepository();
     private static readonly string AppFolder = Path.Combine(Repository, "008_PririnorApp", "bin", "Debug", "net10.0");
 
     private readonly string _root = Directory.CreateTempSubdirectory("pririnor-app-").FullName;
