@@ -39,9 +39,9 @@ namespace App.Core.HubCommunication.Synchronization
         public async Task Execute(HubActionChannel channel)
         {
             var data = channel.GetMessageData<TeamFolderSyncData>();
-            // Without a user or outside the ControlApiInit session state, the reply carries the
-            // opposite of the requested state, so the UI switch falls back.
-            if (_userCache.GetCurrentUser() == null || _session.CurrentSessionState != SessionStateValue.ControlApiInit)
+            // Without a user or unless the sync is disabled, the reply carries the opposite of the
+            // requested state, so the UI switch falls back.
+            if (_userCache.GetCurrentUser() == null || _session.CurrentSessionState != SessionStateValue.Disabled)
             {
                 await Send(channel, new TeamFolderSyncData { IsActive = !data.IsActive, HasError = false });
                 return;
