@@ -13,7 +13,8 @@ namespace Sync.Services
 
         /// <summary>
         /// Null, empty or whitespace input yields an empty string; otherwise leading and trailing
-        /// separators are stripped, so "\a\b\" becomes "a\b".
+        /// separators are stripped, so "\a\b\" becomes "a\b". Off Windows a full path starts with
+        /// the separator, so there only trailing ones are stripped.
         /// </summary>
         public string Normalize(string localPath)
         {
@@ -22,7 +23,7 @@ namespace Sync.Services
                 return string.Empty;
             }
 
-            return localPath.Trim(_path.DirectorySeparatorChar);
+            return OperatingSystem.IsWindows() ? localPath.Trim(_path.DirectorySeparatorChar) : localPath.TrimEnd(_path.DirectorySeparatorChar);
         }
     }
 }

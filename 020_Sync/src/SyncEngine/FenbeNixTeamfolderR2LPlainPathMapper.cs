@@ -47,9 +47,9 @@ public class FenbeNixTeamfolderR2LPlainPathMapper : IR2LPlainPathMapper
     private static string GetRelativeLocalPath(string serverPath)
     {
         string path = serverPath;
-        // Drops the first five characters ("root/".Length is 5) and turns slashes into
-        // backslashes, for example "root/a/b" becomes "a\b".
-        int rootDirLength = "root/".Length;
-        return path[rootDirLength..^0].Replace('/', '\\');
+        // Drops the leading "/" of the root and turns slashes into the local separator, for
+        // example "/a/b" becomes "a\b" on Windows.
+        int rootDirLength = "/".Length;
+        return path[rootDirLength..^0].Replace('/', Path.DirectorySeparatorChar);
     }
 }
