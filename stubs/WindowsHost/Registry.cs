@@ -34,23 +34,6 @@ public sealed class RegistryKey : IDisposable
     /// <summary>The root key of the hive; the view makes no difference here.</summary>
     public static RegistryKey OpenBaseKey(RegistryHive hive, RegistryView view) => new([HiveName(hive)], true);
 
-    /// <summary>As Microsoft.Win32.Registry.GetValue: keyName starts with the hive's name.</summary>
-    public static object GetValue(string keyName, string valueName, object defaultValue)
-    {
-        var parts = Split(keyName);
-        var hive = parts[0].ToUpperInvariant() switch
-        {
-            "HKEY_CURRENT_USER" or "HKCU" => RegistryHive.CurrentUser,
-            "HKEY_LOCAL_MACHINE" or "HKLM" => RegistryHive.LocalMachine,
-            "HKEY_CLASSES_ROOT" => RegistryHive.ClassesRoot,
-            "HKEY_USERS" => RegistryHive.Users,
-            "HKEY_CURRENT_CONFIG" => RegistryHive.CurrentConfig,
-            _ => throw new ArgumentException("The key name does not start with a valid registry root.", nameof(keyName)),
-        };
-        using var key = OpenBaseKey(hive, RegistryView.Default).OpenSubKey(string.Join('\\', parts.Skip(1)));
-        return key == null ? null : key.GetValue(valueName) ?? defaultValue;
-    }
-
     public RegistryKey OpenSubKey(string name) => OpenSubKey(name, false);
 
     /// <summary>Null when the key does not exist.</summary>

@@ -2,7 +2,7 @@ using Microsoft.Win32;
 
 namespace Common.Adapter;
 
-// Calls Microsoft.Win32.Registry on Windows, elsewhere the Windows host stand-in (stubs/WindowsHost).
+// Calls Microsoft.Win32.Registry, which exists only on Windows.
 public class RegistryAdapter : IRegistry
 {
     /// <summary>
@@ -10,7 +10,5 @@ public class RegistryAdapter : IRegistry
     /// key does not exist, defaultValue when the value does not.
     /// </summary>
     public object GetValue(string keyName, string valueName, object defaultValue) =>
-        OperatingSystem.IsWindows()
-            ? Registry.GetValue(keyName, valueName, defaultValue)
-            : WindowsHost.RegistryKey.GetValue(keyName, valueName, defaultValue);
+        Registry.GetValue(keyName, valueName, defaultValue);
 }
