@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.Net.Http.Headers;
 using System.Text;
@@ -202,6 +203,8 @@ public class CryptJobsTests
             }
         }
         var source = new RGBLuminanceSource(gray, bitmap.Width, bitmap.Height, RGBLuminanceSource.BitmapFormat.Gray8);
-        return new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source))).Text;
+        // The app draws the bare code, so it is read as one; finding it as in a photo misses now and then.
+        var pure = new Dictionary<DecodeHintType, object> { [DecodeHintType.PURE_BARCODE] = true };
+        return new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source)), pure).Text;
     }
 }
