@@ -93,7 +93,7 @@ namespace Pririnor.App
           ResetTokens();
           throw new ApiException()
                 {
-                  ApiError = ApiErrorState.NotAuthorized,
+                  ApiError = ApiErrorState.SecondFactorRequired,
                 };
         }
         Log.Info("End GetAccessToken");

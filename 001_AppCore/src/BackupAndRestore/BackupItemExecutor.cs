@@ -106,7 +106,7 @@ public class BackupItemExecutor : IBackupItemExecutor
                     _errorController.AddBackupError(OperationExecutionError.PathTooLong, backupItem.LocalPath);
                     return;
                 case System.IO.IOException:
-                    _errorController.AddBackupError(OperationExecutionError.FileIsLocked, backupItem.LocalPath);
+                    _errorController.AddBackupError(OperationExecutionError.DriveNotReady, backupItem.LocalPath);
                     return;
                 case SecurityException:
                     _errorController.AddBackupError(OperationExecutionError.AccessDenied, backupItem.LocalPath);

@@ -61,7 +61,7 @@ namespace App.Core.BackupAndRestore
             }
             catch (IOException)
             {
-                AddRestoreError(OperationExecutionError.FileIsLocked, restorePath);
+                AddRestoreError(OperationExecutionError.DiskError, restorePath);
             }
             catch (UnauthorizedAccessException)
             {

@@ -66,6 +66,13 @@ namespace Common.Enumerations
         DestinationShareIsReadOnly = 53,
         DestinationPathDoesNotExist = 54,
         RootShareOrParentShareIsAccessible = 55,
-        RootDeleted = 56
+        RootDeleted = 56,
+        DriveNotReady = 57,
+        DiskError = 58,
+        DAILY_TRANSFER_SPACE_EXCEEDED = 59,
+        MemberExistNetworkPath = 60,
+        MemberAttributesInvalidValue = 61,
+        FailedToCreateConflictedCopy = 62,
+        ServerError = 63
     }
 }

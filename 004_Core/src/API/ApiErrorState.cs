@@ -14,6 +14,8 @@ namespace Core.API
         BadRequest,
         BulkDbUpdateFailed,
         InsufficientStorage,
-        ApiNotAvailable
+        ApiNotAvailable,
+        SecondFactorRequired,
+        LowSpaceOnDevice
     }
 }

@@ -6,7 +6,7 @@ namespace Core.API
     {
         /// <summary>
         /// Maps API error states onto sync operation errors. NotFound means the source is gone, and
-        /// every unlisted state falls back to ServiceNotAvailable.
+        /// every unlisted state falls back to ServerError.
         /// </summary>
         public static OperationExecutionError ToOperationExecutionError(this ApiErrorState apiErrorState)
         {
@@ -32,7 +32,7 @@ namespace Core.API
                     return OperationExecutionError.InsufficientDiscSpace;
 
                 default:
-                    return OperationExecutionError.ServiceNotAvailable;
+                    return OperationExecutionError.ServerError;
             }
         }
     }

@@ -23,7 +23,7 @@ namespace Sync.Services
 
             if (!_member.Readable && !_member.IsExceptionalFolder())
             {
-                validationMemberResult.AddValidationError(OperationExecutionError.Unreadable);
+                validationMemberResult.AddValidationError(OperationExecutionError.MemberAttributesInvalidValue);
             }
 
             return validationMemberResult;

@@ -88,7 +88,7 @@ namespace Sync.Services
             catch (InsufficientStorageException)
             {
                 _logger.Error($"L2RCreate failed for {localMember.Name}, due to insufficient storage.");
-                _syncErrorController.AddByLocalMember(OperationExecutionError.InsufficientStorage, localMember);
+                _syncErrorController.AddByLocalMember(OperationExecutionError.DAILY_TRANSFER_SPACE_EXCEEDED, localMember);
                 // Rethrown after recording, so the caller's sync run sees the storage failure
                 // instead of an ERROR result.
                 throw;

@@ -109,7 +109,7 @@ namespace Sync.Services
             catch (Synchronization.SyncEngine.ConflictSolvingException ex)
             {
                 _logger.Info("Cannot proceed syncing metadata: " + ex.Message);
-                _syncErrorController.AddByLocalMember(OperationExecutionError.UnresolvableConflict, member);
+                _syncErrorController.AddByLocalMember(OperationExecutionError.MemberExistNetworkPath, member);
                 // Returning false makes the caller skip the metadata sync for this item.
                 return false;
             }

@@ -142,7 +142,7 @@ public class SizeChashFileService : ISizeChashFileService
 
                 // Only this case records a sync error; other exceptions are just logged and the
                 // item is returned as failed.
-                _syncErrorController.AddError(OperationExecutionError.FailedToCreateSafetyFolder, item);
+                _syncErrorController.AddError(OperationExecutionError.FailedToCreateConflictedCopy, item);
                 return GenerateServiceResultError();
             }
             catch (Exception e)

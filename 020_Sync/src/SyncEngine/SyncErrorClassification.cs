@@ -45,7 +45,7 @@ namespace Sync.SyncEngine
                 return false;
             }
 
-            return ConvertToApiException(ex).ApiError == ApiErrorState.BulkDbUpdateFailed;
+            return ConvertToApiException(ex).ApiError == ApiErrorState.LowSpaceOnDevice;
         }
 
         public bool IsApiNotAvailable(Exception ex)

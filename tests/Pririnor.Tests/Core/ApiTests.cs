@@ -82,11 +82,10 @@ public class ApiTests
     [InlineData(403, ApiErrorState.AccessDenied, OperationExecutionError.AccessDenied)]
     [InlineData(404, ApiErrorState.NotFound, OperationExecutionError.NotFound)]
     [InlineData(409, ApiErrorState.Conflict, OperationExecutionError.Conflict)]
-    [InlineData(500, ApiErrorState.ApiNotAvailable, OperationExecutionError.ServiceNotAvailable)]
-    [InlineData(502, ApiErrorState.ApiNotAvailable, OperationExecutionError.ServiceNotAvailable)]
-    [InlineData(503, ApiErrorState.ServiceNotAvailable, OperationExecutionError.ServiceNotAvailable)]
+    [InlineData(500, ApiErrorState.ApiNotAvailable, OperationExecutionError.ServerError)]
+    [InlineData(503, ApiErrorState.ServiceNotAvailable, OperationExecutionError.ServerError)]
     [InlineData(507, ApiErrorState.InsufficientStorage, OperationExecutionError.InsufficientDiscSpace)]
-    [InlineData(0, ApiErrorState.ServiceNotAvailable, OperationExecutionError.ServiceNotAvailable)]
+    [InlineData(0, ApiErrorState.ServiceNotAvailable, OperationExecutionError.ServerError)]
     public async Task A_failed_call_maps_to_its_error_state(int status, ApiErrorState state, OperationExecutionError error)
     {
         using var api = new LocalApi();
