@@ -1,8 +1,6 @@
 using System.Diagnostics;
 using System.IO.Compression;
 using System.Net.Sockets;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
 using Xunit;
 
 namespace Pririnor.Tests.App;
@@ -56,21 +54,14 @@ public class ErrorReportTests
     }
 
     /// <summary>
-    /// Debian's aiosmtpd on a free port, storing what it gets in the run's maildir "mail", with a
-    /// self-signed certificate for localhost; the app's PRIRINOR_SMTP_* settings point at it.
+    /// Debian's aiosmtpd on a free port, storing what it gets in the run's maildir "mail", with the
+    /// certificate for localhost that .ci/run makes (SMTP_CERT_FILE, SMTP_KEY_FILE); the app's
+    /// PRIRINOR_SMTP_* settings point at it.
     /// </summary>
     private static Process StartMailServer(AppRun run)
     {
-        using var key = RSA.Create(2048);
-        var request = new CertificateRequest("CN=localhost", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
-        var names = new SubjectAlternativeNameBuilder();
-        names.AddDnsName("localhost");
-        request.CertificateExtensions.Add(names.Build());
-        using var certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
-        var certificateFile = Path.Combine(run.Root, "smtp.crt");
-        var keyFile = Path.Combine(run.Root, "smtp.key");
-        File.WriteAllText(certificateFile, certificate.ExportCertificatePem());
-        File.WriteAllText(keyFile, key.ExportPkcs8PrivateKeyPem());
+        var certificateFile = Environment.GetEnvironmentVariable("SMTP_CERT_FILE");
+        var keyFile = Environment.GetEnvironmentVariable("SMTP_KEY_FILE");
 
         var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
         listener.Start();
