@@ -38,7 +38,7 @@ public class BackupAndRestoreTests
         run.Call("RegisterBackupAndRestoreEventsRequest", "<- RegisterBackupAndRestoreEventsOnItIsAlreadyRunning");
         Assert.Contains("\"HasBackupErrors\":true", run.Call("StartManualBackupRequest", "<- BackupOrRestoreFinished"));
         run.WaitFor("<- BackupRestoreProgressReport [{\"Bytes\":3011,\"BytesTotal\":3011,\"Count\":3,\"CountTotal\":3}]", seconds: 1);
-        Assert.Contains($"{{\"Reason\":\"DriveNotReady\",\"Path\":\"{docs}/locked.sock\"}}", run.Call("GetBackupErrorsRequest", "<- BackupErrorsResponse"));
+        Assert.Contains($"{{\"Reason\":\"FileIsLocked\",\"Path\":\"{docs}/locked.sock\"}}", run.Call("GetBackupErrorsRequest", "<- BackupErrorsResponse"));
 
         var backup = Backups(run).Single(b => b.GetProperty("Name").GetString() == name);
         Assert.Equal("windows", backup.GetProperty("OsFamily").GetString());
