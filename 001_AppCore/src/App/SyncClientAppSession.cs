@@ -2,6 +2,7 @@ using App.Core.CameraUpload;
 using App.Core.CrossAppIPC;
 using App.Core.HubCommunication.LifetimeManagement;
 using App.Core.Migrations;
+using App.Core.Services;
 using App.Core.WebDav.StateMachine;
 using Common.Logging;
 using Common.Services;
@@ -11,13 +12,15 @@ using Core.HTTP;
 namespace App.Core.App;
 
 /// <summary>
-/// Brings the app up in order: endpoints and HTTP settings first, then migrations before the
-/// settings they may change are loaded, then the host other instances call, and last the hub and
-/// UI. The session itself initializes once the UI connects (ConnectCommunicationWindow).
+/// Brings the app up in order: endpoints and HTTP settings first, the app-data folders (a first
+/// start has none), then migrations before the settings they may change are loaded, then the host
+/// other instances call, and last the hub and UI. The session itself initializes once the UI
+/// connects (ConnectCommunicationWindow).
 /// </summary>
 public class SyncClientAppSession : ISyncClientAppSession
 {
     private readonly IApiConfigurationProvider _apiConfigurationProvider;
+    private readonly IAppInfrastructureService _appInfrastructureService;
     private readonly ICameraUploadStateHolder _cameraUploadStateHolder;
     private readonly ICrossAppCommunicationServer _crossAppCommunicationServer;
     private readonly IHttpConfigurator _httpConfigurator;
@@ -30,8 +33,9 @@ public class SyncClientAppSession : ISyncClientAppSession
     public SyncClientAppSession(IApiConfigurationProvider apiConfigurationProvider, IHttpConfigurator httpConfigurator,
         IMigrationExecutor migrationExecutor, ISettingsService settingsService, ICameraUploadStateHolder cameraUploadStateHolder,
         ICrossAppCommunicationServer crossAppCommunicationServer, IUxConnectionsCoordinator uxConnectionsCoordinator, ILogger logger,
-        IWebDavStateContext webDavStateContext)
+        IWebDavStateContext webDavStateContext, IAppInfrastructureService appInfrastructureService)
     {
+        _appInfrastructureService = appInfrastructureService;
         _apiConfigurationProvider = apiConfigurationProvider;
         _httpConfigurator = httpConfigurator;
         _migrationExecutor = migrationExecutor;
@@ -48,6 +52,7 @@ public class SyncClientAppSession : ISyncClientAppSession
         _logger.Info($"Start app session, arguments: {string.Join(" ", args)}");
         _apiConfigurationProvider.Initialize();
         _httpConfigurator.Configure();
+        _appInfrastructureService.EnsureCommonAppDataFolders();
         _migrationExecutor.Execute();
         _settingsService.Load();
         // An autoplay start ("/autoplay <drive>") is taken up once the session has initialized.

@@ -40,7 +40,6 @@ public sealed class AppRun : IDisposable
 
     public AppRun(bool ownServer = false)
     {
-        Directory.CreateDirectory(DataFolder);
         Directory.CreateDirectory(Path.Combine(_root, "tmp"));
         Link(Path.Combine(Repository, "stubs", "UiStandIn", "bin", "Debug", "net10.0", "UiStandIn"), Path.Combine(AppFolder, "UI", "Pririnor UI.exe"));
         Link(Path.Combine(Repository, "012_PririnorSync", "bin", "Debug", "net10.0", "Pririnor.Sync"), Path.Combine(AppFolder, "Pririnor.Sync.exe"));

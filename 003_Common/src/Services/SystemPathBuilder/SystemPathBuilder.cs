@@ -7,7 +7,9 @@ namespace Common.Services.SystemPathBuilder
 {
     public class SystemPathBuilder : ISystemPathBuilder
     {
-        private static string LocalApplicationData => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        // Not verified: off Windows the folder (~/.local/share) may not exist yet on a first start,
+        // and a verified look-up then answers "", which would put the app's data in the working directory.
+        private static string LocalApplicationData => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
         private static string UserProfile => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 
         public string GetLocalApplicationFolder(string appName) => Path.Combine(LocalApplicationData, appName);
