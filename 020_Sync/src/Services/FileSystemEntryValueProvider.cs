@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Security;
 using Common.Adapter;
+using Common.Adapter.PathTooLongValidator;
 using Common.Enumerations;
 using Core.Services;
 
@@ -16,16 +17,30 @@ public class FileSystemEntryValueProvider : IFileSystemEntryValueProvider
 {
     private readonly IDirectory _directory;
     private readonly ILuidFactory _luidFactory;
+    private readonly IPathTooLongValidator _pathTooLongValidator;
 
-    public FileSystemEntryValueProvider(ILuidFactory luidFactory, IDirectory directory)
+    public FileSystemEntryValueProvider(ILuidFactory luidFactory, IDirectory directory, IPathTooLongValidator pathTooLongValidator)
     {
         _luidFactory = luidFactory;
         _directory = directory;
+        _pathTooLongValidator = pathTooLongValidator;
     }
 
+    /// <summary>
+    /// A path over Windows' limits (the validator's), or one in a folder over them, records
+    /// PathTooLong, as reading it throws there; the path is still given, so the entry is reported
+    /// against it and left out with all below it.
+    /// </summary>
     public string GetFullName(IFileSystemInfo fileSystemInfo, FileSystemInfoConverterResult serviceResult)
     {
-        return Read(() => fileSystemInfo.FullName, serviceResult);
+        var fullName = Read(() => fileSystemInfo.FullName, serviceResult);
+        Read(() =>
+        {
+            _pathTooLongValidator.ValidatePathLength(fullName);
+            _pathTooLongValidator.ValidateDirPathLength(Path.GetDirectoryName(fullName));
+            return fullName;
+        }, serviceResult);
+        return fullName;
     }
 
     public FileAttributes? GetAttributes(IFileSystemInfo fileSystemInfo, string location, FileSystemInfoConverterResult serviceResult)

@@ -49,6 +49,29 @@ public class SyncTests
     }
 
     /// <summary>
+    /// J3: a folder whose path passes Windows' limits is left out with the file in it, each with a
+    /// PathTooLong error; the folders within the limits and a file made afterwards reach the server.
+    /// </summary>
+    [Fact]
+    public void A_too_long_folder_with_a_file_is_left_out_and_the_rest_syncs()
+    {
+        using var run = new AppRun();
+        var folder = Onboard(run);
+        using var server = new OtherClient();
+        var name = new string('L', 120);
+        var deep = Directory.CreateDirectory(Path.Combine(folder, $"deep-{_id}", name, name, name)).FullName;
+        File.WriteAllText(Path.Combine(deep, "f.txt"), "x");
+        Assert.True(SpinWait.SpinUntil(() => server.Exists($"deep-{_id}/{name}"), 60000));
+        File.WriteAllText(Path.Combine(folder, $"after-{_id}.txt"), "after");
+        Assert.True(SpinWait.SpinUntil(() => server.Exists($"after-{_id}.txt"), 60000));
+
+        var errors = run.Call("GetSyncErrorsRequest", "<- SyncErrorsUpdate");
+        Assert.Equal(3, errors.Split("\"ErrorId\":\"PathTooLong\"").Length - 1);
+        Assert.Contains("\"FileName\":\"f.txt\"", errors);
+        Assert.False(server.Exists($"deep-{_id}/{name}/{name}"));
+    }
+
+    /// <summary>
     /// J5 and J4: a folder unchecked in the tree leaves the disk and stays on the server; the sync
     /// folder moved under a new parent keeps its files there and goes on syncing from it.
     /// </summary>
