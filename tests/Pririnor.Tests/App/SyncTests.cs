@@ -49,8 +49,9 @@ public class SyncTests
     }
 
     /// <summary>
-    /// J3: a folder whose path passes Windows' limits is left out with the file in it, each with a
-    /// PathTooLong error; the folders within the limits and a file made afterwards reach the server.
+    /// J3: a folder whose path passes Windows' limits is left out with what is in it (also a file
+    /// whose own path is within them), each with a PathTooLong error; the folders within the limits
+    /// and a file made afterwards reach the server.
     /// </summary>
     [Fact]
     public void A_too_long_folder_with_a_file_is_left_out_and_the_rest_syncs()
@@ -61,14 +62,18 @@ public class SyncTests
         var name = new string('L', 120);
         var deep = Directory.CreateDirectory(Path.Combine(folder, $"deep-{_id}", name, name, name)).FullName;
         File.WriteAllText(Path.Combine(deep, "f.txt"), "x");
-        Assert.True(SpinWait.SpinUntil(() => server.Exists($"deep-{_id}/{name}"), 60000));
+        var edge = Path.Combine(folder, $"edge-{_id}");
+        var edgeName = new string('E', 250 - edge.Length - 1);
+        File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(edge, edgeName)).FullName, "a.txt"), "a");
+        Assert.True(SpinWait.SpinUntil(() => server.Exists($"deep-{_id}/{name}") && server.Exists($"edge-{_id}"), 60000));
         File.WriteAllText(Path.Combine(folder, $"after-{_id}.txt"), "after");
         Assert.True(SpinWait.SpinUntil(() => server.Exists($"after-{_id}.txt"), 60000));
 
         var errors = run.Call("GetSyncErrorsRequest", "<- SyncErrorsUpdate");
-        Assert.Equal(3, errors.Split("\"ErrorId\":\"PathTooLong\"").Length - 1);
+        Assert.Equal(5, errors.Split("\"ErrorId\":\"PathTooLong\"").Length - 1);
         Assert.Contains("\"FileName\":\"f.txt\"", errors);
-        Assert.False(server.Exists($"deep-{_id}/{name}/{name}"));
+        Assert.Contains("\"FileName\":\"a.txt\"", errors);
+        Assert.False(server.Exists($"deep-{_id}/{name}/{name}") || server.Exists($"edge-{_id}/{edgeName}"));
     }
 
     /// <summary>
