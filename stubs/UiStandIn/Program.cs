@@ -23,6 +23,11 @@ void Print(string line)
     lock (output) output.WriteLine($"[ui] {line}");
 }
 
+// A UI started anew (by the app, again) acts only on the calls written after it started: a plain
+// file is read from its end as it is now (a FIFO's size is 0, and it holds only what is written).
+var callsPath = Environment.GetEnvironmentVariable("PRIRINOR_UI_CALLS");
+var callsStart = File.Exists(callsPath) ? new FileInfo(callsPath).Length : 0;
+
 var crypto = new SessionCrypto(options["key"]);
 Console.WriteLine(options["prefix"] + crypto.PublicKeyHex);
 
@@ -57,7 +62,6 @@ async Task AnswerCommunicationWindow()
     await Call("CommunicationWindowResponse", null);
     await Call("ConnectCommunicationWindow", null);
     heartbeat = new Timer(_ => _ = connection.SendAsync("UxHeartbeatRequest"), null, 10000, 10000);
-    var callsPath = Environment.GetEnvironmentVariable("PRIRINOR_UI_CALLS");
     if (!string.IsNullOrEmpty(callsPath))
         await Task.Run(() => ReadCalls(callsPath));
 }
@@ -67,6 +71,8 @@ async Task AnswerCommunicationWindow()
 async Task ReadCalls(string path)
 {
     using var reader = new StreamReader(new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite));
+    if (callsStart > 0)
+        reader.BaseStream.Position = callsStart;
     while (true)
     {
         var line = (await reader.ReadLineAsync())?.Trim();

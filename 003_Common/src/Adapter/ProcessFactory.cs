@@ -17,6 +17,11 @@ public class ProcessFactory : IProcessFactory
 
     public IProcess GetProcessById(int processId) => new ProcessAdapter(Process.GetProcessById(processId));
 
+    /// <summary>
+    /// By the name Windows gives a process, its file's name without ".exe": off Windows a process
+    /// started from "name.exe" is named so, with the extension.
+    /// </summary>
     public IEnumerable<IProcess> GetProcessesByName(string processName) =>
-        Process.GetProcessesByName(processName).Select(p => (IProcess)new ProcessAdapter(p)).ToList();
+        Process.GetProcessesByName(processName).Concat(OperatingSystem.IsWindows() ? [] : Process.GetProcessesByName(processName + ".exe"))
+            .Select(p => (IProcess)new ProcessAdapter(p)).ToList();
 }

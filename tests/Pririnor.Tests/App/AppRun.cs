@@ -94,6 +94,19 @@ public sealed class AppRun : IDisposable
     public void Start(params string[] arguments)
     {
         var lines = Lines().Length;
+        _app = Launch(arguments);
+        WaitFor("-> ConnectCommunicationWindow done", lines);
+    }
+
+    /// <summary>Starts the app again beside the running one (as AutoPlay does): it hands its arguments over and ends.</summary>
+    public void HandOver(params string[] arguments)
+    {
+        using var second = Launch(arguments);
+        Assert.True(second.WaitForExit(60000));
+    }
+
+    private Process Launch(string[] arguments)
+    {
         var start = new ProcessStartInfo("dotnet") { WorkingDirectory = AppFolder, RedirectStandardOutput = true, RedirectStandardError = true };
         start.ArgumentList.Add("Pririnor.App.dll");
         foreach (var argument in arguments) start.ArgumentList.Add(argument);
@@ -107,12 +120,12 @@ public sealed class AppRun : IDisposable
         }
         start.Environment["PRIRINOR_UI_CALLS"] = CallsFile;
         start.Environment["PRIRINOR_UI_OUT"] = OutFile;
-        _app = Process.Start(start)!;
-        _app.OutputDataReceived += (_, _) => { };
-        _app.ErrorDataReceived += (_, _) => { };
-        _app.BeginOutputReadLine();
-        _app.BeginErrorReadLine();
-        WaitFor("-> ConnectCommunicationWindow done", lines);
+        var app = Process.Start(start)!;
+        app.OutputDataReceived += (_, _) => { };
+        app.ErrorDataReceived += (_, _) => { };
+        app.BeginOutputReadLine();
+        app.BeginErrorReadLine();
+        return app;
     }
 
     /// <summary>Ends the app as the system does at shutdown (SIGTERM) and waits for it.</summary>

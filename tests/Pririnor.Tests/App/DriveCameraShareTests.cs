@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Http.Headers;
 using System.Text.Json;
@@ -69,8 +70,8 @@ public class DriveCameraShareTests
     }
 
     /// <summary>
-    /// J13: the app started by AutoPlay ("/autoplay" and the device) with a stand-in phone plugged
-    /// in finds it and imports its two photos and its video into the camera-upload folder, from
+    /// J13: AutoPlay's start ("/autoplay" and the device) hands over to the running app, whose one UI
+    /// gets the trigger; with a stand-in phone plugged in the app finds it and imports its two photos and its video into the camera-upload folder, from
     /// where the sync uploads them; a second import finds nothing new; a blacklisted device is
     /// skipped at the next AutoPlay start.
     /// </summary>
@@ -95,8 +96,10 @@ public class DriveCameraShareTests
             File.WriteAllBytes(Path.Combine(camera, name), Guid.NewGuid().ToByteArray());
         }
         run.Settings["PORTABLE_DEVICES_DIR"] = Path.GetDirectoryName(device);
-        run.Start("/autoplay", device);
+        run.Start();
+        run.HandOver("/autoplay", device);
         run.WaitFor("<- CameraUploadTrigger");
+        Assert.Single(Process.GetProcessesByName("Pririnor UI.exe"), p => File.ReadAllText($"/proc/{p.Id}/environ").Contains(run.Home));
 
         Assert.Contains($"{{\"DeviceId\":\"{device}\",\"DeviceDisplayName\":\"AlicePhone\"", run.Call("ConnectedDevicesRequest", "<- CameraUploadConnectedDevices"));
         Assert.Contains("\"MediaUploadImportMode\":0", run.Call("GetMediaUploadState", "<- MediaImportEnabledState"));
