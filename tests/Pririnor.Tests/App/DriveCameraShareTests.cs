@@ -70,10 +70,10 @@ public class DriveCameraShareTests
     }
 
     /// <summary>
-    /// J13: AutoPlay's start ("/autoplay" and the device) hands over to the running app, whose one UI
-    /// gets the trigger; with a stand-in phone plugged in the app finds it and imports its two photos and its video into the camera-upload folder, from
-    /// where the sync uploads them; a second import finds nothing new; a blacklisted device is
-    /// skipped at the next AutoPlay start.
+    /// J13: AutoPlay's start ("/autoplay" and the device) hands over to the running app, whose one
+    /// UI gets the trigger; with a stand-in phone plugged in the app finds it and imports its two
+    /// photos and its video into the camera-upload folder, from where the sync uploads them; a
+    /// second import finds nothing new; a blacklisted device is skipped at the next AutoPlay start.
     /// </summary>
     [Fact]
     public void A_plugged_in_device_is_listed_its_media_uploaded_once_and_a_blacklisted_one_skipped()
