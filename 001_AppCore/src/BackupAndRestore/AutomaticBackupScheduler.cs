@@ -147,21 +147,25 @@ namespace App.Core.BackupAndRestore
         }
 
         /// <summary>
-        /// This returns midnight of the scheduled day; the scheduled hour is not added. On the
-        /// scheduled day itself it gives the same day a week later. For example, on a Wednesday
-        /// with Friday set, 2 days are added; with Wednesday set, 7 are added. A null day counts as
-        /// Sunday.
+        /// This returns the scheduled hour of the scheduled day. On the
+        /// scheduled day itself, once that hour has passed, it gives the same day a week later. For
+        /// example, on a Wednesday with Friday set, 2 days are added; with Wednesday set, 0 or 7 are
+        /// added. A null day counts as Sunday.
         /// </summary>
         public DateTime CalculateNextWeeklyBackupTime()
         {
             var today = _dateTimeFactory.Today.Instance;
+            var now = _dateTimeFactory.Now.Instance;
             var todayDayOfWeek = today.DayOfWeek;
             // GetValueOrDefault turns a missing day into Sunday.
             var backupDayOfWeek = _backupSettings.ScheduledDayOfWeek.GetValueOrDefault();
-            var daysToAdd = backupDayOfWeek > todayDayOfWeek
+            var daysToAdd = backupDayOfWeek >= todayDayOfWeek
                 ? backupDayOfWeek - todayDayOfWeek
                 : 7 + backupDayOfWeek - todayDayOfWeek;
-            var nextWeeklyBackupTime = today.AddDays(daysToAdd);
+            var nextWeeklyBackupTime = today.AddDays(daysToAdd).AddHours(_backupSettings.ScheduledHourOfDay);
+
+            if (nextWeeklyBackupTime <= now)
+                return nextWeeklyBackupTime.AddDays(7);
 
             return nextWeeklyBackupTime;
         }

@@ -5,7 +5,7 @@ namespace App.Core.BackupAndRestore
 {
     /// <summary>
     /// Works out the first trigger after the last restore's start the way AutomaticBackupScheduler
-    /// sets its timer: daily at the scheduled hour, weekly at midnight of the scheduled day.
+    /// sets its timer: daily at the scheduled hour, weekly at that hour of the scheduled day.
     /// </summary>
     public class MissedBackupChecker : IMissedBackupChecker
     {
@@ -34,7 +34,7 @@ namespace App.Core.BackupAndRestore
                     break;
                 case ScheduleFrequency.Weekly:
                     var days = (7 + _settings.ScheduledDayOfWeek.GetValueOrDefault() - start.DayOfWeek) % 7;
-                    trigger = start.Date.AddDays(days);
+                    trigger = start.Date.AddDays(days).AddHours(_settings.ScheduledHourOfDay);
                     if (trigger <= start) trigger = trigger.AddDays(7);
                     break;
                 default:

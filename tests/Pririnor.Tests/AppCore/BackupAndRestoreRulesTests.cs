@@ -89,4 +89,17 @@ public class BackupAndRestoreRulesTests : IDisposable
         Assert.Throws<UnauthorizedAccessException>(() => provider.GetFileRestorePath(Path.Combine("..", "escape.txt"), _root));
         Assert.Throws<UnauthorizedAccessException>(() => provider.GetFileRestorePath(_root + "2", _root));
     }
+
+    [Fact]
+    public void AWeeklyBackupIsDueAtTheScheduledHourOfTheScheduledDay()
+    {
+        var now = new DateTime(2026, 12, 16, 8, 0, 0); // a Wednesday
+        var clock = Fake.Of<IDateTimeFactory>(new Dictionary<string, object> { ["Now"] = new DateTimeAdapter(now), ["Today"] = new DateTimeAdapter(now.Date) });
+        DateTime Next(DayOfWeek day, int hour) => new AutomaticBackupScheduler(Fake.Of<global::Common.Adapter.ITimer>(), Fake.Of<IBackupSettingsJson>(new Dictionary<string, object>
+            { ["ScheduledDayOfWeek"] = (DayOfWeek?)day, ["ScheduledHourOfDay"] = hour }), clock).CalculateNextWeeklyBackupTime();
+
+        Assert.Equal(now.Date.AddHours(18), Next(DayOfWeek.Wednesday, 18));
+        Assert.Equal(now.Date.AddDays(7).AddHours(6), Next(DayOfWeek.Wednesday, 6));
+        Assert.Equal(now.Date.AddDays(2).AddHours(18), Next(DayOfWeek.Friday, 18));
+    }
 }
