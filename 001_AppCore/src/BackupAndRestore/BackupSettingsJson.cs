@@ -56,6 +56,7 @@ public class BackupSettingsJson : IBackupSettingsJson, INotifyPropertyChanged
             if (value == _settings!.RemoveDeletedFilesInBackup)
             {
                 // no change
+                _workingCopy!.RemoveDeletedFilesInBackup = value;
                 return;
             }
 
@@ -78,6 +79,7 @@ public class BackupSettingsJson : IBackupSettingsJson, INotifyPropertyChanged
             if (value == _settings!.ScheduleDefinition.Frequency)
             {
                 // no change
+                _workingCopy!.ScheduleDefinition.Frequency = value;
                 return;
             }
 
@@ -100,6 +102,7 @@ public class BackupSettingsJson : IBackupSettingsJson, INotifyPropertyChanged
             if (value == _settings!.ScheduleDefinition.HourOfDay)
             {
                 // no change
+                _workingCopy!.ScheduleDefinition.HourOfDay = value;
                 return;
             }
 
@@ -122,6 +125,7 @@ public class BackupSettingsJson : IBackupSettingsJson, INotifyPropertyChanged
             if (value == _settings!.ScheduleDefinition.DayOfWeek)
             {
                 // no change
+                _workingCopy!.ScheduleDefinition.DayOfWeek = value;
                 return;
             }
 
@@ -144,6 +148,7 @@ public class BackupSettingsJson : IBackupSettingsJson, INotifyPropertyChanged
             if (value == _settings!.Name)
             {
                 // no change
+                _workingCopy!.Name = value;
                 return;
             }
 
@@ -287,6 +292,7 @@ public class BackupSettingsJson : IBackupSettingsJson, INotifyPropertyChanged
         if (expectedPaths.SequenceEqual(_settings!.BackupRootPaths))
         {
             // no change
+            _workingCopy!.BackupRootPaths = expectedPaths;
             return;
         }
 
@@ -301,6 +307,7 @@ public class BackupSettingsJson : IBackupSettingsJson, INotifyPropertyChanged
         if (expectedPaths.SequenceEqual(_settings!.BackupFilePaths))
         {
             // no change
+            _workingCopy!.BackupFilePaths = expectedPaths;
             return;
         }
 
