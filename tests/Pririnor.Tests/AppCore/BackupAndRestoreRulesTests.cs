@@ -1,8 +1,10 @@
 using App.Core.BackupAndRestore;
 using App.Core.BackupAndRestore.Calendars.Common;
 using App.Core.BackupAndRestore.Contacts.Common;
+using App.Core.BackupAndRestore.ErrorHandling;
 using Common.Adapter;
 using Common.Adapter.PathTooLongValidator;
+using Common.Enumerations;
 using Hub.Common.MessageData;
 using Pririnor.Tests.Common;
 using Xunit;
@@ -101,5 +103,16 @@ public class BackupAndRestoreRulesTests : IDisposable
         Assert.Equal(now.Date.AddHours(18), Next(DayOfWeek.Wednesday, 18));
         Assert.Equal(now.Date.AddDays(7).AddHours(6), Next(DayOfWeek.Wednesday, 6));
         Assert.Equal(now.Date.AddDays(2).AddHours(18), Next(DayOfWeek.Friday, 18));
+    }
+
+    [Fact]
+    public void ARestoreErrorHidesTheErrorsBelowItsPathButNotThoseOfASiblingWithALongerName()
+    {
+        var errors = new ErrorController();
+        errors.AddRestoreError(OperationExecutionError.FileIsLocked, Path.Combine(_root, "Docs"));
+        errors.AddRestoreError(OperationExecutionError.FileIsLocked, Path.Combine(_root, "Docs", "a.txt"));
+        errors.AddRestoreError(OperationExecutionError.FileIsLocked, Path.Combine(_root, "Docs2", "c.txt"));
+
+        Assert.Equal([Path.Combine(_root, "Docs"), Path.Combine(_root, "Docs2", "c.txt")], errors.GetRestoreErrors().Select(e => e.LocalPath));
     }
 }

@@ -53,9 +53,9 @@ public class ErrorController : IErrorController
             LocalPath = localPath,
         };
 
-        // Prefix match on the path. Once "C:\a" is recorded, "C:\a\b.txt" is dropped, so only the
-        // topmost failing path is kept.
-        if (_restoreErrors.Any(errorItem => itemToAdd.LocalPath.StartsWith(errorItem.LocalPath)))
+        // A path at or below a recorded one is dropped. Once "C:\a" is recorded, "C:\a\b.txt" is
+        // dropped but "C:\a2" is not, so only the topmost failing path is kept.
+        if (_restoreErrors.Any(errorItem => IsSameOrBeneath(itemToAdd.LocalPath, errorItem.LocalPath)))
         {
             return;
         }
@@ -71,5 +71,16 @@ public class ErrorController : IErrorController
     public void ResetRestoreErrors()
     {
         _restoreErrors.Clear();
+    }
+
+    private static bool IsSameOrBeneath(string path, string recordedPath)
+    {
+        if (path == recordedPath)
+        {
+            return true;
+        }
+
+        var root = recordedPath.TrimEnd('\\', '/');
+        return path.StartsWith(root + '\\') || path.StartsWith(root + '/');
     }
 }
