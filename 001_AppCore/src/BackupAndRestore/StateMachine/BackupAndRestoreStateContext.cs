@@ -14,6 +14,7 @@ namespace App.Core.BackupAndRestore.StateMachine
         private readonly ISpinWait _spinWait;
         private BackupAndRestoreStates _state;
         private IState _currentStateInstance;
+        private readonly object _stateLock = new object();
 
         public event OnBackupAndRestoreStateChanged BackupAndRestoreStateChanged;
         public event PropertyChangedEventHandler PropertyChanged;
@@ -60,12 +61,22 @@ namespace App.Core.BackupAndRestore.StateMachine
         /// </summary>
         public void GotoState(BackupAndRestoreStates nextState)
         {
-            _currentStateInstance = _stateResolver.Create(nextState);
-            _currentStateInstance.Context = this;
+            var stateInstance = _stateResolver.Create(nextState);
+            lock (_stateLock)
+            {
+                _currentStateInstance = stateInstance;
+            }
+            stateInstance.Context = this;
             _logger.Info(
                 $"{nameof(BackupAndRestoreStateContext)}: Processing state change from <{State}> to <{nextState}>.");
-            _currentStateInstance.Enter();
-            State = nextState;
+            stateInstance.Enter();
+            lock (_stateLock)
+            {
+                if (_currentStateInstance == stateInstance)
+                {
+                    State = nextState;
+                }
+            }
         }
 
         public void EnableFeature()
