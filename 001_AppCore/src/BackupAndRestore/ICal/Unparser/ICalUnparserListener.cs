@@ -1,5 +1,6 @@
 using App.Core.BackupAndRestore.ICal.Unparser.Contexts;
 using App.Core.BackupAndRestore.InternetMessageFormatWriter;
+using System.Globalization;
 
 namespace App.Core.BackupAndRestore.ICal.Unparser
 {
@@ -98,7 +99,7 @@ namespace App.Core.BackupAndRestore.ICal.Unparser
         {
             writer.Write(Dtstart);
             writer.Write(Colon);
-            writer.Write(context.Start.ToString(DateTimeFormat));
+            writer.Write(context.Start.ToString(DateTimeFormat, CultureInfo.InvariantCulture));
             writer.Flush();
         }
 
@@ -106,7 +107,7 @@ namespace App.Core.BackupAndRestore.ICal.Unparser
         {
             writer.Write(Dtend);
             writer.Write(Colon);
-            writer.Write(context.End.ToString(DateTimeFormat));
+            writer.Write(context.End.ToString(DateTimeFormat, CultureInfo.InvariantCulture));
             writer.Flush();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using App.Core.BackupAndRestore.VCard.Model;
 using App.Core.BackupAndRestore.VCard.Unparser.Contexts;
@@ -145,7 +146,7 @@ namespace App.Core.BackupAndRestore.VCard.Unparser
             var nameContext = _vCardContextFactory.CreateNameContext(_vCardPropertyNameProvider.Birthday);
             // Formats the birthday as yyyyMMdd, for example 1990-03-07 becomes "19900307". The
             // value is always written, whatever date the contact holds.
-            var textValueContext = _vCardContextFactory.CreateTextValueContext(vCardContact.Birthday.ToString(BirthdayFormat));
+            var textValueContext = _vCardContextFactory.CreateTextValueContext(vCardContact.Birthday.ToString(BirthdayFormat, CultureInfo.InvariantCulture));
             return _vCardContextFactory.CreateContentLineContext(null, nameContext, null, textValueContext);
         }
 
