@@ -107,6 +107,7 @@ namespace App.Core.BackupAndRestore.VCard.Unparser
             {
                 text = text?.Replace(controlChar, $"{@"\"}{controlChar}");
             }
+            text = text?.Replace("\r\n", @"\n").Replace("\r", @"\n").Replace("\n", @"\n");
             return text;
         }
     }
