@@ -48,16 +48,23 @@ namespace App.Core.CameraUpload
 
         bool FilesDifferentByContent(string tempFilePath, string finalPath)
         {
+            IFileStream tempStream = null;
+            IFileStream finalStream = null;
             try
             {
-                var tempStream = GetReadOnlyStream(tempFilePath);
-                var finalStream = GetReadOnlyStream(finalPath);
+                tempStream = GetReadOnlyStream(tempFilePath);
+                finalStream = GetReadOnlyStream(finalPath);
 
                 return StreamsDiffer(tempStream, finalStream);
             }
             catch (Exception ex)
             {
                 throw new CameraUploadFileComparasionException(ex);
+            }
+            finally
+            {
+                tempStream?.Dispose();
+                finalStream?.Dispose();
             }
         }
 
