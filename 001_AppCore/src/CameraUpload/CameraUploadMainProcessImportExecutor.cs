@@ -155,7 +155,7 @@ namespace App.Core.CameraUpload
             catch (System.Exception e)
             {
                 _logger.Error("CameraUpload: ExecuteFileImport failed with unexpected Exception", e);
-                _stateHolder.ChangeState(CameraUploadProcessState.Finished);
+                _stateHolder.ChangeState(CameraUploadProcessState.ImportFatalError);
             }
             finally
             {
