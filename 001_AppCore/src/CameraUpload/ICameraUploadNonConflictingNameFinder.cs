@@ -98,7 +98,7 @@ namespace App.Core.CameraUpload
 
             return new ConflictNameParameters
             {
-                BaseName = name.Substring(0, startBracket - 1),
+                BaseName = name.Substring(0, startBracket > 0 && name[startBracket - 1] == ' ' ? startBracket - 1 : startBracket),
                 CopyNumber = copyNum
             };
         }

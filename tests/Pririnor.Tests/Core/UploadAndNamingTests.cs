@@ -1,3 +1,4 @@
+using App.Core.CameraUpload;
 using Common.Adapter;
 using Common.DB.Models;
 using Common.Logging;
@@ -70,5 +71,14 @@ public class UploadAndNamingTests
         Assert.True(Fails("COM1", PlatformID.Win32NT));
         Assert.False(Fails("console.txt", PlatformID.Win32NT));
         Assert.False(Fails("CON", PlatformID.Unix));
+    }
+
+    [Fact]
+    public void Camera_upload_copies_count_on_from_the_bracketed_number_with_or_without_a_space_before_it()
+    {
+        var finder = new CameraUploadNonConflictingNameFinder(Fake.Of<IFile>());
+
+        Assert.Equal("IMG (4).jpg", finder.GetFileNameAndConflictNumber("/none", "IMG (3).jpg"));
+        Assert.Equal("IMG (4).jpg", finder.GetFileNameAndConflictNumber("/none", "IMG(3).jpg"));
     }
 }
