@@ -69,6 +69,10 @@ public class LocalCryptEntryExporter : ILocalCryptEntryExporter
         // If the source lies outside the sync folder this gives an empty string, and the entry
         // lands directly in the target location.
         var localPathRelativeToSyncFolder = _localCryptExportPath.GetRelativePath(_syncFolder.SyncFolderPath, sourcePath);
+        if (string.IsNullOrEmpty(localPathRelativeToSyncFolder))
+        {
+            localPathRelativeToSyncFolder = _path.GetFileName(sourcePath);
+        }
         return _localCryptExportPath.Combine(targetLocation, localPathRelativeToSyncFolder);
     }
 
