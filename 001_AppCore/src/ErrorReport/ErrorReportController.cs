@@ -66,9 +66,13 @@ namespace App.Core.ErrorReport
         {
             string attachment = await _errorReportZipCreator.CreateZipAsync(TempPath);
             var sendEmailSuccess = await _errorReportEmailSender.SendEmailWithAttachmentAsync(attachment);
-            // The two-second pause runs even when sending failed; its result is only logged.
+            // The two-second pause runs even when sending failed; a failed send is logged and then thrown.
             await _task.Delay(TimeSpan.FromSeconds(2));
             _logger.Info($"sent error report per email: {sendEmailSuccess}.");
+            if (!sendEmailSuccess)
+            {
+                throw new InvalidOperationException("Sending the error report per email failed.");
+            }
         }
 
         public async Task SaveLocally(string selectedPath)

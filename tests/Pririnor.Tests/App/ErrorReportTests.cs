@@ -12,7 +12,8 @@ public class ErrorReportTests
     /// J15 as the user runs it, alice signed in: the collected report is saved as a zip of the
     /// app's data and logs without the user key, refused for a folder that can't be written, and
     /// mailed with the zip attached through a mail server on this machine (Debian's aiosmtpd, over
-    /// STARTTLS with a certificate the app is told to trust); the error info has nothing to report.
+    /// STARTTLS with a certificate the app is told to trust); the error info has nothing to report;
+    /// with the mail server gone, the mailing fails.
     /// </summary>
     [Fact]
     public void The_error_report_is_saved_refused_for_an_unwritable_folder_and_mailed()
@@ -46,6 +47,11 @@ public class ErrorReportTests
             Assert.Matches("Content-Type: application/octet-stream; name=alice_[-_0-9]+\\.zip", mail);
 
             Assert.Contains("{\"HasBackupErrors\":false,\"HasRestoreErrors\":false,", run.Call("GetErrorInfoRequest", "<- GetErrorInfoResponse"));
+
+            mailServer.Kill();
+            mailServer.WaitForExit();
+            run.Call("CollectErrorReportRequest", "<- ErrorReportSize");
+            run.Call("ExportErrorReportRequest {\"UserExportDecision\":\"SendPerMail\",\"Path\":null}", "-> ExportErrorReportRequest failed");
         }
         finally
         {
