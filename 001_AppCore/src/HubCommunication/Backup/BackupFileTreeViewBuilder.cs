@@ -117,7 +117,7 @@ public class BackupFileTreeViewBuilder : IBackupFileTreeViewBuilder
             else if (IsPartOfBackupFilePath(childDirectory, existingBackupSettingsFilesPaths))
             {
                 BackupTreeNode childNode = CreateBackupFolderNode(childDirectory, BackupTreeCheckState.Mixed);
-                childNode.Children!.Add(CreateBackupFilesNode(childDirectory, BackupTreeCheckState.Unchecked));
+                childNode.Children!.Add(CreateBackupFilesNode(childDirectory, GetCheckStateOfFileNode(childDirectory, existingBackupSettingsFilesPaths)));
                 HandleChildDirectories(childDirectory, childNode, existingBackupSettingsRootPaths, existingBackupSettingsFilesPaths);
                 parentNode.Children.Add(childNode);
             }
