@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using App.Core.BackupAndRestore;
@@ -22,6 +23,7 @@ namespace App.Core.HubCommunication.Backup
         private readonly IRestoreProgress _restoreProgress;
         private readonly IErrorController _errorController;
         private HubActionChannel _channel;
+        private readonly ILogger _logger;
 
         /// <summary>
         /// Interrupted states count as running so a paused backup or restore stays shown as active.
@@ -81,13 +83,15 @@ namespace App.Core.HubCommunication.Backup
             ICurrentRestoreSettings currentRestoreSettings,
             IBackupProgress backupProgress,
             IRestoreProgress restoreProgress,
-            IErrorController errorController)
+            IErrorController errorController,
+            ILogger logger)
         {
             _backupAndRestoreStateContext = backupAndRestoreStateContext;
             _currentRestoreSettings = currentRestoreSettings;
             _backupProgress = backupProgress;
             _restoreProgress = restoreProgress;
             _errorController = errorController;
+            _logger = logger;
         }
 
         public async Task Execute(HubActionChannel channel)
@@ -191,7 +195,14 @@ namespace App.Core.HubCommunication.Backup
             };
 
             // Async void: an exception thrown by Send here is not observed by the event raiser.
-            await _channel.Send(HubMessageNames.App2Ui.BackupRestoreProgressReport, response);
+            try
+            {
+                await _channel.Send(HubMessageNames.App2Ui.BackupRestoreProgressReport, response);
+            }
+            catch (Exception ex)
+            {
+                _logger.Warn("Sending backup and restore progress to the UI failed.", ex);
+            }
         }
 
         /// <summary>
@@ -200,41 +211,48 @@ namespace App.Core.HubCommunication.Backup
         /// </summary>
         private async void OnBackupAndRestoreStateChange(BackupAndRestoreStates oldState, BackupAndRestoreStates nextState)
         {
-            if (HasBackupOrRestoreFinished(oldState, nextState))
+            try
             {
-                var response = new BackupOrRestoreFinishedResult
+                if (HasBackupOrRestoreFinished(oldState, nextState))
                 {
-                    HasBackupErrors = _errorController.HasBackupErrors,
-                    HasRestoreErrors = _errorController.HasRestoreErrors
-                };
-                await _channel.Send(HubMessageNames.App2Ui.BackupOrRestoreFinished, response);
-            }
+                    var response = new BackupOrRestoreFinishedResult
+                    {
+                        HasBackupErrors = _errorController.HasBackupErrors,
+                        HasRestoreErrors = _errorController.HasRestoreErrors
+                    };
+                    await _channel.Send(HubMessageNames.App2Ui.BackupOrRestoreFinished, response);
+                }
 
-            if (HasBackupOrRestoreStarted(oldState, nextState))
-            {
-                await SendRunningStateMessage();
-            }
+                if (HasBackupOrRestoreStarted(oldState, nextState))
+                {
+                    await SendRunningStateMessage();
+                }
 
-            // Going straight from a backup state to a restore state, or back, first closes the old
-            // operation with an empty finished result, then reports the new one.
-            if (HasSwitchedBetweenRestoreAndBackupRunning(oldState, nextState))
-            {
-                await _channel.Send(HubMessageNames.App2Ui.BackupOrRestoreFinished, new BackupOrRestoreFinishedResult());
-                await SendRunningStateMessage();
-            }
+                // Going straight from a backup state to a restore state, or back, first closes the old
+                // operation with an empty finished result, then reports the new one.
+                if (HasSwitchedBetweenRestoreAndBackupRunning(oldState, nextState))
+                {
+                    await _channel.Send(HubMessageNames.App2Ui.BackupOrRestoreFinished, new BackupOrRestoreFinishedResult());
+                    await SendRunningStateMessage();
+                }
 
-            // Offline is only reported when leaving a running state; entering
-            // InitializationErrorOffline from a non-running state sends nothing here.
-            if (IsOffline(oldState, nextState))
-            {
-                await _channel.Send(HubMessageNames.App2Ui.BackupAndRestoreOffline);
-            }
+                // Offline is only reported when leaving a running state; entering
+                // InitializationErrorOffline from a non-running state sends nothing here.
+                if (IsOffline(oldState, nextState))
+                {
+                    await _channel.Send(HubMessageNames.App2Ui.BackupAndRestoreOffline);
+                }
 
-            // Example: BackupInterruptedOffline to BackupRunning counts as reconnected. Moving
-            // between two offline running states also fires both offline and online.
-            if (HasReconnected(oldState, nextState))
+                // Example: BackupInterruptedOffline to BackupRunning counts as reconnected. Moving
+                // between two offline running states also fires both offline and online.
+                if (HasReconnected(oldState, nextState))
+                {
+                    await _channel.Send(HubMessageNames.App2Ui.BackupAndRestoreOnline);
+                }
+            }
+            catch (Exception ex)
             {
-                await _channel.Send(HubMessageNames.App2Ui.BackupAndRestoreOnline);
+                _logger.Warn("Sending backup and restore state change to the UI failed.", ex);
             }
         }
 
