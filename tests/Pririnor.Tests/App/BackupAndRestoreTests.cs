@@ -32,6 +32,7 @@ public class BackupAndRestoreTests
         Assert.Contains($"\"Path\":\"{docs}\",\"IsFolder\":true", children);
         Assert.Contains($"\"Path\":\"{pics}\",\"IsFolder\":true", children);
         Assert.Contains("\"HasNameError\":true", run.Call(SaveConfiguration("my/pc", docs, pics), "<- SaveBackupConfigurationResult"));
+        Assert.Contains("\"HasNameError\":true", run.Call(SaveConfiguration("", docs, pics), "<- SaveBackupConfigurationResult"));
         var name = "pc" + Random.Shared.Next(1000000);
         Assert.Contains("\"HasNameError\":false", run.Call(SaveConfiguration(name, docs, pics), "<- SaveBackupConfigurationResult"));
 

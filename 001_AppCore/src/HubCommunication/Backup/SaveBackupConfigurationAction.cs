@@ -31,15 +31,11 @@ namespace App.Core.HubCommunication.Backup
             {
                 await _backupSettingsJson.Save();
             }
-            catch (BackupSettingsException ex)
+            catch (BackupSettingsException)
             {
-                // Only an invalid name is reported; any other settings error also ends with
-                // HasNameError false.
-                if (ex.Error == BackupSettingsError.BackupNameInvalid)
-                {
-                    await SendResult(channel, true);
-                    return;
-                }
+                // Every settings error is a name error: empty, invalid or too long.
+                await SendResult(channel, true);
+                return;
             }
 
             await SendResult(channel, false);
