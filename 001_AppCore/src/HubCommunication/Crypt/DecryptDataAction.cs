@@ -89,7 +89,9 @@ public class DecryptDataAction : IHubAction
     {
         try
         {
-            return _appToSyncCommunicator.DisableSync();
+            var disabled = _appToSyncCommunicator.DisableSync();
+            if (!disabled) response.Errors.Add(nameof(ErrorType.SyncCouldNotBeDisabled));
+            return disabled;
         }
         catch (System.Exception e)
         {
