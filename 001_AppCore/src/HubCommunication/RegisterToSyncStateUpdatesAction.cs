@@ -40,7 +40,14 @@ namespace App.Core.HubCommunication
         /// </summary>
         private async void OnSessionStateChangedSendUpdate(object sender, SessionStateChangedEventArgs args)
         {
-            await SendUpdate(args.State);
+            try
+            {
+                await SendUpdate(args.State);
+            }
+            catch (System.Exception ex)
+            {
+                _logger.Info("Tray failed to send sync state update: " + ex);
+            }
         }
 
         private async Task SendUpdate(SessionStateValue sessionState)
