@@ -110,8 +110,10 @@ namespace App.Core.HubCommunication.Synchronization.FileTree
                 var rootNode = await _nodeProvider.GetRootNode();
                 tree.SetRoot(rootNode);
                 var aliasNode = await GetUserAliasFolder(rootNode);
-                // GetUserAliasFolder can return null when no child matches the alias, and that
-                // null is then added as a node.
+                // GetUserAliasFolder can return null when no child matches the alias, and then
+                // no node is added.
+                if (aliasNode is null)
+                    return tree;
                 tree.AddNode(aliasNode);
                 tree.Root.AddChild(aliasNode);
                 CacheIfRequired(aliasNode);

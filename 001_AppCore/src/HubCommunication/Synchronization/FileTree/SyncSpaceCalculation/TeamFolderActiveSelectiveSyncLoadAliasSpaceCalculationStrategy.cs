@@ -47,12 +47,12 @@ public class TeamFolderActiveSelectiveSyncLoadAliasSpaceCalculationStrategy : IS
         // Blocks on the async tree build with .Result, so this call waits synchronously.
         var tempTree = _treeBuilder.BuildTreeWithOnlyAlias().Result; 
         var aliasNodes = _mapper.MapTreeWithoutErrors(tempTree).children.Where(node => node.name == _userCache.GetCurrentUser().Alias).ToList();
-        // Needs a root entry named after the current alias; First throws otherwise.
-        var aliasInfo = _subscriptionExtractor.GetSelectedNodesIncludingTopUnchecked(aliasNodes).First(info => info.Name == _userCache.GetCurrentUser().Alias && info.ParentSubscriptionInfo == null);
+        // With no root entry named after the current alias, the user's folder adds 0.
+        var aliasInfo = _subscriptionExtractor.GetSelectedNodesIncludingTopUnchecked(aliasNodes).FirstOrDefault(info => info.Name == _userCache.GetCurrentUser().Alias && info.ParentSubscriptionInfo == null);
         
         // The alias size is counted only when "users" is selected; otherwise the user's folder
         // adds 0.
-        if (isUsersAdded)
+        if (isUsersAdded && aliasInfo != null)
         {
             return aliasInfo.OnDemandApiMember.Size;
         }
