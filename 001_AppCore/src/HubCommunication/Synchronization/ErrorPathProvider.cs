@@ -15,9 +15,12 @@ namespace App.Core.HubCommunication.Synchronization
         public ErrorPathCollection GetErrorPaths()
         {
             var errorItems = _appToSyncCommunicator.GetErrorsToNotify();
-            // Keys by ApiPath, falling back to LocalPath. ToDictionary throws if two items share a
-            // key or if both paths are null.
-            var errorPathsDictionary = errorItems.ToDictionary(e => e.ApiPath ?? e.LocalPath);
+            // Keys by ApiPath, falling back to LocalPath. Items with no key are skipped and only the
+            // first item for each key is kept.
+            var errorPathsDictionary = errorItems
+                .Where(e => (e.ApiPath ?? e.LocalPath) != null)
+                .GroupBy(e => e.ApiPath ?? e.LocalPath)
+                .ToDictionary(group => group.Key, group => group.First());
 
             return new ErrorPathCollection(
                 errorPathsDictionary.Keys

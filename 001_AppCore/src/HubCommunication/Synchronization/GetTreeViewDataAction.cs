@@ -47,9 +47,12 @@ namespace App.Core.HubCommunication.Synchronization
             if (_appToSyncCommunicator.IsConnectionEstablished)
             {
                 var syncErrorList = _appToSyncCommunicator.GetErrorsToNotify();
-                // Errors are keyed by local path, or by API path when there is none; two errors
-                // with the same key make ToDictionary throw.
-                var syncErrorDict = syncErrorList.ToDictionary(item => item.LocalPath ?? item.ApiPath, item => item);
+                // Errors are keyed by local path, or by API path when there is none; errors with
+                // no key are skipped and only the first error for each key is kept.
+                var syncErrorDict = syncErrorList
+                    .Where(item => (item.LocalPath ?? item.ApiPath) != null)
+                    .GroupBy(item => item.LocalPath ?? item.ApiPath)
+                    .ToDictionary(group => group.Key, group => group.First());
 
                 var selectedTree = await _treeBuilder.BuildTree();
                 var nodes = _mapper.MapTree(selectedTree, syncErrorDict);
