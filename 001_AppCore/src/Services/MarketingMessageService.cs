@@ -75,11 +75,10 @@ namespace App.Core.Services
             {
                 try
                 {
-                    // The first message already seen ends the whole loop, so later unseen messages
-                    // wait for a later call.
+                    // A message already seen is skipped, and the loop goes on with the next one.
                     if (_marketingMessageRepository.HasMarketingMessageWithId(notification.Id))
                     {
-                        return;
+                        continue;
                     }
 
                     _communicator.SendMarketingMessage(notification);
