@@ -83,12 +83,13 @@ namespace App.Core.Services
                     global::App.Core.Models.Share[] shares = GetSharesFromApi();
                     global::App.Core.Models.Share[] shareLinks = GetSharelinksFromApi();
 
-                    // If either fetch fails, the loop ends for good until Start is called again,
+                    // If either fetch fails, the cycle is skipped until the next interval,
                     // and the existing shares are left unchanged.
                     if (shareLinks == null || shares == null)
                     {
                         _updateInProgress = false;
-                        break;
+                        WaitForNextRun(Interval, Delay);
+                        continue;
                     }
 
                     // Shares go first, then share links.
