@@ -36,8 +36,12 @@ public class ShareException : Exception {
             }
 
             // The reply body is read as JSON, and its msg text drives every message check below.
-            dynamic obj = JsonConvert.DeserializeObject(new StreamReader(s).ReadToEnd());
-            str = (string)obj.msg;
+            try {
+                dynamic obj = JsonConvert.DeserializeObject(new StreamReader(s).ReadToEnd());
+                str = (string)obj?.msg ?? string.Empty;
+            } catch (Exception) {
+                str = string.Empty;
+            }
         }
 
         // API.ShareLinkLimit
