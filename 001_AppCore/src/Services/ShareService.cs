@@ -48,13 +48,13 @@ namespace App.Core.Services
         }
 
         /// <summary>
-        /// Returns the live list, not a copy, so callers enumerate it outside the lock.
+        /// Returns a copy of the list, so callers can enumerate it outside the lock.
         /// </summary>
         public IEnumerable<Share> Get()
         {
             lock (_syncRoot)
             {
-                return _shares;
+                return _shares.ToList();
             }
         }
 
