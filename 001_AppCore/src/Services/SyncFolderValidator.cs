@@ -63,15 +63,16 @@ namespace App.Core.Services
 
             ValidateIsLocalDrive(ref result, targetFolder);
             // The warning is remembered here because every later check stops on anything other
-            // than Validated.
+            // than Ok.
             var result1 = result.State == SyncFolderValidateState.ValidatedButWarning;
             if (!result1 && result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
 
-            // ValidatedButWarning is reset to Validated first, so this and the later checks can
+            // ValidatedButWarning is reset to Ok first, so this and the later checks can
             // use a plain equality test.
+            result.State = SyncFolderValidateState.Ok;
             ValidateIsEnoughSpaceFreeOnNtfsDisk(ref result, targetFolder, requiredSizeForRemoteContent);
             if (result.State != SyncFolderValidateState.Ok)
             {
