@@ -40,6 +40,8 @@ public class TeamFolderAndMultifolderTests
         Assert.False(Directory.Exists(local));
         Assert.True(File.Exists(Path.Combine(run.Root, "sync", "desktop.ini")));
         Assert.True(File.Exists(Path.Combine(server, "remote.txt")));
+        // Switched off again, it answers that it is off.
+        Switch(run, false);
     }
 
     /// <summary>

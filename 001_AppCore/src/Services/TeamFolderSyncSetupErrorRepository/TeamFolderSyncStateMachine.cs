@@ -129,9 +129,8 @@ public class TeamFolderSyncStateMachine : ITeamFolderSyncStateMachine
         {
             if (ExecutionState == targetState)
             {
-                // IsActive is true for either target here, even when the target already reached is
-                // Disabled.
-                enableTeamfolder = new TeamFolderSyncData { IsActive = true, HasError = false, AlreadyExecuting = false };
+                // IsActive matches the target already reached.
+                enableTeamfolder = new TeamFolderSyncData { IsActive = targetState == TeamFolderExecutionState.Enabled, HasError = false, AlreadyExecuting = false };
                 return false;
             }
 
