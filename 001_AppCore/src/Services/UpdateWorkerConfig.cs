@@ -50,8 +50,8 @@ public class UpdateWorkerConfig : IUpdateWorkerConfig
 		}
 
 		TimeSpan timeSpanSinceLastUpdateDateTime = _dateTimeFactory.Now.Instance - _lastUpdateDateTime.Value;
-		// Returns the time elapsed since the last update, capped to zero once a full interval has
-		// passed. Example: 3 hours elapsed gives a 3 hour delay, and 9 hours gives zero.
-		return timeSpanSinceLastUpdateDateTime > _interval ? TimeSpan.Zero : timeSpanSinceLastUpdateDateTime;
+		// Returns the time remaining until a full interval has passed since the last update, capped
+		// to zero once it has passed. Example: 3 hours elapsed gives a 5 hour delay, and 9 hours gives zero.
+		return timeSpanSinceLastUpdateDateTime > _interval ? TimeSpan.Zero : _interval - timeSpanSinceLastUpdateDateTime;
 	}
 }
