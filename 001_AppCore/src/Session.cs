@@ -273,21 +273,22 @@ namespace App.Core
         /// </summary>
         public async Task ContinueInitializationAfterWelcome()
         {
-            _initializeSessionCancellationTokenSource.Token.ThrowIfCancellationRequested();
+            var cancellationToken = _initializeSessionCancellationTokenSource.Token;
+            cancellationToken.ThrowIfCancellationRequested();
             SaveLastKnownUser();
             _shortcutService.UpdateIfExists(_shortcutCreationInformationService.GetShortcutCreationInformation());
             _userCache.TryGetCurrentUser(out var currentUser);
             _userFromDatabaseService.UpdateDatabaseUserBy(currentUser);
             _officeCloudStorageService.RegisterOrUpdate();
-            _initializeSessionCancellationTokenSource.Token.ThrowIfCancellationRequested();
+            cancellationToken.ThrowIfCancellationRequested();
             // Download folder
             _downloadsFolderService.LockDownloadsFolder(_syncFolder);
             _multifolderFeatureContext.InitializeMultifolderInfrastructure();
-            _initializeSessionCancellationTokenSource.Token.ThrowIfCancellationRequested();
+            cancellationToken.ThrowIfCancellationRequested();
             _syncFolderIconService.CreateSyncIconFolder(currentUser.SyncFolderPath);
             _autoPlaySessionRegistrator.RegisterOrUpdateRegistryEntries(_application.ExecutablePath);
             _sessionState.RegisterSessionEvents();
-            _initializeSessionCancellationTokenSource.Token.ThrowIfCancellationRequested();
+            cancellationToken.ThrowIfCancellationRequested();
             _backupFeatureToggle.Activate();
             _cameraUploadUiManager.TryBeginCameraUploadProcess(Array.Empty<string>());
             // Sync is enabled only after backup, camera upload and all folder work are in place.
