@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Management;
@@ -89,7 +90,16 @@ public class HardDriveManager : IHardDriveManager
     {
         var fileDrive = _directoryInfoFactory.NewDirectoryInfo(targetFolder);
         var fileRoot = fileDrive.Root;
-        var driveInfo = new DriveInfo(fileRoot.Name);
+        DriveInfo driveInfo;
+        try
+        {
+            driveInfo = new DriveInfo(fileRoot.Name);
+        }
+        catch (ArgumentException)
+        {
+            // A share root such as "\\server\share" is not a drive name.
+            return false;
+        }
         var isFixed = driveInfo.DriveType == DriveType.Fixed;
 
         return isFixed;
