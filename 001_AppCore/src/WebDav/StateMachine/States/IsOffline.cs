@@ -66,7 +66,7 @@ namespace App.Core.WebDav.StateMachine.States
 
     public void UninitializeFeature()
     {
-      // nothing to do
+      Leave(WebDavStates.FeatureNotAvailable);
     }
   }
 }
