@@ -44,7 +44,7 @@ public class ContainerKeyEncryptor : IContainerKeyEncryptor
         var keyPair = userKey.Instance;
         var tlKey = containerKey.Instance;
 
-        var plainNameByte = plainName != null ? Encoding.UTF8.GetBytes(plainName) : null;
+        var plainNameByte = plainName != null ? Encoding.UTF8.GetBytes(plainName + "\0") : null;
 
         var code = (CryptCode)hdcrypt_enc_tl_key_to_file(ref keyPair, ref tlKey, plainNameByte, randName,
             out var output);
