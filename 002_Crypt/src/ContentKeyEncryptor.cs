@@ -37,7 +37,7 @@ public class ContentKeyEncryptor : IContentKeyEncryptor
         var parentKeyInstance = parentKey.Instance;
         var code = (CryptCode)hdcrypt_enc_key_to_file(
             ref parentKeyInstance, ref contentKeyInstance,
-            Encoding.UTF8.GetBytes(contentNamePlain),
+            Encoding.UTF8.GetBytes(contentNamePlain + "\0"),
             out var outputKey);
 
         if (code != CryptCode.HDCRYPT_OK) throw new CryptException(code);
@@ -69,7 +69,7 @@ public class ContentKeyEncryptor : IContentKeyEncryptor
         var parentKeyInstance = parentKey.Instance;
         var code = (CryptCode)hdcrypt_dec_key_from_file(
             ref parentKeyInstance, ref encryptedKeyControl,
-            Encoding.UTF8.GetBytes(contentNamePlain),
+            Encoding.UTF8.GetBytes(contentNamePlain + "\0"),
             out var outputKey);
 
         if (code != CryptCode.HDCRYPT_OK) throw new CryptException(code);

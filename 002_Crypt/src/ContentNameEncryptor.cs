@@ -70,7 +70,7 @@ public class ContentNameEncryptor : IContentNameEncryptor
     {
         var parentDirectoryKeyInstance = parentDirectoryKey.Instance;
         var code = (CryptCode)hdcrypt_enc_dir_name(ref parentDirectoryKeyInstance,
-            Encoding.UTF8.GetBytes(plainName), out var outputDirName);
+            Encoding.UTF8.GetBytes(plainName + "\0"), out var outputDirName);
 
         if (code != CryptCode.HDCRYPT_OK) throw new CryptException(code);
 
@@ -85,7 +85,7 @@ public class ContentNameEncryptor : IContentNameEncryptor
     {
         var parentDirectoryKeyInstance = parentDirectoryKey.Instance;
         var code = (CryptCode)hdcrypt_enc_file_name(ref parentDirectoryKeyInstance,
-            Encoding.UTF8.GetBytes(plainName), out var outputFileName);
+            Encoding.UTF8.GetBytes(plainName + "\0"), out var outputFileName);
 
         if (code != CryptCode.HDCRYPT_OK) throw new CryptException(code);
 
