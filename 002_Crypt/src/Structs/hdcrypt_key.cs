@@ -76,13 +76,24 @@ namespace Crypt.Structs
 
         public override int GetHashCode()
         {
-            return ((((((((((((nonce_key != null ? nonce_key.GetHashCode() : 0) * 397) ^
-                            (nonce_content != null ? nonce_content.GetHashCode() : 0)) * 397) ^
-                          (iv_name_forw != null ? iv_name_forw.GetHashCode() : 0)) * 397) ^
-                        (iv_name_back != null ? iv_name_back.GetHashCode() : 0)) * 397) ^
-                      (key_dat != null ? key_dat.GetHashCode() : 0)) * 397) ^
-                    (key_mac != null ? key_mac.GetHashCode() : 0)) * 397) ^
-                   (key_name != null ? key_name.GetHashCode() : 0);
+            return ((((((((((((nonce_key != null ? ArrayHash(nonce_key) : 0) * 397) ^
+                            (nonce_content != null ? ArrayHash(nonce_content) : 0)) * 397) ^
+                          (iv_name_forw != null ? ArrayHash(iv_name_forw) : 0)) * 397) ^
+                        (iv_name_back != null ? ArrayHash(iv_name_back) : 0)) * 397) ^
+                      (key_dat != null ? ArrayHash(key_dat) : 0)) * 397) ^
+                    (key_mac != null ? ArrayHash(key_mac) : 0)) * 397) ^
+                   (key_name != null ? ArrayHash(key_name) : 0);
+        }
+
+        private static int ArrayHash(byte[] data)
+        {
+            unchecked
+            {
+                int hash = 17;
+                foreach (var b in data)
+                    hash = hash * 31 + b;
+                return hash;
+            }
         }
 
         public static bool operator ==(hdcrypt_key left, hdcrypt_key right)
