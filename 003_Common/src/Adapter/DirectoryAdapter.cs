@@ -61,7 +61,11 @@ public class DirectoryAdapter : IDirectory
     public IDirectoryInfo? GetParent(string path)
     {
         var directoryInfo = Directory.GetParent(path);
-        _pathTooLongValidator.ValidatePathLength(directoryInfo?.FullName);
+        if (directoryInfo == null)
+        {
+            return null;
+        }
+        _pathTooLongValidator.ValidatePathLength(directoryInfo.FullName);
         return new DirectoryInfoAdapter(directoryInfo, _pathTooLongValidator);
     }
 
