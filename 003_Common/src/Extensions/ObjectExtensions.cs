@@ -32,7 +32,7 @@ namespace Common.Extensions
 		private static void AddProperties(object o, StringBuilder resultBuilder, Type type)
 		{
 			//Sort properties alphabetically for easier comparison
-			var properties = type.GetProperties().OrderBy(pInfo => pInfo.Name);
+			var properties = type.GetProperties().Where(pInfo => pInfo.GetIndexParameters().Length == 0).OrderBy(pInfo => pInfo.Name);
 
 			foreach (PropertyInfo propertyInfo in properties)
 			{
