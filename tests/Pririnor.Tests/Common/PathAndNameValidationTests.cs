@@ -42,6 +42,7 @@ public class PathAndNameValidationTests
         Assert.Equal("A-1x-" + hash.ComputeHash("1x-"), sanitizer.SanitizeAlias("1x-"));
         Assert.Equal("q-" + hash.ComputeHash("q"), sanitizer.SanitizeAlias("q"));
         Assert.Equal("abcdefghijklmnopqrstuvwx", sanitizer.SanitizeAlias("abcdefghijklmnopqrstuvwx"));
+        Assert.Equal("abcdefghijklmno-" + hash.ComputeHash("abcdefghijklmnopqrstuvwxy"), sanitizer.SanitizeAlias("abcdefghijklmnopqrstuvwxy"));
         Assert.Matches("^[0-9a-f]{8}$", hash.ComputeHash("a.b"));
     }
 }

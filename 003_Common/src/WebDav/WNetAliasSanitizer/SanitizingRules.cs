@@ -51,7 +51,7 @@ namespace Common.WebDav.WNetAliasSanitizer
         {
             // When the name was altered, 9 characters are kept free for "-" plus the 8-character
             // hash, so 15 + 9 = 24.
-            int maxLength = (originalAliasName == currentSanitizedName) ? TotalMaxLength : TotalMaxLength - HashSuffixLength;
+            int maxLength = (originalAliasName == currentSanitizedName && currentSanitizedName.Length <= TotalMaxLength) ? TotalMaxLength : TotalMaxLength - HashSuffixLength;
             var newLength = Math.Min(currentSanitizedName.Length, maxLength);
             return currentSanitizedName.Substring(0, newLength);
         }
