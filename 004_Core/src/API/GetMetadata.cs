@@ -41,8 +41,8 @@ namespace Core.API
             {
                 if (!string.IsNullOrEmpty(Pid))
                 {
-                    // When a pid is given, the path is sent unencoded as a second key next to it.
-                    var pathQuery = string.IsNullOrWhiteSpace(Path) ? "" : $"&path={Path}";
+                    // When a pid is given, the path is sent URL-encoded as a second key next to it.
+                    var pathQuery = string.IsNullOrWhiteSpace(Path) ? "" : $"&path={HttpUtility.UrlEncode(Path)}";
 
                     return FenbeNixApiParams.ApiUri + $"/meta?pid={HttpUtility.UrlEncode(Pid)}{pathQuery}&fields=id,name,parent_id,ctime,size,type,mtime,path,readable,writable,mhash,chash,nhash,mohash";
                 }

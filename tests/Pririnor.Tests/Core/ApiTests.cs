@@ -27,7 +27,7 @@ public class ApiTests
         var cases = new (Func<Task<object>> Call, string Method, string Url, string ContentType, string Body, string Reply, Action<object> Check)[]
         {
             (() => Run(new GetMetadata("p 1", "a/b")), "GET",
-                "/meta?pid=p+1&path=a/b&fields=id,name,parent_id,ctime,size,type,mtime,path,readable,writable,mhash,chash,nhash,mohash", Form, "",
+                "/meta?pid=p+1&path=a%2fb&fields=id,name,parent_id,ctime,size,type,mtime,path,readable,writable,mhash,chash,nhash,mohash", Form, "",
                 """{"id":"p 1","name":"a%20b.txt","path":"%2Fx%2Fa%20b.txt","parent_id":"root","size":5,"mtime":1700000000,"type":"file"}""",
                 r => Assert.Equivalent(new { Name = "a b.txt", Path = "/x/a b.txt", ParentPid = "root", Size = 5L, ModificationTime = 1700000000L }, r)),
             (() => Run(new CreateShare("/docs/a b", 60, true, "pw")), "POST", "/share", Form,
