@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 using Core.Extensions;
 using NLog;
@@ -19,10 +20,10 @@ namespace Core.API
         }
 
         /// <summary>
-        /// The path is appended without URL encoding, so characters such as &amp; or # would change
+        /// The path is URL encoded, so characters such as &amp; or # do not change
         /// the query.
         /// </summary>
-        public override string ApiUrl => FenbeNixApiParams.ApiUri + "/permission?path=" + Path;
+        public override string ApiUrl => FenbeNixApiParams.ApiUri + "/permission?path=" + Uri.EscapeDataString(Path);
 
         public override HttpMethod HttpMethod => HttpMethod.Get;
     }
