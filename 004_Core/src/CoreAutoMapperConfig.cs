@@ -17,9 +17,7 @@ namespace Core
                 .ForMember(dest => dest.IsWebDavFeatureEnabled, src => src.MapFrom(u => u.Protocols.Webdav));
 
             cfg.CreateMap<Common.DB.Models.User, Common.UserManagement.InMemoryUser>()
-                .ForMember(x => x.SendUserStatistics, y => y.MapFrom(z => z.SendUserStatistics));
-
-            cfg.CreateMap<Common.DB.Models.User, Common.UserManagement.InMemoryUser>()
+                .ForMember(x => x.SendUserStatistics, y => y.MapFrom(z => z.SendUserStatistics))
                 .ForMember(x => x.ShowMarketingMessages, y => y.MapFrom(z => z.ShowMarketingMessages));
 
             // Copies an in-memory user back onto the stored user model by matching member names.
