@@ -70,11 +70,18 @@ namespace Core.Crypt
             }
 
             string luid;
+            string? previousLuid = null;
             // Each retry asks for the LUID again, and a failed validation has already deleted the
-            // file. The loop has no retry limit, so it ends only once a read-back matches.
+            // file. The loop retries only while the LUID changes, so it ends once a read-back
+            // matches or the same LUID comes back again.
             do
             {
                 luid = _luidFactory.SafeGetLuidByPath(path);
+                if (luid == previousLuid)
+                {
+                    return;
+                }
+                previousLuid = luid;
                 SaveInternal(iniPath, luid, encryptedName);
             } while (!ValidateIni(iniPath, luid, encryptedName));
         }
