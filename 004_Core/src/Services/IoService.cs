@@ -58,6 +58,10 @@ namespace Core.Services
         /// </summary>
         public bool MoveOrCopyAndDeleteFolder(string oldPath, string newPath)
         {
+            if (oldPath == newPath)
+            {
+                return true;
+            }
             if (oldPath.First() == newPath.First())
             {
                 MoveFolder(oldPath, newPath);
