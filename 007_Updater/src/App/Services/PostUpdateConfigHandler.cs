@@ -27,14 +27,14 @@ namespace Updater.App.Services
         }
 
         /// <summary>
-        /// The flag is always written as true; the model's values are not used. Write failures are
+        /// The flag is written as the inverse of the model's silent updates choice. Write failures are
         /// logged and swallowed, so the update still runs.
         /// </summary>
         public void SaveDisplayUpdatePreNotification(UpdatePrenotificationModel updatePrenotificationModel)
         {
             var postUpdateConfigModel = new PostUpdateConfigModel
             {
-                DisplayUpdatePreNotification = true
+                DisplayUpdatePreNotification = !updatePrenotificationModel.SilentUpdatesEnabled
             };
 
             try
