@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using Updater.Common.Adapter;
 
@@ -31,9 +32,18 @@ namespace Updater.Common.Services
             var processes = _processFactory.GetProcessesByName(name);
             foreach (IProcess process in processes)
             {
-                // Kill throws if the process has already exited or access is denied, which stops
-                // the remaining kills.
-                process.Kill();
+                // Kill throws if the process has already exited or access is denied; that instance
+                // is skipped so the remaining kills still run.
+                try
+                {
+                    process.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                }
             }
         }
 

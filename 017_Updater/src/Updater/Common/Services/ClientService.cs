@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Reflection;
 using Updater.Common.Adapter;
@@ -35,7 +36,18 @@ namespace Updater.Common.Services
             IProcess[] processes = _processFactory.GetProcessesByName(name);
             foreach (IProcess process in processes)
             {
-                process.Kill();
+                // Kill throws if the process has already exited or access is denied; that instance
+                // is skipped so the remaining kills still run.
+                try
+                {
+                    process.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                }
             }
         }
 
