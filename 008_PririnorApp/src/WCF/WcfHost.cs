@@ -107,14 +107,18 @@ namespace Pririnor.App.Wcf
         }
 
         /// <summary>
-        /// RemoveAsync is not awaited, so this catch only sees exceptions thrown before the
-        /// returned task starts; later failures bypass the log and error window.
+        /// RemoveAsync is not awaited; this catch sees exceptions thrown before the returned task
+        /// starts, and a continuation logs and shows later failures of the task.
         /// </summary>
         public void RemoveShare(string path)
         {
             try
             {
-                _shareService.RemoveAsync(path);
+                _shareService.RemoveAsync(path).ContinueWith(t =>
+                {
+                    _logger.Error("Deleting share failed | " + path, t.Exception);
+                    _appToUiCommunicator.SendShowErrorWindow(DialogReason.DELETING_SHARE_FAILED);
+                }, TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception ex)
             {
