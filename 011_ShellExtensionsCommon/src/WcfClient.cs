@@ -13,10 +13,11 @@ namespace ShellExtensions.Common
     public class WcfClient : IWcfHost
     {
         /// <summary>
-        /// Static, so every instance shares the last channel created, and each call replaces it
-        /// before use.
+        /// Static, so every instance shares the last channel created, and each call makes sure it
+        /// is usable before use.
         /// </summary>
         private static IWcfHost _channel;
+        private static ChannelFactory<IWcfHost> _factory;
         private readonly string _pipeName;
         private readonly ISyncProcess _syncProcess;
 
@@ -213,15 +214,28 @@ namespace ShellExtensions.Common
 
 
         /// <summary>
-        /// Builds a new factory and channel on every call over a basic HTTP binding, with the pipe
-        /// name used as the endpoint address.
+        /// Reuses the current factory and channel while they are usable for this address, else builds
+        /// new ones over a basic HTTP binding, with the pipe name used as the endpoint address.
         /// </summary>
         void InitializeChannel()
         {
             var pipeBinding = new BasicHttpBinding();
             var endpointAddress = new EndpointAddress(_pipeName);
+            var current = _factory;
+            var channel = _channel as ICommunicationObject;
+            if (current != null && current.Endpoint.Address == endpointAddress
+                && current.State == CommunicationState.Opened
+                && channel != null && channel.State <= CommunicationState.Opened)
+            {
+                return;
+            }
+            if (current != null)
+            {
+                current.Abort();
+            }
             var factory = new ChannelFactory<IWcfHost>(pipeBinding, endpointAddress);
             _channel = factory.CreateChannel();
+            _factory = factory;
         }
     }
 }
