@@ -149,17 +149,23 @@ namespace MultifolderFeature
             // folder, and the local removal does not happen.
             DisableSync(MultifolderOperation.Remove);
 
-            _multifolderLocalStructure.UnlockSingleMultifolder(path);
-            _multifolderLocalStructure.UninitializeSingleMultifolderInfrastructure(path);
-            // The LUID is looked up while the folder's database row still exists, because the row
-            // is deleted further down.
-            string luid = _luidFactory.GetLuidByPath(path);
-            _appToSyncCommunicator.UninitializeMultifolderSds(luid);
-            _multifolderDataAccess.RemoveByPathCommand(path).Execute();
-            // The root hash is invalidated after removal, so sync recomputes it without the
-            // removed folder.
-            _appToSyncCommunicator.InvalidateRootCHash();
-            _appToSyncCommunicator.EnableSync();
+            try
+            {
+                _multifolderLocalStructure.UnlockSingleMultifolder(path);
+                _multifolderLocalStructure.UninitializeSingleMultifolderInfrastructure(path);
+                // The LUID is looked up while the folder's database row still exists, because the row
+                // is deleted further down.
+                string luid = _luidFactory.GetLuidByPath(path);
+                _appToSyncCommunicator.UninitializeMultifolderSds(luid);
+                _multifolderDataAccess.RemoveByPathCommand(path).Execute();
+                // The root hash is invalidated after removal, so sync recomputes it without the
+                // removed folder.
+                _appToSyncCommunicator.InvalidateRootCHash();
+            }
+            finally
+            {
+                _appToSyncCommunicator.EnableSync();
+            }
         }
 
         /// <summary>
