@@ -28,9 +28,17 @@ public class RemoteNotFileRule : IMultifolderValidationRule
         // Runs on the thread pool and blocks for up to 5000 ms; on timeout the rule fails with
         // GenericFailure.
         var validationTask = Task.Run(() => ValidateAsync(context));
-        // A faulted task counts as completed, so reading Result would then rethrow as an
-        // AggregateException.
-        var isCompletedSuccessfully = Task.WaitAll(new[] { validationTask }, TimeSpan.FromMilliseconds(5000));
+        // A faulted task makes WaitAll rethrow as an AggregateException; the rule then fails with
+        // GenericFailure.
+        bool isCompletedSuccessfully;
+        try
+        {
+            isCompletedSuccessfully = Task.WaitAll(new[] { validationTask }, TimeSpan.FromMilliseconds(5000));
+        }
+        catch (AggregateException)
+        {
+            isCompletedSuccessfully = false;
+        }
         return isCompletedSuccessfully
             ? validationTask.Result
             : new MultifolderValidationResult(false, MultifolderValidationError.GenericFailure);
