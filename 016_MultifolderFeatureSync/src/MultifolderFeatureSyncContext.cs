@@ -185,9 +185,9 @@ public class MultifolderFeatureSyncContext : IMultifolderFeatureSyncContext
 
     public bool IsMultifolderRename(string pid)
     {
-        // MultiFolderRoot returns null for a luid with no initialized root, and its Pid is then
-        // read without a check.
-        return MultifolderSyncRunRootData().Any(data => MultiFolderRoot(data.Luid).Pid == pid);
+        // MultiFolderRoot returns null for a luid with no initialized root, and such a luid then
+        // does not match.
+        return MultifolderSyncRunRootData().Any(data => MultiFolderRoot(data.Luid)?.Pid == pid);
     }
 
     public bool IsConnectionLost(string apiPath)
