@@ -15,7 +15,7 @@ namespace Pririnor.Updater.MaintenanceService.Services
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Reentrant)]
     public class PririnorUpdateServiceExecuter : IUpdateServiceExecuter
     {
-        private static IUpdaterCallback _callback;
+        private IUpdaterCallback _callback;
         private IContainer _container;
         private ILogger _logger;
 
