@@ -111,7 +111,7 @@ namespace Updater.Common.Services
 
             // All three checks run before any decision, so subject validation runs even when the
             // chain fails.
-            bool isSignatureValid = signedXml.CheckSignature();
+            bool isSignatureValid = signedXml.CheckSignature(certificate, true);
             bool isChainValid = chain.Build(certificate); // Validate that the certificate is valid (not expired)
             bool isSubjectValid = _signatureSubjectValidator.Validate(subject);
 
