@@ -133,13 +133,24 @@ namespace Updater.Core.MaintenanceService.Services
             try
             {
                 _logger.Info($"SelfUpdateController-ExecuteSelfUpdate: Start copy updater.exe from '{newUpdaterPath}' to '{currentUpdaterPath}'");
-                // If this copy fails, the current updater remains only under its _old name.
+                // If this copy fails, the current updater is moved back from its _old name.
                 _file.Copy(newUpdaterPath, currentUpdaterPath, true);
                 _logger.Info("SelfUpdateController-ExecuteSelfUpdate: Updater.exe copy succeeded");
             }
             catch (Exception ex)
             {
                 _logger.Error("SelfUpdateController-ExecuteSelfUpdate: Updater.exe copy failed", ex);
+                try
+                {
+                    var oldUpdaterPath = _pathUtils.AddSuffix(currentUpdaterPath, OldUpdaterSuffix);
+                    if (_file.Exists(currentUpdaterPath))
+                        _file.Delete(currentUpdaterPath);
+                    _file.Move(oldUpdaterPath, currentUpdaterPath);
+                }
+                catch (Exception restoreEx)
+                {
+                    _logger.Error("SelfUpdateController-ExecuteSelfUpdate: Restore of previous updater.exe failed", restoreEx);
+                }
                 return UpdaterStatusCode.SetupError;
             }
 
