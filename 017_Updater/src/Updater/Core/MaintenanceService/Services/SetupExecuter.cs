@@ -42,7 +42,7 @@ namespace Updater.Core.MaintenanceService.Services
 
             var statusCode = GetUpdaterStatusCode(setupProcess);
 
-            _logger.Info($"SetupExecuter-ExecuteSetup: Setup execution finished with status code: \"{statusCode}\" | ExitCode: \"{setupProcess.ExitCode}\"");
+            _logger.Info($"SetupExecuter-ExecuteSetup: Setup execution finished with status code: \"{statusCode}\" | ExitCode: \"{(setupProcess.HasExited ? setupProcess.ExitCode.ToString() : "none")}\"");
             _logger.Info($"SetupExecuter-ExecuteSetup: Cleanup setup file: \"{setupPath}\"");
             // The setup file is deleted whatever status the run produced.
             _file.Delete(setupPath);
