@@ -52,9 +52,14 @@ namespace Sync.Crypt
                     return true;
                 }
 
-                // The loop ends only when some ancestor is found in the store. A path with no
-                // stored ancestor keeps walking to the root.
+                // The loop ends when some ancestor is found in the store. A path with no
+                // stored ancestor walks to the root and answers false.
                 currentFolderPath = _path.GetDirectoryName(currentFolderPath);
+                if (currentFolderPath == null)
+                {
+                    return false;
+                }
+
                 foundLocalMember = _syncDataStore.GetEntryByPath(currentFolderPath);
             }
 
