@@ -237,8 +237,7 @@ public class BufferedMemberGraph : IBufferedMemberGraph
     }
 
     /// <summary>
-    /// Clear, SetRoot and container lookup by luid go to the stored graph directly and do not touch
-    /// the buffer.
+    /// Clear and SetRoot go to the stored graph directly and do not touch the buffer.
     /// </summary>
     public void Clear()
     {
@@ -307,10 +306,15 @@ public class BufferedMemberGraph : IBufferedMemberGraph
 
     public bool ContainsContainerByLuid(string luid)
     {
-        // Unlike the id check, this ignores buffered deletes, so a deleted stored container still
-        // counts.
-        return _memberGraph.ContainsContainerByLuid(luid) ||
-               _memberBuffer.IsBufferedContainer(luid);
+        if (_memberGraph.ContainsContainerByLuid(luid))
+        {
+            CryptContainer container = _memberGraph.GetContainerByLuid(luid);
+            // A stored container counts unless the buffer marks it deleted.
+            return !_memberBuffer.IsBufferedContainer(container.Id) ||
+                   !_memberBuffer.IsDeletedContainer(container.Id);
+        }
+
+        return _memberBuffer.IsBufferedContainer(luid);
     }
 
     public void SaveChanges()
