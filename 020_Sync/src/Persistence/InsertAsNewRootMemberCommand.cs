@@ -26,7 +26,7 @@ public class InsertAsNewRootMemberCommand : ISyncDataCommand
         localMember.Luid = Luid;
         localMember.SubscriptionType = SubscriptionType.Checked;
         // The id is taken from the repository before insert so graph and database share it.
-        localMember.Id = unitOfWork.LocalMemberRepository.GetLastUsedId();
+        localMember.Id = unitOfWork.LocalMemberRepository.GetLastUsedId() + 1;
 
         unitOfWork.LocalMemberRepository.Insert(localMember);
 
