@@ -147,6 +147,17 @@ public sealed class SyncStoreTests : IDisposable
         Assert.Throws<ConflictSolvingException>(() => solver.ReplaceLuidOnConflictingLocalMember(_store.FindLocalByPid("A")));
     }
 
+    [Fact]
+    public void A_cloud_member_read_changed_and_updated_is_listed_under_its_new_parent_only()
+    {
+        var moved = _store.FindCloudByPid("A");
+        moved.ParentPid = "R";
+        _store.Update(moved);
+
+        Assert.Contains(_store.GetCloudMembersByParentPid("R"), m => m.Pid == "A");
+        Assert.DoesNotContain(_store.GetCloudMembersByParentPid("D"), m => m.Pid == "A");
+    }
+
     public void Dispose()
     {
         IoCContainer.Container.Dispose();

@@ -31,7 +31,7 @@ internal class CloudMemberStore
 
     public CloudMember GetById(long id)
     {
-        return _cloudMembersById[id];
+        return Clone(_cloudMembersById[id]);
     }
 
     public CloudMember GetByPid(string pid)
@@ -78,10 +78,25 @@ internal class CloudMemberStore
 
     private void UpdateParentChildAssociation(CloudMember oldCloudMember, CloudMember newCloudMember)
     {
-        // A move to or from a null parent is not applied to the children index, so the member
-        // keeps whatever entry it had.
-        if (oldCloudMember.ParentPid == newCloudMember.ParentPid || oldCloudMember.ParentPid == null || newCloudMember.ParentPid == null)
+        // A move to or from a null parent adds or removes the member's entry in the children index.
+        if (oldCloudMember.ParentPid == newCloudMember.ParentPid)
         {
+            return;
+        }
+
+        if (oldCloudMember.ParentPid == null)
+        {
+            AddToParentChildrenIndex(newCloudMember);
+            return;
+        }
+
+        if (newCloudMember.ParentPid == null)
+        {
+            if (_childrenByParentPid.ContainsKey(oldCloudMember.ParentPid))
+            {
+                _childrenByParentPid[oldCloudMember.ParentPid].Remove(oldCloudMember.Id);
+            }
+
             return;
         }
         
