@@ -91,16 +91,27 @@ internal class LocalMemberStore
         UpdatePidIndex(localMember, newLocalMember);
         UpdateLuidIndex(localMember, newLocalMember);
 
-        // Arguments are passed new-then-old to match the overload's parameter order; only a move
-        // between two non-null parents is re-indexed, so gaining or losing a parent leaves the
-        // children index unchanged.
+        // Arguments are passed new-then-old to match the overload's parameter order; any change
+        // of parent, including gaining or losing one, is re-indexed.
         UpdateParentChildAssociation(newLocalMember, localMember);
     }
 
     private void UpdateParentChildAssociation(LocalMember newLocalMember, LocalMember oldLocalMember)
     {
-        if (oldLocalMember.ParentId == newLocalMember.ParentId || oldLocalMember.ParentId == null || newLocalMember.ParentId == null)
+        if (oldLocalMember.ParentId == newLocalMember.ParentId)
         {
+            return;
+        }
+
+        if (oldLocalMember.ParentId == null)
+        {
+            AddToParentChildrenIndex(newLocalMember);
+            return;
+        }
+
+        if (newLocalMember.ParentId == null)
+        {
+            _childrenByParentId[oldLocalMember.ParentId.Value].Remove(oldLocalMember.Id);
             return;
         }
 
