@@ -32,9 +32,9 @@ namespace Sync.Persistence
         private readonly ISyncDataStoreUtilityFactory _syncDataStoreUtilityFactory;
         private readonly ISyncDbLockerService _syncDbLockerService;
         /// <summary>
-        /// Guards only the graph's initialised state (clear, reload, flag). It is separate from the
-        /// database locker, so a reload does not wait for a running command or query, and a query
-        /// does not wait for a reload.
+        /// Guards only the graph's initialised state (clear, reload, flag). A reload or clear also
+        /// holds the database locker, taken before this lock, so it waits for a running command or
+        /// query, and a command or query waits for it.
         /// </summary>
         private readonly object _reloadLock = new();
 
@@ -75,6 +75,7 @@ namespace Sync.Persistence
         /// </summary>
         public void ReloadMemberGraph(SyncRunRootData rootData)
         {
+            lock (_syncDbLockerService.Locker)
             lock (_reloadLock)
             {
                 UninitializeMemberGraph();
@@ -92,6 +93,7 @@ namespace Sync.Persistence
         /// </summary>
         public void UninitializeMemberGraph()
         {
+            lock (_syncDbLockerService.Locker)
             lock (_reloadLock)
             {
                 _isInitialized = false;
