@@ -71,10 +71,10 @@ namespace Sync.Services
         private byte[] EncryptLocalFile(LocalMember localMember, ContentKey fileKey, string localPath)
         {
             var localFileContent = _file.ReadAllBytes(localPath);
-            // Encrypts from offset 0 for the recorded local size, so a file that changed size
+            // Encrypts the whole content as read from disk, so a file that changed size
             // since it was recorded yields a different hash.
             var localFileCryptContent =
-                _contentEncryptor.Encrypt(fileKey, localFileContent, 0, localMember.Size);
+                _contentEncryptor.Encrypt(fileKey, localFileContent, 0, localFileContent.Length);
             return localFileCryptContent;
         }
 
