@@ -45,15 +45,12 @@ namespace Sync.Services
 
             var patches = await _r2LPatchProvider.GetPatchesToDownload(fs, pid, chash, apiMemberSize, ct);
 
-            // Patches are applied in provider order. The loop stops at the first patch that
-            // CopyBlockFromRemote reports as handled by writing zeros.
+            // Patches are applied in provider order, each one whether or not an earlier one was
+            // handled by writing zeros.
             foreach (var patch in patches)
             {
                 _cancellationToken.ThrowIfCancellationRequested();
-                if (await CopyBlockFromRemote(patch.Offset, patch.RemoteChash, patch.Subsize))
-                {
-                    break;
-                }
+                await CopyBlockFromRemote(patch.Offset, patch.RemoteChash, patch.Subsize);
             }
         }
 

@@ -1,3 +1,4 @@
+using Common.Adapter;
 using Common.DB.Models;
 using Common.Enumerations;
 using Common.Logging;
@@ -127,5 +128,30 @@ public class SyncDecisionTests
         (pre, _, item) = await Pass(i => (i.LocalMember, i.ApiMember.Chash) = (null, "c3"));
         Assert.Equal((SyncStep1Result.Continue, true), (pre, item.SyncOperationResult.IsMemberModified));
         Assert.Equal(["forget cloud record"], _ops);
+    }
+
+    /// <summary>
+    /// A changed file comes down in ranges: a block that became zeros within the old size is
+    /// zeroed in place, and the blocks after it are still downloaded.
+    /// </summary>
+    [Fact]
+    public async Task A_zeroed_block_does_not_end_the_download_of_the_blocks_after_it()
+    {
+        var path = Path.GetTempFileName();
+        File.WriteAllText(path, "aaaabbbb");
+        var patches = new List<Patch> { new() { Offset = 0, Subsize = 4, RemoteChash = "empty" }, new() { Offset = 4, Subsize = 4, RemoteChash = "c2" } };
+        var service = new R2LPatchService(
+            Fake.Of<ISyncDownloadService>(new Dictionary<string, object> { ["DownloadRange"] = (Func<CancellationToken, string, long, long, Task<byte[]>>)((_, _, _, _) => Task.FromResult("cccc"u8.ToArray())) }),
+            Fake.Of<IHashSyncService>(new Dictionary<string, object> { ["GetEmptyHashString"] = "empty" }),
+            Fake.Of<ISyncDataStore>(new Dictionary<string, object> { ["FindLocalById"] = (Func<long, LocalMember>)(_ => new LocalMember()) }),
+            Fake.Of<IR2LPatchProvider>(new Dictionary<string, object> { ["GetPatchesToDownload"] = (Func<IFileStream, string, string, ulong, CancellationToken, Task<List<Patch>>>)((_, _, _, _, _) => Task.FromResult(patches)) }));
+
+        using (var file = new FileStreamAdapter(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+        {
+            await service.SyncRegionR2L(file, "F", 2, 8, 8, "c", DateTime.UtcNow, CancellationToken.None);
+        }
+
+        Assert.Equal("\0\0\0\0cccc", File.ReadAllText(path));
+        File.Delete(path);
     }
 }
