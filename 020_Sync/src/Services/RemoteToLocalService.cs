@@ -80,6 +80,7 @@ public class RemoteToLocalService : IRemoteToLocalService
         LocalMember localMember)
     {
         localMember.Chash = apiMember.Chash;
+        localMember.ModificationTime = apiMember.ModificationTime;
         // Mhash is recomputed after Chash is set because it is derived from the member's current
         // fields.
         localMember.Mhash = _hashSyncService.GetMhash(localMember);
