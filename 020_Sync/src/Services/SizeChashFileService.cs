@@ -82,14 +82,17 @@ public class SizeChashFileService : ISizeChashFileService
         item.LocalMember = _syncDataStore.FindLocalByPid(pid);
 
         if (item.LocalMember == null)
+        {
             _logger.Warn("SizeChashFileService: Setting LocalMember to null for SyncPassWorkItem {0}", item);
+            return GenerateServiceResultError();
+        }
 
         // An interrupted transfer resumes before any comparison, so a half-finished download or
         // upload is never treated as a conflict.
         if (ShouldContinueDownload(item.CloudMember))
         {
-            // LocalMember may be null here, as warned above; this line and the comparisons below
-            // would then throw a NullReferenceException.
+            // LocalMember is not null here, as the null case returned above before this line and
+            // the comparisons below.
             _logger.Info("R2LModify continue download for '" + item.LocalMember.Name + "'");
             _syncEventManager.RaiseSyncDownloading();
             return await R2LModifyAction(item, ct);
