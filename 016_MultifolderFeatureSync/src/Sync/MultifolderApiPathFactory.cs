@@ -22,16 +22,16 @@ namespace MultifolderFeature.Sync.Sync
         public IApiPath CreateApiPath(global::Sync.Persistence.LocalMemberWithRootPath localMemberWithRootPath)
         {
             _userCache.TryGetCurrentUser(out var currentInMemoryUser);
-            // The result of TryGetCurrentUser is ignored, so a missing user means a null
-            // dereference here. The root is matched by exact string equality.
-            if (currentInMemoryUser.SyncFolderPath == localMemberWithRootPath.RootPath)
+            // The result of TryGetCurrentUser is ignored; a missing user gives a null API root
+            // path. The root is matched by exact string equality.
+            if (currentInMemoryUser?.SyncFolderPath == localMemberWithRootPath.RootPath)
             {
                 return new SyncFolderApiPath
                 {
                     LocalMember = localMemberWithRootPath.LocalMember,
                     MemberWalker = IoCContainer.Resolve<global::Sync.MemberTraversal.IMemberWalker<global::Common.DB.Models.LocalMember>>(),
                     RootFolderPath = localMemberWithRootPath.RootPath,
-                    ApiRootPath = currentInMemoryUser.CurrentApiSyncRootPath,
+                    ApiRootPath = currentInMemoryUser?.CurrentApiSyncRootPath,
                     ApiPathBuilder = IoCContainer.Resolve<IApiPathBuilder>()
                 };
             }
@@ -42,7 +42,7 @@ namespace MultifolderFeature.Sync.Sync
                     LocalMember = localMemberWithRootPath.LocalMember,
                     MemberWalker = IoCContainer.Resolve<global::Sync.MemberTraversal.IMemberWalker<global::Common.DB.Models.LocalMember>>(),
                     RootFolderPath = localMemberWithRootPath.RootPath,
-                    ApiRootPath = currentInMemoryUser.Home,
+                    ApiRootPath = currentInMemoryUser?.Home,
                     ApiPathBuilder = IoCContainer.Resolve<IApiPathBuilder>()
                 };
             }

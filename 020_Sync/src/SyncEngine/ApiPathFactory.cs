@@ -30,7 +30,7 @@ public class ApiPathFactory : IApiPathFactory
             LocalMember = localMemberWithRootPath.LocalMember,
             MemberWalker = IoCContainer.Resolve<IMemberWalker<LocalMember>>(),
             RootFolderPath = localMemberWithRootPath.RootPath,
-            ApiRootPath = user.CurrentApiSyncRootPath,
+            ApiRootPath = user?.CurrentApiSyncRootPath,
             ApiPathBuilder = IoCContainer.Resolve<IApiPathBuilder>()
         };
     }
