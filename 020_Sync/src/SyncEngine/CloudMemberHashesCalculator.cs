@@ -45,10 +45,10 @@ public class CloudMemberHashesCalculator : ICloudMemberHashesCalculator
 
             IReadOnlyCollection<IReadonlyCloudMember> children = _syncDataStore.GetCloudMembersByParentPid(folder.Pid);
 
-            // A folder is put back at the end of the queue until every child has a Chash, so
-            // children are folded into a parent only after their own Chash is done. A child whose
-            // Chash never gets filled keeps this loop going.
-            if (HasAChildWithoutChash(children))
+            // A folder is put back at the end of the queue until every child still in the queue has
+            // a Chash, so children are folded into a parent only after their own Chash is done. A
+            // child that is not in the queue is not waited on.
+            if (HasAChildWithoutChash(children.Where(c => folders.Any(f => Equals(f.Pid, c.Pid))).ToList()))
             {
                 folders.Enqueue(folder);
                 continue;
