@@ -173,10 +173,10 @@ namespace Sync.SyncEngine
             {
                 // ElementAt walks the values each time, so this loop is quadratic in the bucket
                 // size.
-                var entry = siblings.Values.ElementAt(i);
+                var (key, entry) = siblings.ElementAt(i);
                 if (entry.ParentId != parentId)
                 {
-                    siblings.Remove(entry.Id);
+                    siblings.Remove(key);
                 }
             }
         }
