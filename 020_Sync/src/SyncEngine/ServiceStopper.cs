@@ -22,8 +22,8 @@ namespace Sync.SyncEngine
         private readonly ITask _task;
         private readonly IWebSocketClient _webSocketClient;
         /// <summary>
-        /// These flags are only ever set to true and never reset, so a second use of a barrier that
-        /// waits on one of them passes at once, even if the new call has not finished yet.
+        /// Each method that waits on one of these flags resets it to false before starting its barrier,
+        /// and the flag is set to true only once the matching step of that call has finished.
         /// </summary>
         private bool _apiNotAvailableEventRaised;
         private bool _logoutFinished;
@@ -76,6 +76,7 @@ namespace Sync.SyncEngine
 
         public void StopSyncRunAndBackgroundServiceAndStorageService()
         {
+            _storageServiceStopped = false;
             BeginBarrier(() => !_globalSyncRunInformation.IsRunning && _storageServiceStopped && _webSocketClient.IsClosed());
 
             _syncRun.Cancel();
@@ -87,6 +88,7 @@ namespace Sync.SyncEngine
 
         public void StopBackgroundServiceAndStorageService()
         {
+            _storageServiceStopped = false;
             BeginBarrier(() => _storageServiceStopped && _webSocketClient.IsClosed());
 
             _backgroundServiceManager.StopServices();
@@ -95,6 +97,8 @@ namespace Sync.SyncEngine
 
         public void StopBackgroundServiceAndStorageServiceAndRaiseLogout(string logoutReason)
         {
+            _logoutFinished = false;
+            _storageServiceStopped = false;
             BeginBarrier(() => _logoutFinished && _storageServiceStopped && _webSocketClient.IsClosed());
 
             // Logout is raised on its own task next to the storage stop, so the barrier waits for
@@ -108,6 +112,7 @@ namespace Sync.SyncEngine
         {
             // ServicesStopped waits for four conditions here: no sync pass running, the
             // no-internet event sent, reconnection finished and the socket closed.
+            _noInternetConnectionEventRaised = false;
             BeginBarrier(() => !_globalSyncRunInformation.IsRunning && _noInternetConnectionEventRaised && _reconnection.ReconnectionFinished && _webSocketClient.IsClosed());
 
             // Reconnection is cancelled before the sync pass, so that it cannot start a new pass
@@ -120,6 +125,7 @@ namespace Sync.SyncEngine
 
         public void StopBackgroundServiceAndRaiseNotInternet()
         {
+            _noInternetConnectionEventRaised = false;
             BeginBarrier(() => _noInternetConnectionEventRaised && _webSocketClient.IsClosed());
 
             _backgroundServiceManager.StopServices();
@@ -128,6 +134,7 @@ namespace Sync.SyncEngine
 
         public void StopBackgroundServiceAndRaiseApiNotAvailable()
         {
+            _apiNotAvailableEventRaised = false;
             BeginBarrier(() => _apiNotAvailableEventRaised && _webSocketClient.IsClosed());
 
             _backgroundServiceManager.StopServices();
