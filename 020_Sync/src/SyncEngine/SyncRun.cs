@@ -20,6 +20,7 @@ public class SyncRun : ISyncRun
     private readonly ITask _task;
     private readonly IUserCache _userCache;
     private ICancellationTokenSource _cancellationTokenSource;
+    private static readonly object StartLock = new object();
 
     public SyncRun(ISyncRunner syncRunner, ITask task, ICancellationTokenSourceFactory cancellationTokenSourceFactory,
         ILogger logger, ILuidFactory luidFactory, IGlobalSyncRunInformation globalSyncRunInformation,
@@ -76,16 +77,20 @@ public class SyncRun : ISyncRun
 
     private async Task StartAsync()
     {
-        // A process-wide guard against concurrent runs. The check and the set are not atomic.
-        if (_globalSyncRunInformation.IsRunning)
+        // A process-wide guard against concurrent runs. The check and the set happen under one lock.
+        lock (StartLock)
         {
-            _logger.Warn("SyncRun: tried to start sync, but is already running");
-            return;
+            if (_globalSyncRunInformation.IsRunning)
+            {
+                _logger.Warn("SyncRun: tried to start sync, but is already running");
+                return;
+            }
+
+            _globalSyncRunInformation.IsRunning = true;
         }
         
         try
         {
-            _globalSyncRunInformation.IsRunning = true;
             _logger.Info($"{nameof(SyncRun)}: started Sync-Processes: {SyncProcessCounter.Count()}");
             // The result of TryGetCurrentUser is ignored. If no user is cached, user may be null,
             // and the access below throws into the failure path.
