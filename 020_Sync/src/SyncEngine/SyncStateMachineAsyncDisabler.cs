@@ -21,7 +21,7 @@ public class SyncStateMachineAsyncDisabler : ISyncStateMachineAsyncDisabler
 
         // Covers a machine that was already Disabled before any event was raised.
         if (machine.State == SyncState.Disabled)
-            _completionSource.SetResult(SyncState.Disabled);
+            _completionSource.TrySetResult(SyncState.Disabled);
 
         await Task.WhenAny(
             Task.Delay(waitTime),
@@ -36,9 +36,9 @@ public class SyncStateMachineAsyncDisabler : ISyncStateMachineAsyncDisabler
 
     private void ContextOnSyncStateChanged(SyncStateInformation oldState, SyncStateInformation nextState)
     {
-        // SetResult throws if the source has already been completed, for example once by the state
-        // check and again by this event.
+        // The source may already have been completed, for example once by the state
+        // check and again by this event, so completion is attempted rather than forced.
         if (nextState.SyncState == SyncState.Disabled)
-            _completionSource.SetResult(nextState.SyncState);
+            _completionSource.TrySetResult(nextState.SyncState);
     }
 }
