@@ -64,8 +64,8 @@ namespace App.Core.Services
             ValidateIsLocalDrive(ref result, targetFolder);
             // The warning is remembered here because every later check stops on anything other
             // than Ok.
-            var result1 = result.State == SyncFolderValidateState.ValidatedButWarning;
-            if (!result1 && result.State != SyncFolderValidateState.Ok)
+            var hasLocalDriveWarning = result.State == SyncFolderValidateState.ValidatedButWarning;
+            if (!hasLocalDriveWarning && result.State != SyncFolderValidateState.Ok)
             {
                 return result;
             }
@@ -105,7 +105,7 @@ namespace App.Core.Services
 
             // The warning is put back only when every later check passed, so a real failure always
             // wins over the warning.
-            if (result1)
+            if (hasLocalDriveWarning)
             {
                 result.State = SyncFolderValidateState.ValidatedButWarning;
             }
