@@ -52,12 +52,11 @@ namespace Core.Services
         private const long BlockSizeLevel5 = 4503599627370496;
 
         /// <summary>
-        /// Must stay equal to BlockSizeLevel0; the block reads use this value and the level tables
-        /// use the constant.
+        /// The block reads use this value and the level tables use the constant.
         /// </summary>
-        public int Level0BlockSizeInBytes => 4096;
+        public int Level0BlockSizeInBytes => (int)BlockSizeLevel0;
 
-        public int Level1BlockSizeInBytes => 1048576;
+        public int Level1BlockSizeInBytes => (int)BlockSizeLevel1;
 
         public HashSyncService(ILogger logger, IAppService appService, IContentEncryptor contentEncryptor, 
             IMemoryStreamFactory memoryStreamFactory, IFileInfoFactory fileInfoFactory)
@@ -323,10 +322,9 @@ namespace Core.Services
 
         private byte[] GetLevel1BlockChash(IStream stream, long fileSize, long offset, byte index)
         {
-            // Despite the name this is the level-1 size: level-1 block index selects a 1 MiB
-            // range.
-            long level_0_block_size = GetBlockSizeForLevel(1);
-            offset += level_0_block_size * index;
+            // The level-1 block index selects a 1 MiB range.
+            long level1BlockSize = GetBlockSizeForLevel(1);
+            offset += level1BlockSize * index;
             byte[] hashAccumulator = new byte[HashLengthInBytes];
 
             for (int i = 0; i < MaxBlock; i++)
