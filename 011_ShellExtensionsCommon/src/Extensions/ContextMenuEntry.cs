@@ -51,7 +51,7 @@ namespace ShellExtensions.Common.Extensions
             var contextMenu = new ContextMenuStrip();
 
             var config = RequestShellMenuConfig(selectedItemPaths,folderPath);
-            var builder = new ToolStripeBuilder();
+            var builder = new ToolStripBuilder();
             builder.Initialize(_resources.WlpName, _resources.Context_menu_icon);
 
             // Item actions except container creation and settings act on the first selected path

@@ -8,14 +8,14 @@ namespace ShellExtensions.Common.Extensions
     /// Fluent builder for a single submenu. Call Initialize before adding items, because it
     /// replaces the current root and drops anything added earlier.
     /// </summary>
-    public class ToolStripeBuilder
+    public class ToolStripBuilder
     {
-        private ToolStripMenuItem _menuStripe = new ToolStripMenuItem();
+        private ToolStripMenuItem _menuItem = new ToolStripMenuItem();
 
         public void Initialize(string text,Image image)
         {
             
-            _menuStripe =new ToolStripMenuItem()
+            _menuItem =new ToolStripMenuItem()
             {
                 Name = text,
                 Text = text,
@@ -25,12 +25,12 @@ namespace ShellExtensions.Common.Extensions
 
         public ToolStripMenuItem Build()
         {
-            return _menuStripe;
+            return _menuItem;
         }
         /// <summary>
         /// The path is captured now and passed to the action on click.
         /// </summary>
-        public ToolStripeBuilder AddToMenu(string text, string path, Action<string> action)
+        public ToolStripBuilder AddToMenu(string text, string path, Action<string> action)
         {
             var menuEntry = new ToolStripMenuItem()
             {
@@ -38,11 +38,11 @@ namespace ShellExtensions.Common.Extensions
                 Text = text
             };
             menuEntry.Click += (sender, args) => action.Invoke(path);
-            _menuStripe.DropDownItems.Add(menuEntry);
+            _menuItem.DropDownItems.Add(menuEntry);
             return this;
         }
 
-        public ToolStripeBuilder AddToMenu(string text,Image icon, string path, Action<string> action)
+        public ToolStripBuilder AddToMenu(string text,Image icon, string path, Action<string> action)
         {
             var menuEntry = new ToolStripMenuItem()
             {
@@ -51,11 +51,11 @@ namespace ShellExtensions.Common.Extensions
                 Text = text
             };
             menuEntry.Click += (sender, args) => action.Invoke(path);
-            _menuStripe.DropDownItems.Add(menuEntry);
+            _menuItem.DropDownItems.Add(menuEntry);
             return this;
         }
 
-        public ToolStripeBuilder AddToMenu(string text, Action action)
+        public ToolStripBuilder AddToMenu(string text, Action action)
         {
             var menuEntry = new ToolStripMenuItem()
             {
@@ -63,7 +63,7 @@ namespace ShellExtensions.Common.Extensions
                 Text = text
             };
             menuEntry.Click += (sender, args) => action.Invoke();
-            _menuStripe.DropDownItems.Add(menuEntry);
+            _menuItem.DropDownItems.Add(menuEntry);
             return this;
         }
 
@@ -73,7 +73,7 @@ namespace ShellExtensions.Common.Extensions
         public void AddSeparator()
         {
             var toolStripSeparator = new ToolStripSeparator();
-            _menuStripe.DropDownItems.Add(toolStripSeparator);
+            _menuItem.DropDownItems.Add(toolStripSeparator);
         }
     }
 }
