@@ -20,7 +20,7 @@ namespace Pririnor.App
       {
         new KeyValuePair<string, string>("client_id", FenbeNixApiParams.FenbeNixASClientId),
         new KeyValuePair<string, string>("client_secret", FenbeNixApiParams.FenbeNixASClientSecret),
-        new KeyValuePair<string, string>("grant_type", OAuthGrandType.RefreshToken.ConvertToString()),
+        new KeyValuePair<string, string>("grant_type", OAuthGrantType.RefreshToken.ConvertToString()),
         new KeyValuePair<string, string>("refresh_token", Token.ToString())
       };
       // Unauthorized because the client credentials and the refresh token in the body authenticate

@@ -24,7 +24,7 @@ namespace Pririnor.App
         {
           new KeyValuePair<string, string>("client_id", FenbeNixApiParams.FenbeNixASClientId),
           new KeyValuePair<string, string>("client_secret", FenbeNixApiParams.FenbeNixASClientSecret),
-          new KeyValuePair<string, string>("grant_type", OAuthGrandType.RefreshToken.ConvertToString()),
+          new KeyValuePair<string, string>("grant_type", OAuthGrantType.RefreshToken.ConvertToString()),
           new KeyValuePair<string, string>("refresh_token", Token.ToString()),
           new KeyValuePair<string, string>("scope", BackupScope),
         };

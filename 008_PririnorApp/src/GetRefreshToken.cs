@@ -27,7 +27,7 @@ namespace Pririnor.App
                      {
                       new KeyValuePair<string, string>("client_id", FenbeNixApiParams.FenbeNixASClientId),
                       new KeyValuePair<string, string>("client_secret", FenbeNixApiParams.FenbeNixASClientSecret),
-                      new KeyValuePair<string, string>("grant_type", OAuthGrandType.AuthorizationCode.ConvertToString()),
+                      new KeyValuePair<string, string>("grant_type", OAuthGrantType.AuthorizationCode.ConvertToString()),
                       new KeyValuePair<string, string>("code", _oAuthCode)
                     };
 

@@ -2,37 +2,37 @@ using System;
 
 namespace Core.API
 {
-    public static class OAuthGrandTypeExtensions
+    public static class OAuthGrantTypeExtensions
     {
-        public static string ConvertToString(this OAuthGrandType value)
+        public static string ConvertToString(this OAuthGrantType value)
         {
             switch (value)
             {
-                case OAuthGrandType.AuthorizationCode:
+                case OAuthGrantType.AuthorizationCode:
                     return "authorization_code";
-                case OAuthGrandType.RefreshToken:
+                case OAuthGrantType.RefreshToken:
                     return "refresh_token";
-                case OAuthGrandType.IdToken:
+                case OAuthGrantType.IdToken:
                     return "id_token";
                 default:
                     // IdToken can be written as a string, but parsing cannot read "id_token" back.
-                    throw new ArgumentException("Unknown value for FenbeNixOAuthGrandType");
+                    throw new ArgumentException("Unknown value for FenbeNixOAuthGrantType");
             }
         }
 
         /// <summary>
         /// Parsing is case-sensitive and throws on anything other than the two known values.
         /// </summary>
-        public static OAuthGrandType ConverToOAuthGrandTypeEnum(this string value)
+        public static OAuthGrantType ConvertToOAuthGrantTypeEnum(this string value)
         {
             switch (value)
             {
                 case "authorization_code":
-                    return OAuthGrandType.AuthorizationCode;
+                    return OAuthGrantType.AuthorizationCode;
                 case "refresh_token":
-                    return OAuthGrandType.RefreshToken;
+                    return OAuthGrantType.RefreshToken;
                 default:
-                    throw new ArgumentException("Unknown value for FenbeNixOAuthGrandType");
+                    throw new ArgumentException("Unknown value for FenbeNixOAuthGrantType");
             }
         }
     }

@@ -3,7 +3,7 @@ namespace Core.API
     /// <summary>
     /// OAuth grant types the client uses.
     /// </summary>
-    public enum OAuthGrandType
+    public enum OAuthGrantType
     {
         AuthorizationCode,
         RefreshToken,
