@@ -100,7 +100,7 @@ namespace Sync.Services
             _logger.Warn($"LocalMember.Chash and apiMember.chash for member with name '{apiMember.Name}' are different. " +
                          $"Resetting localMember.Chash to prevent sync loop. For details see SAHWC-1822 / HWD-900.");
             
-            _memberHashesInvalidator.ResetChashForSahwc1822(localMember);
+            _memberHashesInvalidator.ResetChashToPreventSyncLoop(localMember);
             _localSnapshotRepository.Update(localMember);
         }
         

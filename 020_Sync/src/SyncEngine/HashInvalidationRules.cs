@@ -69,7 +69,7 @@ namespace Sync.SyncEngine
             member.Chash = null;
         }
 
-        public void ResetChashForSahwc1822(BaseMember changedMember)
+        public void ResetChashToPreventSyncLoop(BaseMember changedMember)
         {
             changedMember.Chash = null;
         }

@@ -70,9 +70,9 @@ public interface IHashInvalidationRules
     void InvalidateAllHashes(BaseMember member);
 
     /// <summary>
-    /// Resets only the outdated CHASH_SAHWC1822 hash of the member.
+    /// Resets only the member's Chash, so that it is computed again.
     /// </summary>
-    void ResetChashForSahwc1822(BaseMember changedMember);
+    void ResetChashToPreventSyncLoop(BaseMember changedMember);
 
     /// <summary>
     /// Called before a download, so the stale hashes of the local member are not used.

@@ -73,9 +73,9 @@ public interface IMemberHashesInvalidator
     void InvalidateAllHashes(BaseMember member);
 
     /// <summary>
-    /// Resets only the outdated CHASH_SAHWC1822 hash.
+    /// Resets only the member's Chash, so that it is computed again.
     /// </summary>
-    void ResetChashForSahwc1822(BaseMember changedMember);
+    void ResetChashToPreventSyncLoop(BaseMember changedMember);
 
 
     /// <summary>

@@ -89,9 +89,9 @@ namespace Sync.SyncEngine
             _hashInvalidationRules.InvalidateAllHashes(member);
         }
 
-        public void ResetChashForSahwc1822(BaseMember changedMember)
+        public void ResetChashToPreventSyncLoop(BaseMember changedMember)
         {
-            _hashInvalidationRules.ResetChashForSahwc1822(changedMember);
+            _hashInvalidationRules.ResetChashToPreventSyncLoop(changedMember);
         }
 
         /// <summary>
