@@ -89,25 +89,24 @@ public class SyncPass1ItemInitializer
     private IDictionary<string, ApiMember> ComputeRelevantChildApiMembers(
         IDictionary<string, ApiMember> allChildApiMembers, SyncPassWorkItem item)
     {
-        // Each "Ignore" predicate returns true to keep the member; a child survives only if all
-        // four return true.
+        // A child survives only if all four predicates return true.
         return allChildApiMembers.Where(childApiMember =>
-                IgnoreKeyFile(childApiMember) && IgnoreMultifolder(childApiMember.Value) &&
-                IgnoreOverflowFile(childApiMember) && IgnoreUncheckedFilesOnDeleteCases(item, childApiMember))
+                IsNotKeyFile(childApiMember) && IsNotMultifolder(childApiMember.Value) &&
+                IsNotOverflowFile(childApiMember) && IsNotUnsyncedChildOfParentToDelete(item, childApiMember))
             .ToDictionary(m => m.Key, m => m.Value);
     }
 
-    private bool IgnoreMultifolder(ApiMember apiMember)
+    private bool IsNotMultifolder(ApiMember apiMember)
     {
         return !_multifolderFeatureSyncContext.ContainsApiPath(apiMember.Path);
     }
 
-    private static bool IgnoreOverflowFile(KeyValuePair<string, ApiMember> childApiMember)
+    private static bool IsNotOverflowFile(KeyValuePair<string, ApiMember> childApiMember)
     {
         return !childApiMember.Value.IsAnyOverflowFile();
     }
 
-    private static bool IgnoreKeyFile(KeyValuePair<string, ApiMember> childApiMember)
+    private static bool IsNotKeyFile(KeyValuePair<string, ApiMember> childApiMember)
     {
         return !childApiMember.Value.IsAnyCryptKey();
     }
@@ -117,7 +116,7 @@ public class SyncPass1ItemInitializer
     /// for local deletion after recursion. Such an item was never synced and would be removed with
     /// its parent anyway.
     /// </summary>
-    private bool IgnoreUncheckedFilesOnDeleteCases(SyncPassWorkItem item, KeyValuePair<string, ApiMember> childApiMember)
+    private bool IsNotUnsyncedChildOfParentToDelete(SyncPassWorkItem item, KeyValuePair<string, ApiMember> childApiMember)
     {
         var cloudIsNull = _syncDataStore.FindCloudByPid(childApiMember.Value.Pid) is null;
         var localIsNull = _syncDataStore.FindLocalByPid(childApiMember.Value.Pid) is null;
