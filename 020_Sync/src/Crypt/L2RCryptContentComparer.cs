@@ -27,7 +27,7 @@ namespace Sync.Crypt
             _hashSyncService = hashSyncService;
             // The plain chunk size is derived once from a fixed crypt chunk size of 1048576 bytes,
             // so plain offsets line up with the server's encrypted chunk boundaries.
-            _defaultPlainChunkSize = (int)_contentEncryptor.ToPlainByteSize(1048576ul);
+            _defaultPlainChunkSize = (int)_contentEncryptor.ToPlainByteSize(global::Crypt.Constants.EncryptionChunkSize);
             _cryptPatchCreator = cryptPatchCreator;
         }
 

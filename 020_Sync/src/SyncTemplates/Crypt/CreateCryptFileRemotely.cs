@@ -78,7 +78,7 @@ namespace Sync.SyncTemplates.Crypt
             _chunkSizeProvider = chunkSizeProvider;
             _syncStateMachine = syncStateMachine;
             // Plain read size chosen so each encrypted chunk is 1048576 bytes.
-            _requiredPlainChunkSize = (long)_contentEncryptor.ToPlainByteSize(1048576ul);
+            _requiredPlainChunkSize = (long)_contentEncryptor.ToPlainByteSize(global::Crypt.Constants.EncryptionChunkSize);
         }
 
         public async Task<HandleFileFolderResult> CreateAsync(CancellationToken ct, string filePath, string parentPid, LocalMember localMember, long mtime)

@@ -199,7 +199,7 @@ namespace Sync.SyncTemplates.Crypt
             var remoteHashes = await GetRemoteHashes(apiMember);
             // Plain chunks are sized so each encrypts to exactly 1048576 bytes, keeping local
             // chunk boundaries aligned with the server's level 1 hashes.
-            var plainChunkSize = (long)_contentEncryptor.ToPlainByteSize(1048576UL);
+            var plainChunkSize = (long)_contentEncryptor.ToPlainByteSize(global::Crypt.Constants.EncryptionChunkSize);
             // Every chunk's hash is fed in, uploaded or not, because the file chash is built over
             // all chunks.
             var chashCalculator = _accumulatingChashCalculatorFactory.GetAccumulatingChashCalculator(totalEncryptedSize);
