@@ -164,7 +164,7 @@ namespace Core.Services
                 int newValue = valueFirst + valueSecond + (overflow ? 1 : 0);
                 byte newByteValue = (byte)newValue;
                 overflow = newValue > 255;
-                array1[length - i - 1] = System.Convert.ToByte(newByteValue);
+                array1[length - i - 1] = newByteValue;
             }
 
             return array1;
@@ -230,7 +230,7 @@ namespace Core.Services
             Buffer.BlockCopy(hashToAdd, 0, array, 0, HashLengthInBytes);
             // Appending the block index makes a block's contribution depend on its position, so
             // swapped blocks change the total.
-            array[HashLengthInBytes] = System.Convert.ToByte(index);
+            array[HashLengthInBytes] = index;
             return GetSHA1Hash(array);
         }
 

@@ -28,7 +28,7 @@ namespace Sync.Crypt
             // The cast to long before multiplying stops overflow for chunk indexes of 2048 or
             // more.
             long chunkOffsetInFile = (long)chunkIndex * MaxCryptChunkSize;
-            var moduloCryptChunk = (long)apiMember.Size - chunkOffsetInFile;
+            var moduloCryptChunk = apiMember.Size - chunkOffsetInFile;
             // The last chunk is shorter. For example, a size of 2621440 at index 2 leaves 524288
             // encrypted bytes, and its plain size is converted from that.
             if ((long)cryptChunkSize > moduloCryptChunk)
@@ -38,14 +38,13 @@ namespace Sync.Crypt
                 plainChunkSize = (int)_contentEncryptor.ToPlainByteSize(decryptedSize);
             }
 
-            var cryptpatch = new CryptPatch
+            return new CryptPatch
             {
                 PlainOffset = plainOffset, 
                 CryptChunkSize = cryptChunkSize,
                 PlainChunkSize = plainChunkSize,
                 RemoteChash = remoteChash
             };
-            return cryptpatch;
         }
     }
 }

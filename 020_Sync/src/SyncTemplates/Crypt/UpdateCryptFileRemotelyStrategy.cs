@@ -71,8 +71,7 @@ namespace Sync.SyncTemplates.Crypt
         /// </summary>
         public long GetLocalMemberSize(LocalMember localMember)
         {
-            var cryptByteSize = _contentEncryptor.ToCryptByteSize((ulong)localMember.Size);
-            return (long)cryptByteSize;
+            return _contentEncryptor.ToCryptByteSize((ulong)localMember.Size);
         }
 
         public async Task PatchL2R(ApiMember apiMember, LocalMember localMember, CancellationToken cancellationToken)
