@@ -133,10 +133,10 @@ namespace App.Core.Services
         
         private void EnsureRootAppDataFolder()
         {
-            var networkAppData = _appService.LocalApplicationDataFolderPath;
-            if (!Directory.Exists(networkAppData))
+            var localAppDataFolderPath = _appService.LocalApplicationDataFolderPath;
+            if (!Directory.Exists(localAppDataFolderPath))
             {
-                _directory.CreateDirectory(networkAppData);
+                _directory.CreateDirectory(localAppDataFolderPath);
             }
         }
 

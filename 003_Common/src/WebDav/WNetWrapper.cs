@@ -165,11 +165,11 @@ namespace Common.WebDav
             {
                 // The native error details are extended with the drive letter and user name to
                 // make the failure traceable.
-                IDictionary ex = GetErrorInformation(result.ReturnCode);
-                ex.Add("DriveLetter", driveLetter.ToString());
-                ex.Add("UserName", userName);
+                IDictionary errorData = GetErrorInformation(result.ReturnCode);
+                errorData.Add("DriveLetter", driveLetter.ToString());
+                errorData.Add("UserName", userName);
 
-                result.Exception = new WNetException("Failed to create net drive", result.ReturnCode, ex);
+                result.Exception = new WNetException("Failed to create net drive", result.ReturnCode, errorData);
             }
 
             return result;

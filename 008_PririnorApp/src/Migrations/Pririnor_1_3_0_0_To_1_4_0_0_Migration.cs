@@ -16,7 +16,7 @@ namespace Pririnor.App.Migrations
     public class Pririnor_1_3_0_0_To_1_4_0_0_Migration : IVersionMigration
     {
         private readonly IMigrationStep _deleteLocalMemberWithoutLuidAndPidMigrationStep;
-        private readonly IMigrationStep _userKeyMgiMigrationStep;
+        private readonly IMigrationStep _userKeyMigrationStep;
         private readonly IMigrationStep _deactivateSendUserStatisticsMigrationStep;
         private readonly IMigrationStep _deleteOrphanedCryptMetadataMigrationStep;
         private readonly IMigrationStep _addWebDavConfigsToWebDavDbOutOfNetDrivesMigrationStep;
@@ -28,7 +28,7 @@ namespace Pririnor.App.Migrations
         public Pririnor_1_3_0_0_To_1_4_0_0_Migration(ILogger logger, string appName, IFile file)
         {
             _deleteLocalMemberWithoutLuidAndPidMigrationStep = new DeleteLocalMemberWithoutLuidAndPidMigrationStep(logger, new RepositoryPathProvider(), appName);
-            _userKeyMgiMigrationStep = new UserKeyMigrationStep(logger, appName, file);
+            _userKeyMigrationStep = new UserKeyMigrationStep(logger, appName, file);
             _deactivateSendUserStatisticsMigrationStep = new DeactivateSendUserStatisticsMigrationStep(new RepositoryPathProvider(), logger, new JsonConvertAdapter(), appName, file);
             _deleteOrphanedCryptMetadataMigrationStep = new DeleteOrphanedCryptMetadataMigrationStep(logger, new RepositoryPathProvider(), appName);
             // The WebDAV step resolves its hashing and encoding services from the container while
@@ -55,7 +55,7 @@ namespace Pririnor.App.Migrations
             var migrationSteps = new List<IMigrationStep>
             {
                 _deleteLocalMemberWithoutLuidAndPidMigrationStep,
-                _userKeyMgiMigrationStep,
+                _userKeyMigrationStep,
                 _deactivateSendUserStatisticsMigrationStep,
                 _deleteOrphanedCryptMetadataMigrationStep,
                 _addWebDavConfigsToWebDavDbOutOfNetDrivesMigrationStep,

@@ -48,16 +48,16 @@ namespace Pririnor.App.Migrations
         public MigrationResult Execute()
         {
             // Seeding the list with Success means the result is never better than Success.
-            var migrationWarning = MigrationResult.Success;
+            var successResult = MigrationResult.Success;
             var addConsentMigrationResult = _addConsentToUserDbMigrationStep.Execute();
             // Runs even if adding consent failed; the two steps do not depend on each other.
-            var removeSendUserStatistics = _removeSendUserStatisticsFromSettingsMigrationStep.Execute();
+            var resetSettingsResult = _removeSendUserStatisticsFromSettingsMigrationStep.Execute();
 
             var migrationResults = new List<MigrationResult>
             {
-                migrationWarning,
+                successResult,
                 addConsentMigrationResult,
-                removeSendUserStatistics
+                resetSettingsResult
             };
 
             // Picks the result with the highest numeric value, which is the same outcome Max gives

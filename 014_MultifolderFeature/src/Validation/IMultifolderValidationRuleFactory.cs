@@ -20,7 +20,7 @@ public interface IMultifolderValidationRuleFactory
     IMultifolderValidationRule GetNotWritableFolderRule();
     IMultifolderValidationRule GetNotOnFat32DriveRule();
     IMultifolderValidationRule GetNotOnLocalDriveRule();
-    IMultifolderValidationRule GetConflictWithMultifolderPlainNameRule();
+    IMultifolderValidationRule GetConflictWithMultifolderCryptNameRule();
     IMultifolderValidationRule GetNoPublicFoldersRule();
     IMultifolderValidationRule GetNoFolderNameWithCryptPrefixRule();
     IMultifolderValidationRule GetSyncNotDisabled();

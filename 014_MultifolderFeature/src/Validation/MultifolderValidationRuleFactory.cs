@@ -35,7 +35,7 @@ namespace MultifolderFeature.Validation
         IMultifolderValidationRule GetNotWritableFolderRule();
         IMultifolderValidationRule GetNotOnFat32DriveRule();
         IMultifolderValidationRule GetNotOnLocalDriveRule();
-        IMultifolderValidationRule GetConflictWithMultifolderPlainNameRule();
+        IMultifolderValidationRule GetConflictWithMultifolderCryptNameRule();
         IMultifolderValidationRule GetNoFolderNameWithCryptPrefixRule();
         IMultifolderValidationRule GetSyncNotDisabled();
         IMultifolderValidationRule NoBlacklistedNameRule();
@@ -172,11 +172,7 @@ namespace MultifolderFeature.Validation
             return new NotOnLocalDriveRule(_pathAdapter, _hardDriveManager, _logger);
         }
 
-        /// <summary>
-        /// The method name says PlainName, but the rule it creates is
-        /// ConflictWithMultifolderCryptNameRule.
-        /// </summary>
-        public IMultifolderValidationRule GetConflictWithMultifolderPlainNameRule()
+        public IMultifolderValidationRule GetConflictWithMultifolderCryptNameRule()
         {
             return new ConflictWithMultifolderCryptNameRule(_userCache, _luidFactory, _localSnapshotRepository);
         }

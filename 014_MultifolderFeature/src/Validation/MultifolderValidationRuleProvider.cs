@@ -64,7 +64,7 @@ namespace MultifolderFeature.Validation
             yield return _multifolderValidationRuleFactory.GetNotWritableFolderRule();
             yield return _multifolderValidationRuleFactory.GetNotOnFat32DriveRule();
             yield return _multifolderValidationRuleFactory.GetNotOnLocalDriveRule();
-            yield return _multifolderValidationRuleFactory.GetConflictWithMultifolderPlainNameRule();
+            yield return _multifolderValidationRuleFactory.GetConflictWithMultifolderCryptNameRule();
             yield return _multifolderValidationRuleFactory.RemoteNotFileRule();
         }
 

@@ -20,12 +20,11 @@ namespace Pririnor.App.Migrations.Classes
             _file = file;
         }
 
-        private string GetFullDbPath()
+        private string GetSettingsFilePath()
         {
             var basePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
             // The backslash makes this path Windows-only.
-            var folderFullPath = Path.Combine(basePath, "PRIRINOR FenbeNix\\settings.json");
-            return folderFullPath;
+            return Path.Combine(basePath, "PRIRINOR FenbeNix\\settings.json");
         }
 
         /// <summary>
@@ -33,12 +32,12 @@ namespace Pririnor.App.Migrations.Classes
         /// </summary>
         public string GetAssemblyVersion()
         {
-            var fullDbPath = GetFullDbPath();
+            var settingsFilePath = GetSettingsFilePath();
             try
             {                
-                if (_file.Exists(fullDbPath))
+                if (_file.Exists(settingsFilePath))
                 {
-                    var settings = new After_1_0_0_0_Settings().Load(fullDbPath);
+                    var settings = new After_1_0_0_0_Settings().Load(settingsFilePath);
                     return settings.AssemblyVersion;
                 }
                 else
@@ -62,14 +61,14 @@ namespace Pririnor.App.Migrations.Classes
         {
             try
             {
-                var fullDbPath = GetFullDbPath();
-                if (_file.Exists(fullDbPath))
+                var settingsFilePath = GetSettingsFilePath();
+                if (_file.Exists(settingsFilePath))
                 {
-                    var settings = new After_1_0_0_0_Settings().Load(fullDbPath);
+                    var settings = new After_1_0_0_0_Settings().Load(settingsFilePath);
                     settings.AssemblyVersion = version;
                     // Rewrites the whole file, so every property is round-tripped through this
                     // class.
-                    settings.Save(settings, fullDbPath);
+                    settings.Save(settings, settingsFilePath);
                 }
             }
             catch (Exception ex)

@@ -39,13 +39,13 @@ public class NoSystemFolderRule : IMultifolderValidationRule
     public MultifolderValidationResult Validate(ValidationContext context)
     {
         // Folder paths are resolved afresh on each call.
-        var windowsSystemsPathsAllowed = GetWindowsSystemFolderPathsWithoutWhitelisted();
+        var forbiddenSystemFolderPaths = GetWindowsSystemFolderPathsWithoutWhitelisted();
         var windowsSystemPathBlacklisted = GetWindowSystemFolderBlacklisted();
 
         // The plain Contains is an exact, case-sensitive string match, so a child of an ordinary
         // system folder passes; only the blacklist checks containment both ways.
         return new MultifolderValidationResult(
-            !windowsSystemsPathsAllowed.Contains(context.Path) &&
+            !forbiddenSystemFolderPaths.Contains(context.Path) &&
             !windowsSystemPathBlacklisted.Any(path => _pathComparisonService.IsSubPath(path, context.Path) || _pathComparisonService.IsSubPath(context.Path, path)),
             MultifolderValidationError.GenericFailure);
     }
