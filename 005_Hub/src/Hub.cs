@@ -572,7 +572,7 @@ namespace Hub
 
             _webHost = Microsoft.AspNetCore.WebHost.CreateDefaultBuilder()
             .ConfigureServices(collection => HubIoCConfig.AddHubServices(collection))
-            .UseUrls($"{"http://localhost"}:{freePort}")
+            .UseUrls($"http://localhost:{freePort}")
             .UseStartup<Startup>()
             .ConfigureLogging(SetLoglevelDependingOnBuildConfiguration())
                 .Build();

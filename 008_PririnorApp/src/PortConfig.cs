@@ -9,10 +9,10 @@ namespace Pririnor.App
   public class PortConfig : PortConfigBase
   {
     public override int MinHubPort { get { return 12799; } }
-    public override int MaxHubPort { get { return 24574; } }
+    public override int MaxHubPort { get { return MaxUsableHubPort; } }
         
     public override int MinSyncPort { get { return 36862; } }
-    public override int MaxSyncPort { get { return 49149; } }
+    public override int MaxSyncPort { get { return MaxUsableSyncPort; } }
    
   }
 }

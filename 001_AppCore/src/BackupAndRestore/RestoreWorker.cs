@@ -47,7 +47,7 @@ namespace App.Core.BackupAndRestore
         public async Task Execute(CancellationToken ct)
         {
             _logger.Info($"{nameof(RestoreWorker)}: Attempting to restore a backup with schema version '{_currentRestoreSettings.CurrentBackup.Version}'. " +
-                         $"Current app backup and restore schema version is '{"1.0"}'.");
+                         $"Current app backup and restore schema version is '1.0'.");
 
             _errorController.ResetRestoreErrors();
 

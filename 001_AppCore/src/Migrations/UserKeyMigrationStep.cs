@@ -13,7 +13,7 @@ using Common.DB.Models;
 namespace App.Core.Migrations
 {
 	/// <summary>
-	/// This Migration-Step removes invalid bytes in all existing user keys, resulting from (HD-54867)
+	/// This Migration-Step removes invalid bytes in all existing user keys
 	/// </summary> 
 	public class UserKeyMigrationStep : IMigrationStep
 	{
