@@ -72,9 +72,9 @@ public class CryptKeyAndWebDavTests
     public void ANewKeyNeedsAPasswordTypedTwiceAlike()
     {
         var validator = new PasswordValidator();
-        Assert.Empty(validator.IsValid("secret", "secret"));
-        Assert.Equal(["PasswordDoesNotMatch"], validator.IsValid("secret", "Secret"));
-        Assert.Equal(["PasswordDoesNotMatch", "PasswordEmpty"], validator.IsValid("", "x"));
+        Assert.Empty(validator.GetErrors("secret", "secret"));
+        Assert.Equal(["PasswordDoesNotMatch"], validator.GetErrors("secret", "Secret"));
+        Assert.Equal(["PasswordDoesNotMatch", "PasswordEmpty"], validator.GetErrors("", "x"));
     }
 
     private class Uptime(bool below) : IWebDavAutomaticReloginRetryInfoProvider

@@ -28,7 +28,7 @@ public class CreateKeyAction : IHubAction
     public async Task Execute(HubActionChannel channel)
     {
         var data = channel.GetMessageData<KeyData>();
-        var errors = _passwordValidation.IsValid(data.Password, data.PasswordRepeat);
+        var errors = _passwordValidation.GetErrors(data.Password, data.PasswordRepeat);
 
         if (!errors.Any())
         {

@@ -6,6 +6,6 @@ namespace App.Core.HubCommunication.Crypt
     /// </summary>
     public interface IPasswordValidation
     {
-        List<string> IsValid(string password, string passwordRepeat);
+        List<string> GetErrors(string password, string passwordRepeat);
     }
 }

@@ -9,7 +9,7 @@ public class PasswordValidator : IPasswordValidation
     /// Both checks run, so a mismatched empty password can yield two errors. A null password throws
     /// on Equals instead of reporting PasswordEmpty.
     /// </summary>
-    public List<string> IsValid(string password, string passwordRepeat)
+    public List<string> GetErrors(string password, string passwordRepeat)
     {
         var errors = new List<string>();
 
