@@ -60,6 +60,8 @@ public class IpcErrorHandlingTests
 
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.Contains("Attempted to divide by zero.</faultstring>", await response.Content.ReadAsStringAsync());
+        // The dispatcher hands the error to HandleError after the fault has gone out.
+        Assert.True(SpinWait.SpinUntil(() => logged.Count > 0, 5000));
         Assert.Equal(["IPC call failed: Attempted to divide by zero."], logged);
         await app.StopAsync();
     }
