@@ -112,8 +112,8 @@ public class CryptJobsTests
         using var first = new AppRun(ownServer: true);
         first.Start();
         first.SignInAndSetUpSync();
-        first.Call($"CreateKey {{\"Password\":\"one\",\"PasswordRepeat\":\"one\",\"BackupDirectory\":\"{first.Root}\"}}", "<- CreateKeyResponse");
-        first.Call("CreateContainer {\"Name\":\"Vault\",\"Folder\":\"\",\"OpenExplorer\":false}", "<- CreateContainerResponse");
+        Assert.Contains("\"Errors\":[]", first.Call($"CreateKey {{\"Password\":\"one\",\"PasswordRepeat\":\"one\",\"BackupDirectory\":\"{first.Root}\"}}", "<- CreateKeyResponse"));
+        Assert.Contains("\"Errors\":[]", first.Call("CreateContainer {\"Name\":\"Vault\",\"Folder\":\"\",\"OpenExplorer\":false}", "<- CreateContainerResponse"));
         var ini = Path.Combine(first.Root, "sync", "Vault", "desktop.ini");
         var container = "/users/alice/" + Until(() => File.Exists(ini) ? File.ReadAllLines(ini).SingleOrDefault(l => l.StartsWith("CryptId="))?[8..] : null);
         Directory.CreateDirectory(Path.Combine(first.Root, "sync", "Vault", "Sub"));
