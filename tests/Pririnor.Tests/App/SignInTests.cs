@@ -18,6 +18,8 @@ public class SignInTests
         run.Start();
 
         Assert.Contains("NotificationFailedLogin", run.Call("LoginRequest {\"LoginCode\":\"made-up\"}", "<- ShowNotification"));
+        // The refused sign-in's own LoginResponse comes after its notification.
+        run.WaitFor("-> LoginRequest done");
 
         var code = AppRun.LoginCode();
         var response = run.Call($"LoginRequest {{\"LoginCode\":\"{code}\"}}", "<- LoginResponse");
