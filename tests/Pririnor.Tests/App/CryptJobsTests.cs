@@ -16,7 +16,8 @@ public class CryptJobsTests
     /// <summary>
     /// J9's key half as the user runs it, signed in as alice: a key refused for a password typed
     /// twice unalike, then made and backed up; its QR code holds the key file; exported, imported
-    /// (a wrong password refused), its password changed, and deleted.
+    /// (a wrong password refused), its password changed (not when its backup can't be written), and
+    /// deleted.
     /// </summary>
     [Fact]
     public void The_app_makes_shows_exports_imports_re_protects_and_deletes_the_crypt_key()
@@ -47,6 +48,9 @@ public class CryptJobsTests
 
         Assert.Contains("\"Error\":\"PasswordInvalid\"", run.Call(
             $"ChangeCryptKeyPassword {{\"OldPassword\":\"two\",\"NewPassword\":\"three\",\"NewPasswordRepeat\":\"three\",\"ExportCryptKeyPath\":\"{backup}\"}}", "<- CryptKeyPasswordChanged"));
+        // A backup folder that can't be made (below a file) fails the change and leaves the key's password as it was.
+        Assert.Contains("\"Error\":\"Unknown\"", run.Call(
+            $"ChangeCryptKeyPassword {{\"OldPassword\":\"one\",\"NewPassword\":\"four\",\"NewPasswordRepeat\":\"four\",\"ExportCryptKeyPath\":\"{keyFile}/keys\"}}", "<- CryptKeyPasswordChanged"));
         Assert.Contains("\"Success\":true", run.Call(
             $"ChangeCryptKeyPassword {{\"OldPassword\":\"one\",\"NewPassword\":\"three\",\"NewPasswordRepeat\":\"three\",\"ExportCryptKeyPath\":\"{backup}\"}}", "<- CryptKeyPasswordChanged"));
         Assert.Contains("\"Error\":\"PasswordInvalid\"",

@@ -87,8 +87,10 @@ public class UserKeyController : IUserKeyController
         // A wrong old password fails here, before any file is written.
         var userKey = _userKeyImporter.ImportKeyPair(keyPairBytes, oldPassword);
         var reEncryptedKeyBytes = _userKeyExporter.Export(userKey, newPassword);
-        WriteKeyFile(reEncryptedKeyBytes);
+        // As in Generate, the backup copy goes first, so a failing backup directory leaves the key
+        // file and the stored password as they were.
         WriteKeyFileToDirectory(reEncryptedKeyBytes, backupDirectory);
+        WriteKeyFile(reEncryptedKeyBytes);
 
         var userInDatabase = _userCache.GetCurrentUser();
         userInDatabase.UserKeyPassword = newPassword;
