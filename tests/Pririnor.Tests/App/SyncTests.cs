@@ -78,7 +78,8 @@ public class SyncTests
 
     /// <summary>
     /// J5 and J4: a folder unchecked in the tree leaves the disk and stays on the server; the sync
-    /// folder moved under a new parent keeps its files there and goes on syncing from it.
+    /// folder, not moved where a path in it gets too long, moved under a new parent keeps its files
+    /// there and goes on syncing from it.
     /// </summary>
     [Fact]
     public void An_unselected_folder_leaves_the_disk_and_the_moved_sync_folder_goes_on_syncing()
@@ -103,6 +104,13 @@ public class SyncTests
         Assert.True(SpinWait.SpinUntil(() => !Directory.Exists(Path.Combine(folder, $"dropped-{_id}")), 60000));
         Assert.True(server.Exists($"dropped-{_id}/a.txt"));
         Assert.True(Directory.Exists(Path.Combine(folder, $"kept-{_id}")));
+
+        // A new place where a folder's path gets too long is refused with the general not-moveable message.
+        var longFolder = Directory.CreateDirectory(Path.Combine(folder, $"long-{_id}-" + new string('x', 100))).FullName;
+        var deep = Path.Combine(run.Home, new string('d', 100));
+        Assert.Contains("\"GeneralNotMoveable\"", run.Call($"MoveSyncFolder {{\"SyncFolderPath\":\"{deep}\"}}", "<- ShowCrashWindow"));
+        Assert.True(Directory.Exists(longFolder));
+        Directory.Delete(longFolder);
 
         var parent = Path.Combine(run.Home, "moved");
         var moved = run.Call($"MoveSyncFolder {{\"SyncFolderPath\":\"{parent}\"}}", "<- SyncFolderMoveResult");

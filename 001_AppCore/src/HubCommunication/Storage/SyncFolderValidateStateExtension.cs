@@ -30,9 +30,10 @@ public static class SyncFolderValidateStateExtension
 				return DialogReason.SyncFolderReplicationNotPossible;
 			case SyncFolderValidateState.SyncProcessStartReplicationIsPendingOrPaused:
 				return DialogReason.SyncFolderReplicationInProgress;
-			// A placeholder in the folder has no dedicated dialog and falls back to the general
-			// not-moveable message.
+			// A placeholder in the folder, or a path that gets too long in the new place, has no
+			// dedicated dialog and falls back to the general not-moveable message.
 			case SyncFolderValidateState.HasPlaceholder:
+			case SyncFolderValidateState.PathTooLong:
 				return DialogReason.GeneralNotMoveable;
 			case SyncFolderValidateState.HasStreamingSelectedFolders:
 				return DialogReason.SyncFolderHasStreamingSelectedFolders;
