@@ -1,3 +1,4 @@
+using System.IO;
 using Common.Services.AppService;
 
 namespace App.Core.Services
@@ -14,8 +15,8 @@ namespace App.Core.Services
         /// <summary>
         /// Rebases a path from under the old sync folder name onto the new sync folder path.
         /// Example: "C:\X\Sync\a\b" with the name "Sync" and new path "D:\Y" gives "D:\Y\a\b". The
-        /// first occurrence of the name is used. If the name is absent, the index is -1 and the
-        /// substring starts at Length - 1.
+        /// first folder of that whole name is used, so in "C:\My Sync\Sync\a" it is "Sync", not "My
+        /// Sync". If the name is absent, the substring starts at the name's length.
         /// </summary>
         public string GetPathForNewFolder(string currentPath, string newSyncFolderPath)
         {
@@ -23,7 +24,8 @@ namespace App.Core.Services
 
             string indexedPath = currentPath;
 
-            var indexOfSyncFolderName = indexedPath.IndexOf(currentSyncFolderName);
+            var indexOfSyncFolderName = (indexedPath + Path.DirectorySeparatorChar)
+                .IndexOf(Path.DirectorySeparatorChar + currentSyncFolderName + Path.DirectorySeparatorChar) + 1;
             var toBeReplacedPath = currentPath.Substring(indexOfSyncFolderName + currentSyncFolderName.Length);
 
             var adjustedPath = newSyncFolderPath + toBeReplacedPath;
