@@ -93,9 +93,9 @@ public class BackupItemExecutor : IBackupItemExecutor
         }
         catch (UploadFileFailedException e)
         {
-            // Each recognised local file problem is recorded and returns early, so the item is not
-            // added to the remote file list; a missing file is skipped with no error. An unmatched
-            // inner exception falls through and the item is still added.
+            // Each local file problem is recorded and returns early, so the item is not added to
+            // the remote file list; a missing file is skipped with no error. Any other failure is
+            // recorded with the error the upload reported.
             var innerException = e.InnerException;
 
             switch (innerException)
@@ -114,11 +114,13 @@ public class BackupItemExecutor : IBackupItemExecutor
                 case System.UnauthorizedAccessException:
                     _errorController.AddBackupError(OperationExecutionError.AccessDenied, backupItem.LocalPath);
                     return;
+                default:
+                    _errorController.AddBackupError(e.Error, backupItem.LocalPath);
+                    return;
             }
         }
 
-        // Reached on success or an unmatched upload failure; the file list is updated before the
-        // metadata that describes it.
+        // Reached on success only; the file list is updated before the metadata that describes it.
         await _remoteFilesJson.Add(backupItem);
         await _remoteBackupJson.UpdateFileMetaData();
     }

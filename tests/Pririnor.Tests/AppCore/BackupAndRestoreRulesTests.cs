@@ -115,4 +115,20 @@ public class BackupAndRestoreRulesTests : IDisposable
 
         Assert.Equal([Path.Combine(_root, "Docs"), Path.Combine(_root, "Docs2", "c.txt")], errors.GetRestoreErrors().Select(e => e.LocalPath));
     }
+
+    [Fact]
+    public async Task AFileWhoseUploadFailedIsRecordedAsAnErrorAndNotListedAsBackedUp()
+    {
+        var errors = new ErrorController();
+        var listed = false;
+        var creator = Fake.Of<IRemoteCreator>(new Dictionary<string, object>
+            { ["CreateFile"] = (Func<BackupItem, CancellationToken, Task>)((_, _) => Task.FromException(new global::Common.Exceptions.UploadFileFailedException(new InvalidOperationException()))) });
+        var files = Fake.Of<IRemoteFilesJson>(new Dictionary<string, object> { ["Add"] = (Func<BackupItem, Task>)(_ => { listed = true; return Task.CompletedTask; }) });
+        var executor = new BackupItemExecutor(creator, null, files, Fake.Of<IRemoteBackupJson>(), errors, null, null, null);
+
+        await executor.Execute(CancellationToken.None, new BackupItem { LocalPath = Path.Combine(_root, "a.txt"), FileSystemType = FileSystemType.File, Action = BackupAction.Create });
+
+        Assert.False(listed);
+        Assert.Equal(OperationExecutionError.UploadFileException, Assert.Single(errors.GetBackupErrors()).OperationExecutionError);
+    }
 }
