@@ -3,8 +3,7 @@ using System;
 namespace App.Core.BackupAndRestore
 {
     /// <summary>
-    /// Equality compares frequency and hour only; two schedules that differ only in the day of the
-    /// week count as equal.
+    /// Equality compares frequency, hour and day of the week.
     /// </summary>
     public class ScheduleDefinition : IEquatable<ScheduleDefinition>
     {
@@ -16,7 +15,8 @@ namespace App.Core.BackupAndRestore
         {
             return other != null
                    && Frequency == other.Frequency
-                   && HourOfDay == other.HourOfDay;
+                   && HourOfDay == other.HourOfDay
+                   && DayOfWeek == other.DayOfWeek;
         }
     }
 }
