@@ -4,7 +4,7 @@ using Common.Adapter;
 namespace App.Core.Crypt;
 /// <summary>
 /// Path joining and relative paths done on separator tokens, so doubled or trailing separators are
-/// dropped.
+/// dropped; only the leading root or share separators of a join stay.
 /// </summary>
 public class LocalCryptExportPath : ILocalCryptExportPath
 {
@@ -33,9 +33,11 @@ public class LocalCryptExportPath : ILocalCryptExportPath
     public string Combine(params string[] localPaths)
     {
         var tokens = ParseTokens(localPaths);
-        // A path from the root ("/home/...") keeps the root, which has no token of its own.
-        var root = !OperatingSystem.IsWindows() && localPaths.FirstOrDefault()?.StartsWith(_path.DirectorySeparatorChar) == true
-            ? _path.DirectorySeparatorChar.ToString()
+        // A path from the root ("/home/...") or a network share ("\\server\share") keeps its leading
+        // separators, which have no token of their own.
+        var rootPrefix = OperatingSystem.IsWindows() ? new string(_path.DirectorySeparatorChar, 2) : _path.DirectorySeparatorChar.ToString();
+        var root = localPaths.FirstOrDefault()?.StartsWith(rootPrefix) == true
+            ? rootPrefix
             : "";
         return root + JoinTokens(tokens);
     }
