@@ -3,7 +3,7 @@ using App.Core.HubCommunication.Interfaces;
 
 using Hub.Common.MessageData;
 
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Threading.Tasks;
 
 namespace App.Core.Notifications
@@ -16,7 +16,7 @@ namespace App.Core.Notifications
     {
         private readonly IAppToUiCommunicator _app2UiCommunicator;
         private readonly ISingleConnectionManager _uiConnectionManager;
-        private readonly Queue<ShowNotificationData> _notificationDataQueue = new Queue<ShowNotificationData>();
+        private readonly ConcurrentQueue<ShowNotificationData> _notificationDataQueue = new ConcurrentQueue<ShowNotificationData>();
 
         /// <summary>
         /// Constructor.
@@ -80,9 +80,9 @@ namespace App.Core.Notifications
                 // The connection is rechecked before every send, so if it drops mid-flush the
                 // remaining items stay queued, in order, for the next connection.
                 while (_uiConnectionManager.HasActiveConnection == true
-                       && _notificationDataQueue.Count > 0)
+                       && _notificationDataQueue.TryDequeue(out var notificationData))
                 {
-                    await _app2UiCommunicator.SendNotification(_notificationDataQueue.Dequeue());
+                    await _app2UiCommunicator.SendNotification(notificationData);
                 }
             }
         }
