@@ -20,10 +20,11 @@ namespace Core.Services
                     folderLocker = IoCContainer.Resolve<IFolderLocker>();
                     _folderLockers.Add(folderPath, folderLocker);
                 }
-            }
 
-            // Locking runs outside the dictionary lock; each locker has its own lock.
-            return folderLocker.Lock(folderPath);
+                // Locking runs inside the dictionary lock, so an Unlock of the same folder cannot
+                // remove and dispose the locker in between.
+                return folderLocker.Lock(folderPath);
+            }
         }
 
         public FolderLockResult Unlock(string folderPath)
