@@ -40,8 +40,11 @@ namespace Core.Services
                 if (_timer.Enabled)
                 {
                     _timer.Stop();
-                    _timer.Elapsed -= TimerOnElapsed;
                 }
+
+                // Detached also when a pause stopped the timer already, so the next start attaches
+                // the one handler again.
+                _timer.Elapsed -= TimerOnElapsed;
             }
         }
 
