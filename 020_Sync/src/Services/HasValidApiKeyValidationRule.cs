@@ -51,11 +51,11 @@ namespace Sync.Services
                 return true;
             }
 
-            var parentKey = _contentKeyDecryptorService.DecryptParentKeyRecursively(_apiMember);
-
-            // Any exception while decrypting is treated as an invalid key.
+            // Any exception while decrypting, the parent key chain included, is treated as an
+            // invalid key.
             try
             {
+                var parentKey = _contentKeyDecryptorService.DecryptParentKeyRecursively(_apiMember);
                 _contentKeyEncryptor.Decrypt(_apiMember.KeyFile, parentKey, _apiMember.LocalName);
                 return true;
             }
