@@ -111,7 +111,7 @@ namespace Sync.Services
 
         private static bool HasErrorWhichIsNotUnreadable(ValidationMemberResult isSyncable)
         {
-            return !isSyncable.ValidationErrors.Select(e => e != OperationExecutionError.Unreadable).Any();
+            return isSyncable.ValidationErrors.Any(e => e != OperationExecutionError.Unreadable);
         }
 
         private static string Combine(string localPath, string localFolderName)
