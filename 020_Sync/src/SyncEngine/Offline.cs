@@ -33,10 +33,10 @@ namespace Sync.SyncEngine
 
         public override SyncState Pause()
         {
+            // The services stay stopped while paused; Paused starts them again with the next start.
             _serviceStopper.StopBackgroundAndFileWatcherService();
-            // Services are stopped and then started again by Leave; both calls go out right away,
-            // so their order relies on the stopper's own handling.
-            return LeaveBeforeReconnected(SyncState.WaitForPause);
+            _internetConnectionTester.CancelWaitingForReconnect();
+            return SyncState.WaitForPause;
         }
         private SyncState LeaveBeforeReconnected(SyncState nextState)
         {

@@ -36,6 +36,17 @@ public class SyncStateAndSelectionTests : IDisposable
         Assert.True(started);
     }
 
+    /// <summary>A pause while offline leaves the services stopped; Paused starts them with the next start.</summary>
+    [Fact]
+    public void A_pause_while_offline_leaves_the_services_stopped()
+    {
+        var started = false;
+        var services = Fake.Of<IBackgroundServiceManager>(new Dictionary<string, object> { ["StartServices"] = (Action)(() => started = true) });
+
+        Assert.Equal(SyncState.WaitForPause, new Offline(Fake.Of<IInternetConnectionTester>(), services, Fake.Of<IServiceStopper>()).Pause());
+        Assert.False(started);
+    }
+
     /// <summary>
     /// Files of a folder that gets unchecked leave the sync folder: one changed since its last sync
     /// goes to the safety copy, one as synced is deleted.
