@@ -33,9 +33,6 @@ namespace Updater.App.Services
             updatePrenotificationPresenter.InitView();
             updatePrenotificationPresenter.DisplayNotification();
 
-            // Set to false after the dialog closes, whatever the user chose, so this overrides any
-            // change made in the view.
-            updatePrenotificationModel.SilentUpdatesEnabled = false;
             return updatePrenotificationModel;
         }
     }
